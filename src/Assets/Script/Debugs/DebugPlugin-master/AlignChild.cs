@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class AlignChild : MonoBehaviour
+{
+    public EAlignDirection align = EAlignDirection.Left;
+}

@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+internal class AndroidLocalNotification
+{
+	public enum NotificationExecuteMode
+	{
+		Inexact,
+		Exact,
+		ExactAndAllowWhileIdle
+	}
+
+    public static void SendNotificaiton(int id, DateTime fireDate, string title, string message, Color color)
+	{
+		var delay = fireDate - System.DateTime.Now;
+		SendNotification(id, (long)delay.TotalSeconds, title, message, color, true, true, true, string.Empty, NotificationExecuteMode.Inexact);
+	}
+	
+    public static void SendNotification(int id, TimeSpan delay, string title, string message)
+	{
+		SendNotification(id, (long)delay.TotalSeconds, title, message, Color.white, true, true, true, string.Empty, NotificationExecuteMode.Inexact);
+	}
+
+	public static void SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound = true, bool vibrate = true, bool lights = true, string bigIcon = "", NotificationExecuteMode executeMode = NotificationExecuteMode.Inexact)
+	{
+	}
+
+    public static void CancelNotification(int id)
+	{
+	}
+	
+    public static void CancelAllNotifications()
+	{
+	}
+	
+	private static string fullClassName = "com.pribezo.utility.LocalNotificationManager";
+	private static string mainActivityClassName = "com.unity3d.player.UnityPlayerActivity";
+}

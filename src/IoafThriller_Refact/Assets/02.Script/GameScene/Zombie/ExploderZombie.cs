@@ -1,0 +1,193 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ExploderZombie : Zombie
+{
+    private GameObject radiusEffect = null;
+    private bool isDeath = false;
+    public bool IS_DEATH
+    {
+        get { return isDeath; }
+    }
+
+    public override void Update()
+    {
+        base.Update();
+    }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        transform.localScale = Vector3.one;
+    }
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+
+        if (radiusEffect != null)
+        {
+            GameObjectPool.Destroy(radiusEffect);
+        }
+    }
+
+    protected override IEnumerator ZombieRoadMoveCoroutine()
+    {
+        StartCoroutine(new Func<IEnumerator>(ExploderChargeStart).Method.Name);
+
+        GameSceneSound.Instance.PlaySound(EGameSceneSound.ExploderWalk, true);
+
+        yield return StartCoroutine(new Func<IEnumerator>(base.ZombieRoadMoveCoroutine).Method.Name);
+
+        GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderWalk);
+    }
+
+    protected override void OnMoveCoroutineFinish()
+    {
+    }
+
+    IEnumerator ExploderChargeStart()
+    {
+        // Cage 감염시켜!
+        Dictionary<string, Zombie> value = new Dictionary<string, Zombie>();
+        value.Add("Zombie", this.GetComponent<Zombie>());
+
+        SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, value);
+
+        float ageingDurationTime = 0;
+        float halfSize = zombieData.LifeTime * 0.6f;
+        float bigSize = zombieData.LifeTime - halfSize;
+
+        while(ageingDurationTime < halfSize)
+        {
+            yield return null;
+
+            ageingDurationTime += Time.deltaTime;
+        }
+
+        Vector3 startScale = transform.localScale;
+        Vector3 maxScale = startScale * 2;
+
+        ageingDurationTime = 0;
+
+        GameSceneSound.Instance.PlaySound(EGameSceneSound.ExploderCharging, true);
+        radiusEffect = SceneSingleton<EffectManager>.Instance.ExplosionRadiusEffect(this.gameObject, zombieData.Value);
+
+        while (ageingDurationTime < bigSize)
+        {
+            yield return null;
+
+            ageingDurationTime += Time.deltaTime;
+            transform.localScale = Vector3.Lerp(startScale, maxScale, ageingDurationTime / bigSize);
+        }
+
+        GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderCharging);
+
+        animator.Play("Death");
+        this.status = EZombieStatus.Killed;
+        StopCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
+    }
+
+    public void CheckTowerInRadius()
+    {
+        List<Tile> allTileList = SceneSingleton<TileManager>.Instance.GetAllTiles();
+        List<Tile> targetTileList = new List<Tile>();
+        float radius = zombieData.Value;
+
+        foreach (Tile tile in allTileList)
+        {
+            float distance = Vector3.Distance(tile.transform.position, this.transform.position);
+
+            if (radius / 2 >= distance)
+            {
+                if (!tile.IsEmpty())
+                {
+                    targetTileList.Add(tile);
+                }
+            }
+        }
+
+        TowerChangeToZombieTower(targetTileList);
+    }
+
+
+    void TowerChangeToZombieTower(List<Tile> targetTileList)
+    {
+        foreach (Tile tile in targetTileList)
+        {
+            if (tile.CurrentBlock.Value < 0)
+            {
+                continue;
+            }
+
+            int negateValue = -tile.CurrentBlock.Value;
+
+            Block block = SceneSingleton<BlockManager>.Instance.CreateBlock(negateValue);
+
+            if (tile.CurrentBlock != null)
+            {
+                GameObjectPool.Destroy(tile.CurrentBlock.gameObject);
+            }
+
+            block.transform.localPosition = tile.gameObject.transform.localPosition;
+
+            tile.SetBlock(block);
+        }
+
+        SceneSingleton<EffectManager>.Instance.ExploderExplosionEffect(transform.position + Vector3.up * 0.5f);
+        SceneSingleton<EffectManager>.Instance.ExploderGroundBloodEffect(transform.position + Vector3.up * 0.03f, zombieData.Value, false);
+
+        GameSceneSound.Instance.PlaySound(EGameSceneSound.ExploderExplosion);
+
+        GameObjectPool.Destroy(this.gameObject);
+        SceneSingleton<CameraEffectController>.Instance.Shake(70);
+
+        SceneSingleton<ItemManager>.Instance.UpdateItemButtonStatus();
+    }
+
+
+    public override void OnKill()
+    {
+       
+        GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
+       
+        StopCoroutine(new Func<IEnumerator>(ExploderChargeStart).Method.Name);
+
+        StartCoroutine(new Func<IEnumerator>(ExploderDeathRoutine).Method.Name);
+
+        animator.Play("Death");
+        isDeath = true;
+
+        Singleton<MissionManager>.Instance.Check("kill_zombie", "Exploder_Zombie", string.Empty);
+    }
+
+    public void Die()
+    {
+        isDeath = false;
+        SceneSingleton<EffectManager>.Instance.ExploderGroundBloodEffect(transform.position + Vector3.up * 0.03f, zombieData.Value, true);
+        GameObjectPool.Destroy(this.gameObject);
+    }
+
+    IEnumerator ExploderDeathRoutine()
+    {
+        SceneSingleton<ZombieManager>.Instance.KillZombie(this);
+
+        float duration = 0.7f;
+        float ratio = 0f;
+
+        Vector3 initialScale = transform.localScale;
+        Vector3 finalScale = Vector3.one * 0.8f;
+
+        var curve = TransformData.easeOutCurve;
+
+        while (ratio < duration)
+        {
+            ratio += Time.deltaTime;
+
+            transform.localScale = Vector3.Lerp(initialScale, finalScale, curve.Evaluate(ratio / duration));
+
+            yield return null;
+        }
+    }
+}
