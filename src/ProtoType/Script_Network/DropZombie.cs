@@ -171,7 +171,7 @@ public class DropZombie : TransformBehaviour
     IEnumerator ZombieAppearCoroutine(object obj)
     {
         var targetPos = (Vector3)obj;
-        var orgPos = MyTransform.position;
+        var orgPos = transform.position;
         var time = 1.0f;
         var moveTransformData = TransformData<Vector3>.Init(orgPos, targetPos, time);
         PlayAnimation<Vector3>(this.moveWorldFunc, moveTransformData);

@@ -35,14 +35,35 @@ public class GameAlertPopup : MonoBehaviour
 
 	public void OnOkButtonClicked()
 	{
+		GameSceneSound.Instance.PlaySound(EGameSceneSound.ButtonClick);
+		SceneSingleton<PopupManager>.Instance.ClosedPopup(this.gameObject);
+		DestroyObject(this.gameObject);
+
+		var container = new System.Collections.Generic.Dictionary<string, object>();
+		container.Add("action", "OK");
+		container.Add(callbackParamKey, callbackParamValue);
+		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.Closed_GameAlert_Popup, container);
 	}
 
 	public void OnCancelButtonClicked()
 	{
+		GameSceneSound.Instance.PlaySound(EGameSceneSound.ButtonClick);
+		SceneSingleton<PopupManager>.Instance.ClosedPopup(this.gameObject);
+		DestroyObject(this.gameObject);
+
+		var container = new System.Collections.Generic.Dictionary<string, object>();
+		container.Add("action", "CANCEL");
+		container.Add(callbackParamKey, callbackParamValue);
+		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.Closed_GameAlert_Popup, container);
 	}
 
 	public void SetAlertMessage(string title, string message, EAlertType alertType)
 	{
+		this.title = title;
+		this.message = message;
+		this.alertType = alertType;
+
+		UpdateUI();
 	}
 
 	public void UpdateUI()

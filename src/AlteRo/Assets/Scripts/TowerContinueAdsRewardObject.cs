@@ -25,7 +25,7 @@ public class TowerContinueAdsRewardObject : MonoBehaviour {
 
 		TowerData towerData = Singleton<GameDataManager>.Instance.GetTowerData(towerValue);
 
-		Block block = GameObjectPool.Instantiate(SceneSingleton<BlockManager>.Instance.blockPrefabSampleDic[towerData.Value]);
+		Block block = GameObjectPool.Instantiate<Block>(SceneSingleton<BlockManager>.Instance.blockPrefabSampleDic[towerData.Value]);
 
 		if (block == null)
 			return;

@@ -8,7 +8,7 @@ public class InfectedZombie : Zombie
 {
     public bool canRotate = true;
 
-    public eTruck truck;
+    public InfectedTruck.eTruck2 truck;
     public List<ParticleSystem> particles;
     public List<TrailRenderer> trails;
     public GameObject fireEffect;
@@ -310,7 +310,7 @@ public class InfectedZombie : Zombie
         SceneSingleton<EffectManager>.Instance.InfectedTruckExplosionFirstEffect(effectPos);
 
         var hash = new Dictionary<string, Zombie> {
-            { "exploder", GetComponent<Zombie>() }
+            { "Zombie", GetComponent<Zombie>() }
         };
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, hash);
 
@@ -321,11 +321,11 @@ public class InfectedZombie : Zombie
 
         SceneSingleton<EffectManager>.Instance.InfectedTruckExplosionLastEffect(effectPos);
 
-        if (truck == eTruck.DumpTruck)
+        if (truck == InfectedTruck.eTruck2.DumpTruck)
         {
             WaitNDestroyDumpSmoke();
         }
-        else if (truck == eTruck.iceCreamTruck)
+        else if (truck == InfectedTruck.eTruck2.iceCreamTruck)
         {
             if(fireEffect != null)
                 GameObjectPool.Destroy(fireEffect);
@@ -343,11 +343,11 @@ public class InfectedZombie : Zombie
     {
         switch (truck)
         {
-            case eTruck.iceCreamTruck:
+            case InfectedTruck.eTruck2.iceCreamTruck:
                 fireEffect = SceneSingleton<EffectManager>.Instance.InfectedTruckSmokeEffect(transform);
         
                 break;
-            case eTruck.DumpTruck:
+            case InfectedTruck.eTruck2.DumpTruck:
                 Vector3 effectPos = transform.position;
                 fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(effectPos);
 
@@ -365,7 +365,7 @@ public class InfectedZombie : Zombie
         currentTime = this.zombieData.LifeTime * timeRatio;
 
         var hash = new Dictionary<string, Zombie> {
-            { "exploder", GetComponent<Zombie>() }
+            { "Zombie", GetComponent<Zombie>() }
         };
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, hash);
 

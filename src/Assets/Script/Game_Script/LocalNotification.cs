@@ -30,7 +30,7 @@ public class LocalNotification
 	/// </summary>
     public static void RemoveAllPushNotification()
     {
-        List<int> temp = Utility.loadList<int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME);
+        var temp = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME).Values;
 
         foreach (var item in temp)
         {

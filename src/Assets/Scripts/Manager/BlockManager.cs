@@ -342,7 +342,7 @@ public class BlockManager : SceneSingleton<BlockManager>
                 SceneSingleton<CoinManager>.Instance.AddCoin((comboCount - 1) + PassiveData.COMBO_COIN);
                 SceneSingleton<EffectManager>.Instance.CoinEffect(maxBMoveData.tower.towerSleepEffectPoint.transform.position, comboCount - 1);
                 SceneSingleton<UIDamageEffectPanel>.Instance.ComboEffect(comboCount, maxBMoveData.tower.gameObject);
-                Singleton<MissionManager>.Instance.Check("combo", comboCount.ToString());
+                Singleton<MissionManager>.Instance.Check("combo", comboCount.ToString(), string.Empty);
             }
         }
         else
@@ -433,12 +433,12 @@ public class BlockManager : SceneSingleton<BlockManager>
 
             if (mergedBlock.Value > 0)
             {
-                Singleton<MissionManager>.Instance.Check("build_tower", mergedBlock.Value.ToString());
+                Singleton<MissionManager>.Instance.Check("build_tower", mergedBlock.Value.ToString(), string.Empty);
                 Singleton<MissionManager>.Instance.AddPassiveConditionKey("build_tower", mergedBlock.Value.ToString());
             }
             else if (mergedBlock.Value < 0)
             {
-                Singleton<MissionManager>.Instance.Check("build_zombie_tower", mergedBlock.Value.ToString());
+                Singleton<MissionManager>.Instance.Check("build_zombie_tower", mergedBlock.Value.ToString(), string.Empty);
             }
 
             Tile destinationTile = SceneSingleton<TileManager>.Instance.GetTile(bMoveData.destCoord);
@@ -490,7 +490,7 @@ public class BlockManager : SceneSingleton<BlockManager>
             if (bMoveData.mergeWithZombie)
             {
                 int absOriginalValue = Mathf.Abs(originalValue);
-                Singleton<MissionManager>.Instance.Check("destroy_zombie_tower", absOriginalValue.ToString());
+                Singleton<MissionManager>.Instance.Check("destroy_zombie_tower", absOriginalValue.ToString(), string.Empty);
 
                 mergedBlock.CreateZombieMergeEffect(originalValue);
             }

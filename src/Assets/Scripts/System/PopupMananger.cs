@@ -155,7 +155,32 @@ public class PopupManager : SceneSingleton<PopupManager>
 
 	void On_Create_GameAlert_Popup(Notification notification)
 	{
+		if (gameAlertPopupSample == null)
+			return;
 
+		GameObject gameAlertPopupInst = NGUITools.AddChild(popupUiParent.gameObject, gameAlertPopupSample.gameObject);
+		if (gameAlertPopupInst != null)
+		{
+			GameAlertPopup gameAlertPopup = gameAlertPopupInst.GetComponent<GameAlertPopup>();
+			if (gameAlertPopup != null)
+			{
+				string callbackParamValue = (string)notification.userInfo["callbackParamValue"];
+				gameAlertPopup.callbackParamKey = (string)notification.userInfo["callbackParamKey"];
+				gameAlertPopup.callbackParamValue = callbackParamValue;
+
+				// 알리기만 하는 팝업은 확인 버튼 하나, 나머지는 예/아니오
+				GameAlertPopup.EAlertType alertType = GameAlertPopup.EAlertType.TYPE_YESNO;
+				if (callbackParamValue == "ALERT_BEFORE_GAMEOVER" || callbackParamValue == "ALERT_LAST_ZOMBIE_WAVE" || callbackParamValue == "ALERT_NO_ADS")
+				{
+					alertType = GameAlertPopup.EAlertType.TYPE_OK;
+				}
+
+				gameAlertPopup.SetAlertMessage((string)notification.userInfo["title"], (string)notification.userInfo["message"], alertType);
+			}
+		}
+
+		currentPopup = gameAlertPopupInst;
+		SceneSingleton<GameSpeedManager>.Instance.Pause();
 	}
 	
 	void On_Create_Language_Popup(Notification notification)

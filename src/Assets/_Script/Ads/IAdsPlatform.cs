@@ -12,3 +12,12 @@ public class AdsTemplate {
         this.showAction = showAction;
     }
 }
+
+public interface IAdsPlatform {
+    string Name { get; }
+    bool IsReady();
+    bool IsReady(string zoneId, EAdsType type);
+    void Show();
+    void Show(string zoneId);
+    void Load(string zoneId);
+}

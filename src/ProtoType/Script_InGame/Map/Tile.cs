@@ -260,7 +260,7 @@ public class Tile : MonoBehaviour
                 var zombie = zombieManager.ZombiesOnWaveList[i];
                 float distance = Vector3.Distance(transform.position, zombie.transform.position);
 
-                if (zombie.status == ZombieStatus.Normal && currentBlock != null && distance <= radius)
+                if (zombie.status == Zombie.EZombieStatus.Live && currentBlock != null && distance <= radius)
                 {
                     bool isAtkBlock = currentBlock.Attack(zombie);
 
@@ -278,7 +278,7 @@ public class Tile : MonoBehaviour
                 var zombie = zombieManager.InfectedOnWaveList[i];
                 float distance = Vector3.Distance(transform.position, zombie.transform.position);
 
-                if (zombie.status == ZombieStatus.Normal && currentBlock != null && distance <= radius)
+                if (zombie.status == Zombie.EZombieStatus.Live && currentBlock != null && distance <= radius)
                 {
                     bool isAtkBlock = currentBlock.Attack(zombie);
 
@@ -296,7 +296,7 @@ public class Tile : MonoBehaviour
                 var zombie = zombieManager.ZombiesOnOuter[i];
                 float distance = Vector3.Distance(transform.position, zombie.transform.position);
 
-                if (zombie.status == ZombieStatus.Normal && currentBlock != null && distance <= radius)
+                if (zombie.status == Zombie.EZombieStatus.Live && currentBlock != null && distance <= radius)
                 {
                     bool isAtkBlock = currentBlock.Attack(zombie);
 

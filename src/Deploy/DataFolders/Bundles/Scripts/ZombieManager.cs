@@ -382,7 +382,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 		foreach (var item in ZombiesOnOuter)
 		{
 			//무빙중일땐 쉴드를 기다리지 말고 죽도록한다.
-			if (item.status == ZombieStatus.Moving)
+			if (item.status == Zombie.EZombieStatus.Live)
 			{
 				item.HP = 0;
 				item.killbySkill = true;

@@ -38,7 +38,7 @@ public class ExploderZombie : Zombie
 
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ExploderWalk, true);
 
-        yield return StartCoroutine(new Func<IEnumerator>(base.ZombieRoadMoveCoroutine).Method.Name);
+        yield return base.ZombieRoadMoveCoroutine();
 
         GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderWalk);
     }

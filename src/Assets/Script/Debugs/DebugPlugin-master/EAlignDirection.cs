@@ -1,0 +1,6 @@
+public enum EAlignDirection
+{
+    Left,
+    Center,
+    Right,
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SOZombieWaveData : ScriptableObject
+{
+	public List<ZombieWaveData> list;
+}

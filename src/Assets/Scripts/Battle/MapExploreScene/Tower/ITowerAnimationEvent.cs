@@ -1,0 +1,5 @@
+// TowerAnimationEvent 가 애니메이션 이벤트를 전달하는 대상
+public interface ITowerAnimationEvent
+{
+    void FireAnimationEffect();
+}

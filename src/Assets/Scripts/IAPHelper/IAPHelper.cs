@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+/// <summary>
+/// 인앱 결제.. rawIapData의 상품을 상점에 등록하고, 가격을 받아 오고, 산 상품을 지급한다.
+/// 소모품(productType 0)은 reward 아이템을 value개, 비소모품(productType 1)은 광고 제거.
+/// </summary>
+public class IAPHelper
+{
+	// ItemManager가 인벤토리를 저장하는 파일
+	private const string ITEM_INVENTORY_FILE = "item.inventory";
+
+	private static IAPHelper instance;
+
+	public static IAPHelper Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = new IAPHelper();
+			}
+			return instance;
+		}
+	}
+
+	private IAPHelper()
+	{
+		// 상점 가격은 데이터의 price 열(달러)
+		foreach (IapData iapData in Singleton<GameDataManager>.Instance.GetAllIapDataList())
+		{
+			decimal price;
+			if (decimal.TryParse(iapData.price, NumberStyles.Number, CultureInfo.InvariantCulture, out price))
+			{
+				Store.AddProduct(iapData.Sku, (ProductType)iapData.ProductType, price);
+			}
+			else
+			{
+				Debug.LogWarning("IAPHelper :: no price for " + iapData.Sku);
+			}
+		}
+	}
+
+	public void InitializeItemList(IIAPHelperListener listener)
+	{
+		List<IapData> itemList = Singleton<GameDataManager>.Instance.GetAllIapDataList();
+
+		foreach (IapData iapData in itemList)
+		{
+			iapData.price = Store.LocalizedPrice(iapData.Sku);
+		}
+
+		if (itemList.Count == 0)
+		{
+			listener.RequestFailed();
+		}
+		else
+		{
+			listener.RequestComplete(itemList);
+		}
+	}
+
+	public void Purchase(string sku, IIAPHelperListener listener)
+	{
+		if (SceneSingleton<LoadingUIPannel>.Instance != null)
+		{
+			SceneSingleton<LoadingUIPannel>.Instance.Show();
+		}
+
+		Store.Purchase(sku, delegate(bool success, string result)
+		{
+			if (success)
+			{
+				Debug.Log("IAPHelper :: purchase complete : " + sku);
+
+				GiveProduct(Singleton<GameDataManager>.Instance.GetIapData(sku));
+
+				if (SceneSingleton<EventTrackingManager>.Instance != null)
+				{
+					SceneSingleton<EventTrackingManager>.Instance.EventPurchase(sku);
+				}
+
+				listener.PurchaseComplete(sku);
+			}
+			else
+			{
+				Debug.Log("IAPHelper :: purchase failed : " + sku + " (" + result + ")");
+
+				listener.PurchaseFailed(sku);
+			}
+		});
+	}
+
+	public void RestorePurchase()
+	{
+		Store.Restore(delegate(IEnumerable<string> skus)
+		{
+			foreach (string sku in skus)
+			{
+				IapData iapData = Singleton<GameDataManager>.Instance.GetIapData(sku);
+				if (iapData != null && iapData.ProductType == (int)ProductType.NonConsumable)
+				{
+					Debug.Log("IAPHelper :: restore : " + sku);
+					SetNoAdPurchased();
+				}
+			}
+		});
+	}
+
+	void GiveProduct(IapData iapData)
+	{
+		if (iapData.ProductType == (int)ProductType.NonConsumable)
+		{
+			SetNoAdPurchased();
+		}
+		else
+		{
+			GiveItem((EItemType)iapData.Reward, iapData.Value);
+		}
+	}
+
+	void GiveItem(EItemType itemType, int count)
+	{
+		if (SceneSingleton<ItemManager>.Instance != null)
+		{
+			SceneSingleton<ItemManager>.Instance.PurchaseItem(itemType, count);
+			return;
+		}
+
+		// 맵처럼 ItemManager가 없는 씬: 저장된 인벤토리에 바로 더한다.
+		if (itemType == EItemType.Item_Unknown)
+			return;
+
+		Dictionary<EItemType, int> inventory = Utility.loadDictionary<EItemType, int>(ITEM_INVENTORY_FILE);
+
+		for (int i = 0; i < (int)EItemType.Item_All; i++)
+		{
+			EItemType type = (EItemType)i;
+			if (itemType == EItemType.Item_All || itemType == type)
+			{
+				int currentCount;
+				inventory.TryGetValue(type, out currentCount);
+				inventory[type] = currentCount + count;
+			}
+		}
+
+		Utility.saveDictionary(ITEM_INVENTORY_FILE, inventory);
+	}
+
+	void SetNoAdPurchased()
+	{
+		PlayerPrefs.SetInt(RemoveAdButton.NO_AD_KEY, 1);
+		PlayerPrefs.Save();
+
+		if (SceneSingleton<GameManager>.Instance != null)
+		{
+			SceneSingleton<GameManager>.Instance.SetNoAdPurchasedUser();
+		}
+
+		if (SceneSingleton<AdsBannerManager>.Instance != null)
+		{
+			SceneSingleton<AdsBannerManager>.Instance.Hide();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+public enum MoveDirection
+{
+    Unknown,
+    Left,
+    Right,
+    Top,
+    Bottom,
+}

@@ -1,0 +1,7 @@
+// 게임 상태
+public enum EGameStatus
+{
+	Idle,
+	Animating,
+	GameOver,
+}

@@ -1,0 +1,5 @@
+public enum EZombieDifficulty
+{
+	Normal,
+	Hard,
+}

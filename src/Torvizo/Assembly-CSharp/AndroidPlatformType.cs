@@ -1,0 +1,5 @@
+public enum AndroidPlatformType
+{
+	PlayGames,
+	GameCircle,
+}

@@ -1,0 +1,15 @@
+// Stand-in for plug-ins the game names only in a `using` (BezierSolution, Cylebex.UI, ArabicSupport): each namespace exists, empty.
+namespace BezierSolution
+{
+    internal static class NamedOnly { }
+}
+
+namespace Cylebex.UI
+{
+    internal static class NamedOnly { }
+}
+
+namespace ArabicSupport
+{
+    internal static class NamedOnly { }
+}
