@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 namespace Host
 {
     /// <summary>The table of scenes: which game scripts each scene holds, and what the scene sets in their fields.</summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         private static readonly Dictionary<string, Action<SceneBuilder>> table = new Dictionary<string, Action<SceneBuilder>>
         {
@@ -27,18 +27,26 @@ namespace Host
         /// <summary>The `scene NAME` command: loads the scene as the game would.</summary>
         public static void Request(string name) { SceneManager.LoadScene(name); }
 
-        private static AudioClip[] Clips(int count)
+        internal static AudioClip[] Clips(int count)
         {
             return Enumerable.Range(0, count).Select(i => new AudioClip { name = "clip" + i }).ToArray();
         }
 
+        /// <summary>What every scene with buttons holds: the sound managers with their (blank) clips, the main camera.</summary>
+        internal static void Common(SceneBuilder s)
+        {
+            s.Add<Camera>("Main Camera").tag = "MainCamera";
+            s.Add<GameSceneSound>("Sound/GameSceneSound").clips = Clips(Enum.GetValues(typeof(EGameSceneSound)).Length);
+            s.Add<BgmSoundManager>("Sound/BgmSoundManager").bgmClips = Clips(Enum.GetValues(typeof(BgmSoundManager.EBgm)).Length);
+        }
+
         private static void Intro(SceneBuilder s)
         {
+            Common(s);
             s.Add<LanguageSetting>("LanguageSetting");
-            s.Add<Camera>("Main Camera").tag = "MainCamera";
             StorySceneManager story = s.Add<StorySceneManager>("UI Root/Story");
             story.textLabel = s.Add<UILabel>("UI Root/Story/textLabel");
-            s.Add<TypewriterEffect>("UI Root/Story/textLabel");
+            s.Add<TypewriterEffect>("UI Root/Story/textLabel").charsPerSecond = 40;
             story.audioclip = Clips(4);
             IntroStoryProduction road = s.Add<IntroStoryProduction>("IntroStory");
             for (int i = 0; i < 3; i++) s.Object("IntroStory/Roads/Road" + i).transform.position = new Vector3(0f, 0f, -10f * i);
