@@ -18,6 +18,10 @@ namespace Host
         {
             this.output = output ?? Console.WriteLine;
             Engine.Reset();
+            Localization.language = Localization.knownLanguages[0]; // a fresh run speaks the table's first language until LanguageSetting picks one
+            // A fresh run starts without the game's static caches of loaded objects (the block prefabs by value, the object pools).
+            typeof(Block).GetField("_prefabDict", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            GameObjectPool.Clear();
             Engine.Log = this.output;
             Engine.HasScene = Scenes.Has;
             Engine.SceneBuilder = Scenes.Build;
@@ -30,6 +34,7 @@ namespace Host
 
         public void Start(string scene)
         {
+            Scenes.PlayModeOf(scene);
             Engine.LoadSceneNow(scene);
             Frames(1);
         }
@@ -55,6 +60,8 @@ namespace Host
                 case "swipe": Swipe(arg); break;
                 case "touch": Touch(new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f)); break;
                 case "tap": Tap(arg); break;
+                case "hold": Hold(words); break;
+                case "release": Input.SetMouse(Input.mousePosition, false); Frames(2); break;
                 case "click": Click(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(1); break;
                 case "pause": Engine.Broadcast("OnApplicationPause", arg == "on"); Frames(1); break;
@@ -70,6 +77,21 @@ namespace Host
             Frames(1);
             Input.SetMouse(screen, false);
             Frames(2);
+        }
+
+        /// <summary>`hold OBJECTNAME` or `hold X Y`: presses there and keeps the finger down (through `wait`) until `release`.</summary>
+        private void Hold(string[] words)
+        {
+            Vector3 screen;
+            if (words.Length == 3) screen = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
+            else
+            {
+                GameObject go = words.Length == 2 ? GameObject.Find(words[1]) : null;
+                if (go == null || Camera.main == null) { output("nothing to hold: " + string.Join(" ", words.Skip(1))); return; }
+                screen = Camera.main.WorldToScreenPoint(go.transform.position);
+            }
+            Input.SetMouse(screen, true);
+            Frames(1);
         }
 
         private void Swipe(string direction)

@@ -13,6 +13,8 @@ namespace Host
         {
             ["Intro"] = Intro,
             ["Loading"] = Loading,
+            ["Map"] = Map,
+            ["Game"] = Game, ["Game_Stage00"] = Game, ["Game_Stage01"] = Game, ["Game_Stage02"] = Game, ["Game_Stage03"] = Game, ["Game_Stage04"] = Game,
         };
 
         public static bool Has(string name) { return table.ContainsKey(name); }
@@ -24,8 +26,22 @@ namespace Host
             Wiring.Wire(s.Objects);
         }
 
-        /// <summary>The `scene NAME` command: loads the scene as the game would.</summary>
-        public static void Request(string name) { SceneManager.LoadScene(name); }
+        /// <summary>The `scene NAME` command: loads the scene as the game would; a Game scene plays its own mode
+        /// (Game_StageNN that stage, Game the Blitz mode), as the map sets it before loading.</summary>
+        public static void Request(string name)
+        {
+            PlayModeOf(name);
+            SceneManager.LoadScene(name);
+        }
+
+        internal static void PlayModeOf(string name)
+        {
+            EGameMode mode;
+            if (name == "Game") mode = EGameMode.Blitz;
+            else if (name.StartsWith("Game_Stage") && int.TryParse(name.Substring("Game_Stage".Length), out int stage)) mode = (EGameMode)stage;
+            else return;
+            if (Singleton<GameModeManager>.Instance.CurrentGameMode != mode) Singleton<GameModeManager>.Instance.CurrentGameMode = mode;
+        }
 
         internal static AudioClip[] Clips(int count)
         {

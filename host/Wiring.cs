@@ -16,12 +16,18 @@ namespace Host
     {
         private static readonly Assembly GameAssembly = typeof(GameModeManager).Assembly;
 
+        private static readonly List<KeyValuePair<object, string>> leftEmpty = new List<KeyValuePair<object, string>>();
+
         public static void Wire(IEnumerable<GameObject> sceneObjects)
         {
             List<Component> scene = sceneObjects.SelectMany(go => go.GetComponents<Component>()).ToList();
             foreach (Component c in scene.ToList())
                 if (c.GetType().Assembly == GameAssembly) Fill(c, c.gameObject, scene, 0);
+            leftEmpty.Clear();
         }
+
+        /// <summary>A field the scene file leaves empty (state the game sets as it runs, such as the popup on screen): the next Wire passes it by.</summary>
+        public static void LeaveEmpty(object target, string field) { leftEmpty.Add(new KeyValuePair<object, string>(target, field)); }
 
         private static bool IsPrefabField(string name)
         {
@@ -33,7 +39,7 @@ namespace Host
         {
             for (Type t = type; t != null && t.Assembly == GameAssembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly)
                         yield return f;
         }
 
@@ -44,6 +50,7 @@ namespace Host
             {
                 object value = f.GetValue(target);
                 if (value is UnityEngine.Object uo ? uo : value != null) continue;
+                if (leftEmpty.Any(p => ReferenceEquals(p.Key, target) && p.Value == f.Name)) continue;
                 object made = Make(f.FieldType, f.Name, holder, scene, depth);
                 if (made != null) f.SetValue(target, made);
             }
@@ -76,7 +83,7 @@ namespace Host
                 blank.name = name;
                 return blank;
             }
-            if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsClass && (type.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 object o = Activator.CreateInstance(type);
                 if (type.Assembly == GameAssembly) Fill(o, holder, scene, depth + 1);

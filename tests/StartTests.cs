@@ -5,7 +5,7 @@ namespace Tests
     public class StartTests
     {
         [Fact]
-        public void TheStoryTypesOutThenContinueRunsLoadingToTheMapRequest()
+        public void TheStoryTypesOutThenContinueRunsLoadingToTheMap()
         {
             Play play = new Play("Intro");
             string early = play.Do("wait 1.4", "click StorySceneManager.OnContinueButtonClicked", "wait 3", "show");
@@ -14,10 +14,9 @@ namespace Tests
             string story = play.Do("show");
             Assert.Contains("textLabel: The dead have risen.", story);
 
-            string after = play.Do("click StorySceneManager.OnContinueButtonClicked", "wait 3", "show");
-            Assert.Contains("== scene Loading ==", after);
-            Assert.Contains("progress: 1.00", after);
-            Assert.Contains("Scene 'Map' couldn't be loaded", after);
+            string loading = play.Do("click StorySceneManager.OnContinueButtonClicked", "wait 0.2", "show");
+            Assert.Contains("== scene Loading ==", loading);
+            Assert.Contains("== scene Map ==", play.Do("wait 1", "show"));
         }
     }
 }

@@ -153,14 +153,15 @@ namespace UnityEngine
             Refresh(go);
         }
 
-        /// <summary>Brings a subtree's behaviours in line with its activation: Awake, OnEnable, OnDisable, coroutines stopped.</summary>
-        internal static void Refresh(GameObject go)
+        /// <summary>Brings a subtree's behaviours (or only the one component given, as AddComponent wakes just the new one)
+        /// in line with its activation: Awake, OnEnable, OnDisable, coroutines stopped.</summary>
+        internal static void Refresh(GameObject go, Component only = null)
         {
             if (suspended > 0 || go.asset || go.destroyed) return;
             bool active = go.activeInHierarchy;
             foreach (Component c in go.components.ToArray())
             {
-                if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
+                if (!(c is MonoBehaviour mb) || mb.destroyed || (only != null && c != only)) continue;
                 if (active && !mb.awoken)
                 {
                     mb.awoken = true;
@@ -172,6 +173,7 @@ namespace UnityEngine
                 mb.live = live;
                 Message(mb, live ? "OnEnable" : "OnDisable");
             }
+            if (only != null) return;
             foreach (Transform child in go.transform.children.ToArray()) Refresh(child.gameObject);
         }
 
@@ -461,7 +463,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly)
                         yield return f;
             if (typeof(Behaviour).IsAssignableFrom(type))
                 yield return typeof(Behaviour).GetField("m_Enabled", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -479,7 +481,7 @@ namespace UnityEngine
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (t.IsValueType && t.Namespace == "UnityEngine") return true;
-            return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType;
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType;
         }
 
         private static object CopyValue(object v, Dictionary<object, object> map, int depth)
@@ -509,8 +511,9 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine and pending call: a fresh player for the next run.</summary>
         public static void Reset()
         {
+            // Prefabs stay whole: the game's static caches of loaded prefabs (Block.BlockPrefabDict) outlive a run in this process.
             foreach (GameObject go in objects.ToArray())
-                if (go.transform.parent == null) DestroyNow(go);
+                if (go.transform.parent == null && !go.asset) DestroyNow(go);
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();

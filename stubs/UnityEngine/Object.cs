@@ -146,7 +146,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);
-            Engine.Refresh(this);
+            Engine.Refresh(this, c);
             return c;
         }
 

@@ -35,24 +35,23 @@ public class GameAlertPopup : MonoBehaviour
 
 	public void OnOkButtonClicked()
 	{
-		GameSceneSound.Instance.PlaySound(EGameSceneSound.ButtonClick);
-		SceneSingleton<PopupManager>.Instance.ClosedPopup(this.gameObject);
-		DestroyObject(this.gameObject);
-
-		var container = new System.Collections.Generic.Dictionary<string, object>();
-		container.Add("action", "OK");
-		container.Add(callbackParamKey, callbackParamValue);
-		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.Closed_GameAlert_Popup, container);
+		Close("OK");
 	}
 
 	public void OnCancelButtonClicked()
+	{
+		Close("CANCEL");
+	}
+
+	// 팝업을 닫고 누른 버튼(action)과 콜백 값을 알린다
+	void Close(string action)
 	{
 		GameSceneSound.Instance.PlaySound(EGameSceneSound.ButtonClick);
 		SceneSingleton<PopupManager>.Instance.ClosedPopup(this.gameObject);
 		DestroyObject(this.gameObject);
 
 		var container = new System.Collections.Generic.Dictionary<string, object>();
-		container.Add("action", "CANCEL");
+		container.Add("action", action);
 		container.Add(callbackParamKey, callbackParamValue);
 		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.Closed_GameAlert_Popup, container);
 	}

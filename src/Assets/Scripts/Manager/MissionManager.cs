@@ -25,7 +25,7 @@ public class MissionManager : Singleton<MissionManager>
     Func<IEnumerator> saveUserDataFunc;
 
     #region Unity
-    public void Start()
+    public void Awake()
     {
         #region Coroutine Init
         saveUserDataFunc = SaveUserDataCoroutine;

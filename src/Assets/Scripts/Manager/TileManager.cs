@@ -139,7 +139,7 @@ public class TileManager : SceneSingleton<TileManager>
 
                 if (towerInfoUI != null)
                 {
-                    towerInfoUI.Set(firstTile.CurrentBlock);
+                    towerInfoUI.gameObject.SetActive(true); towerInfoUI.Set(firstTile.CurrentBlock);
                 }
             }
 

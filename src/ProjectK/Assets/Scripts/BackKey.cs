@@ -9,6 +9,7 @@ public class BackKey : MonoBehaviour
     public List<EventDelegate> onBackKey = new List<EventDelegate>();
 
     static List<BackKey> enabledBackKeys = new List<BackKey>();
+    static bool handled;
 
     void OnEnable()
     {
@@ -23,9 +24,15 @@ public class BackKey : MonoBehaviour
 
     void Update()
     {
-        // 마지막에 켜진 BackKey 만 처리한다
-        if (Input.GetKeyDown(KeyCode.Escape) && enabledBackKeys[enabledBackKeys.Count - 1] == this)
+        // 마지막에 켜진 BackKey 만, 한 번 누름에 한 번 처리한다 (처리하며 꺼진 BackKey 다음 것이 같은 누름을 또 받지 않게)
+        if (!Input.GetKeyDown(KeyCode.Escape))
         {
+            handled = false;
+            return;
+        }
+        if (!handled && enabledBackKeys[enabledBackKeys.Count - 1] == this)
+        {
+            handled = true;
             EventDelegate.Execute(onBackKey);
         }
     }

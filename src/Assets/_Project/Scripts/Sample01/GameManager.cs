@@ -376,7 +376,7 @@ public class GameManager : SceneSingleton<GameManager>
 			}
 			else
 			{
-				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None)
+				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None && Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Blitz)
 				{
 					curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(Singleton<GameModeManager>.Instance.CurrentGameMode, waveIndex);
 					if (curZombieWaveData.Times > 0)
