@@ -19,9 +19,6 @@ namespace Host
             this.output = output ?? Console.WriteLine;
             Engine.Reset();
             Localization.language = Localization.knownLanguages[0]; // a fresh run speaks the table's first language until LanguageSetting picks one
-            // A fresh run starts without the game's static caches of loaded objects (the block prefabs by value, the object pools).
-            typeof(Block).GetField("_prefabDict", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            GameObjectPool.Clear();
             Engine.Log = this.output;
             Engine.HasScene = Scenes.Has;
             Engine.SceneBuilder = Scenes.Build;

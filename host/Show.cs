@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Host
 {
-    /// <summary>What the screen shows: the scene, the active popups, visible labels with their text, progress bars, the map's stages and passive skill icons.</summary>
+    /// <summary>What the screen shows: the scene, the active popups, the Game scene's board and HUD, visible labels with their text, progress bars, the map's stages and passive skill icons.</summary>
     public static class Show
     {
         public static string PathOf(Transform t)

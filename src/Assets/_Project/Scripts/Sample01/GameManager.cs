@@ -285,7 +285,7 @@ public class GameManager : SceneSingleton<GameManager>
 				// 총 턴 횟수 복원
 				totalTurns = archiveData.totalTurns;
 
-				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None)
+				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None && Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Blitz)
 				{
 					// ZombieWaveIndex 복원
 					waveIndex = archiveData.waveIndex;
