@@ -120,7 +120,8 @@ namespace Host
             Touch(cam.WorldToScreenPoint(go.transform.position));
         }
 
-        /// <summary>Presses the button wired to Type.Method: the handler on an active object of that type (on the named object where several hold it).</summary>
+        /// <summary>Presses the button wired to Type.Method: the handler on an active object of that type (on the named object, or the one
+        /// whose label says that name, where several hold it).</summary>
         private void Click(string target, string arg)
         {
             string objectName = null;
@@ -130,7 +131,8 @@ namespace Host
             string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
             MonoBehaviour handler = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
                 .Where(mb => mb.GetType().Name == typeName && mb.isActiveAndEnabled)
-                .FirstOrDefault(mb => objectName == null || Show.PathOf(mb.transform).Split('/').Contains(objectName) || Show.PathOf(mb.transform).EndsWith(objectName));
+                .FirstOrDefault(mb => objectName == null || Show.PathOf(mb.transform).Split('/').Contains(objectName) || Show.PathOf(mb.transform).EndsWith(objectName)
+                    || mb.GetComponentsInChildren<UILabel>().Any(l => l.text == objectName));
             if (handler == null) { output("no button for " + (objectName != null ? objectName + "/" : "") + target + " on the screen"); return; }
             MethodInfo m = handler.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));

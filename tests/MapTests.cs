@@ -161,7 +161,7 @@ namespace Tests
             Assert.Contains("popup LanguageSettingPopup", languages);
             Assert.Contains("label2: 한국어", languages);
 
-            string intro = play.Do("click LanguageSettingPopup.SetLanguage Korean", "click LanguageSettingPopup.OnOkButtonClicked", "wait 2", "show");
+            string intro = play.Do("click Korean/LanguageSettingObject.OnButtonClicked", "click LanguageSettingPopup.OnOkButtonClicked", "wait 2", "show");
             Assert.Contains("== scene Intro ==", intro);
             Assert.Contains("textLabel: 죽은 자들이 일어났다.", intro);
             Assert.Equal("Korean", Utility.loadValue<string>("language"));
