@@ -17,18 +17,20 @@ namespace Host
             string name = Engine.ActiveScene;
             bool wallStage = name == "Game_Stage01";
             bool giantEnding = name == "Game_Stage04";
+            bool waveStage = name != "Game" && name != "Game_Stage00";
 
             Common(s);
             Camera cam = Camera.main;
             cam.orthographic = true;
             cam.orthographicSize = 6f;
             // The camera follows targets by moving CameraMove in UI units times the orthographic size: the rig scales that to world units.
+            // The rig holds it 20 above the board; the camera sits at its parent's origin (where ScreenShotCameraController puts it back).
             GameObject rig = s.Object("CameraRig");
+            rig.transform.position = new Vector3(0f, 20f, 0f);
             rig.transform.rotation = Quaternion.LookRotation(Vector3.down, new Vector3(-1f, 0f, 1f));
             rig.transform.localScale = Vector3.one * (2f / 1280f);
             GameObject cameraMove = s.Object("CameraRig/CameraMove");
             cam.transform.SetParent(cameraMove.transform, false);
-            cam.transform.localPosition = new Vector3(0f, 0f, -20f * 640f);
 
             // UI
             UIRoot uiRoot = s.Add<UIRoot>("UI Root");
@@ -62,6 +64,8 @@ namespace Host
             ui.skillUI = s.Object("UI Root/Skills");
             ui.tutorialUI = s.Add<TutorialUI>("UI Root/Tutorial").gameObject;
             s.Add<UIWidget>("UI Root/Tutorial");
+            // The banners' sliding parts are their own (the generic wiring would hand them the missions panel, also a TransformBehaviour).
+            ui.tutorialUI.GetComponent<TutorialUI>().aniObject = s.Add<TransformBehaviour>("UI Root/Tutorial/Panel");
             CurrentMissionUI missions = s.Add<CurrentMissionUI>("UI Root/Mission");
             ui.currentMissionUI = missions.gameObject;
             // The panel's own back key, on while it shows: the back key then closes it.
@@ -76,6 +80,14 @@ namespace Host
                 mission.missionTitleLabel = s.Add<UILabel>("UI Root/Mission/Mission" + i + "/Title");
                 mission.progressLabel = s.Add<UILabel>("UI Root/Mission/Mission" + i + "/Progress");
                 missions.missionObjectList.Add(mission);
+            }
+            // The towers' stats as the passives make them, one row per stat.
+            missions.towerStatObjectList = new List<TowerStatObject>();
+            foreach (ETowerStat stat in System.Enum.GetValues(typeof(ETowerStat)))
+            {
+                TowerStatObject row = s.Add<TowerStatObject>("UI Root/Mission/Stats/" + stat);
+                row.towerStat = stat;
+                missions.towerStatObjectList.Add(row);
             }
             ui.gameSpeedUI = s.Object("UI Root/GameSpeed");
 
@@ -96,7 +108,7 @@ namespace Host
 
             SkillManager skills = s.Add<SkillManager>("Managers/SkillManager");
             skills.skillButtonList = new List<SkillButton>();
-            foreach (ESkillType type in new[] { ESkillType.Skill_TowerDamage, ESkillType.Skill_TowerCriticalHit, ESkillType.Skill_RepairWall, ESkillType.Skill_ClearZombie })
+            foreach (ESkillType type in new[] { ESkillType.Skill_TowerDamage, ESkillType.Skill_TowerCriticalHit, ESkillType.Skill_AttackRange, ESkillType.Skill_RepairWall, ESkillType.Skill_ClearZombie })
             {
                 SkillButton button = s.Add<SkillButton>("UI Root/Skills/" + type);
                 button.type = type;
@@ -104,6 +116,14 @@ namespace Host
                 button.priceLabel = s.Add<UILabel>("UI Root/Skills/" + type + "/Price");
                 skills.skillButtonList.Add(button);
             }
+            // The clear-zombie cut-scene: two war trucks shoot the outer zombies they pass, one down the road, one along the board's +x side.
+            ClearZombieObject clearZombie = s.Add<ClearZombieObject>("World/ClearZombie");
+            clearZombie.warTruckPrefabSample = Prefab<AttackTruck>(s, "warTruckPrefabSample");
+            clearZombie.warTruck1StartPt = Point(s, "World/ClearZombie/Truck1Start", 9f, 2.5f);
+            clearZombie.warTruck1EndPt = Point(s, "World/ClearZombie/Truck1End", -6f, 2.5f);
+            clearZombie.warTruck2StartPt = Point(s, "World/ClearZombie/Truck2Start", 4.5f, -4f);
+            clearZombie.warTruck2EndPt = Point(s, "World/ClearZombie/Truck2End", 4.5f, 8f);
+            skills.clearZombieSkillAnimation = clearZombie;
 
             TowerInfoUI towerInfo = s.Add<TowerInfoUI>("UI Root/TowerInfo");
             towerInfo.infoNameLabel = s.Add<UILabel>("UI Root/TowerInfo/Names");
@@ -126,7 +146,9 @@ namespace Host
             damage.uiZombieHealthPrefab = Prefab<UIZombieHealth>(s, "uiZombieHealthPrefab").GetComponent<UIZombieHealth>();
             damage.uiZombieHealthPrefab.frontProgress = Bar(s, "Prefabs/uiZombieHealthPrefab/Front");
             damage.uiZombieHealthPrefab.middleProgress = Bar(s, "Prefabs/uiZombieHealthPrefab/Middle");
-            if (wallStage) s.Add<TruckDisableUI>("UI Root/TruckDisable").uiDamageEffectPanel = damage;
+            damage.uiExplosionTimerPrefab = Prefab<UIExplosionTimer>(s, "uiExplosionTimerPrefab").GetComponent<UIExplosionTimer>();
+            s.Add<UIWidget>("Prefabs/uiExplosionTimerPrefab");
+            if (waveStage) s.Add<TruckDisableUI>("UI Root/TruckDisable").uiDamageEffectPanel = damage;
 
             // The services every Game scene holds.
             s.Add<NotificationCenter>("Managers/NotificationCenter");
@@ -143,6 +165,7 @@ namespace Host
             tutorial.tutorialSwifeGuideUiSample = Prefab<TutorialSwifeGuideUI>(s, "tutorialSwifeGuideUiSample");
             tutorial.tutorialSkillGuideUiSample = Prefab<TutorialSkillGuideUI>(s, "tutorialSkillGuideUiSample");
             foreach (string sample in new[] { "tutorialDialogueUiSample", "tutorialSwifeGuideUiSample", "tutorialSkillGuideUiSample" }) s.Add<UIWidget>("Prefabs/" + sample);
+            tutorial.tutorialDialogueUiSample.GetComponent<TutorialDialogUI>().aniObject = s.Add<TransformBehaviour>("Prefabs/tutorialDialogueUiSample/Panel");
             MissionUIManager missionUi = s.Add<MissionUIManager>("Managers/MissionUIManager");
             missionUi.uiParent = s.Object("UI Root/MissionDialogs");
             missionUi.completedMissionObjectSample = Prefab<CompleteMissionObject>(s, "completedMissionObjectSample");
@@ -150,6 +173,7 @@ namespace Host
             popups.popupUiParent = s.Object("UI Root/Popups");
             Wiring.LeaveEmpty(popups, nameof(PopupManager.currentPopup));
             PopupSamples(s, popups);
+            MissionAndTutorialSamples(s, popups);
 
             // The board.
             TileManager tiles = s.Add<TileManager>("Managers/TileManager");
@@ -175,27 +199,37 @@ namespace Host
             s.Add<TrailRenderer>("World/ZombieWaveTrail");
             zombies.zombieWaveTrail.SetActive(false);
             Way(s, "World/ZombieWay_01", new Vector2(6f, 3f), new Vector2(2f, 3f), new Vector2(-3f, 3f), new Vector2(-4.5f, 0.5f));
-            Way(s, "World/TruckWay_01", new Vector2(6f, 2.8f), new Vector2(-3f, 2.8f), new Vector2(-4.5f, 0.5f));
+            // The infected truck's rush: down the road to the cage, or in Stage_01 from outside into the wall.
+            if (wallStage) Way(s, "World/TruckWay_01", new Vector2(8f, 0.5f), new Vector2(5.5f, 0.5f), new Vector2(3.8f, 0.5f));
+            else Way(s, "World/TruckWay_01", new Vector2(6f, 2.8f), new Vector2(-3f, 2.8f), new Vector2(-4.5f, 0.5f));
             GameObject attackLine = s.Object("World/InnerAttackLine");
             for (int i = 0; i < 3; i++) Point(s, "World/InnerAttackLine/" + i, -3.8f - 0.3f * i, 0.2f * i);
             Animator warTruck = null;
             GameObject attackStartPoint = null;
             if (wallStage)
             {
-                // The wall stands between the outer zombies and the board; the attack truck drives up to it with each wave.
+                // The wall stands between the outer zombies and the board; the zombie truck drives up to it with each wave.
                 wall.wallMeshRenderer = s.Add<MeshRenderer>("World/Wall");
                 s.Object("World/Wall").transform.position = new Vector3(3.5f, 0f, 1f);
                 zombies.wallBoundaryList = new List<GameObject> { Point(s, "World/WallBoundary/0", 3.5f, -2.5f), Point(s, "World/WallBoundary/1", 3.5f, 4.5f) };
-                s.Add<ZombieTruck>("World/AttackTruck");
                 Way(s, "World/TruckMoveIn", new Vector2(9f, 1f), new Vector2(5f, 1f));
                 Way(s, "World/TruckMoveBack", new Vector2(5f, 1f), new Vector2(5.5f, 1f));
                 Way(s, "World/TruckMoveOut", new Vector2(5.5f, 1f), new Vector2(9f, 1f));
             }
-            else
+            else if (waveStage)
+            {
+                // The zombie truck parks at the road's start, where the wave's zombies get off.
+                Way(s, "World/TruckMoveIn", new Vector2(10f, 3.6f), new Vector2(6.5f, 3.6f));
+                Way(s, "World/TruckMoveBack", new Vector2(6.5f, 3.6f), new Vector2(7f, 3.6f));
+                Way(s, "World/TruckMoveOut", new Vector2(7f, 3.6f), new Vector2(10f, 3.6f));
+            }
+            if (waveStage) s.Add<ZombieTruck>("World/ZombieTruck");
+            if (!wallStage)
             {
                 // The cage, and the war truck that throws its zombies onto the board.
                 zombies.cage = Point(s, "World/Cage", -4.5f, 0.5f);
                 warTruck = s.Add<Animator>("World/WarTruck");
+                warTruck.runtimeAnimatorController = Animators.WarTruck();
                 warTruck.transform.position = new Vector3(-3.5f, 0f, -1f);
                 attackStartPoint = Point(s, "World/WarTruck/AttackStartPoint", -3.5f, -0.5f);
             }
@@ -209,6 +243,26 @@ namespace Host
             Carry<TrailRenderer>(effects.zombieSlowEffectPrefab);
             effects.towerSleepEffectPrefab.GetComponent<AutoDestoryEffect>().enabled = false;
             effects.attackSpeedEffectPrefab.GetComponent<AutoDestoryEffect>().enabled = false;
+            // The exploder's blast radius follows it until it goes; the blood pool spreads to the radius.
+            Carry<ExplosionRadiusEffect>(effects.explosionRadiusEffectPrefab);
+            effects.explosionRadiusEffectPrefab.GetComponent<AutoDestoryEffect>().enabled = false;
+            Carry<GroundBloodExploder>(effects.exploderGroundBloodEffectPrefab);
+
+            // The townsfolk of a town under attack, wandering about; the road points they could walk (one per tile corner).
+            if (waveStage)
+            {
+                NpcManager npcs = s.Add<NpcManager>("World/Npcs");
+                npcs.roadParent = s.Object("World/Npcs/Road");
+                npcs.npcList = new List<Npc>();
+                for (int i = 0; i < 2; i++)
+                {
+                    Npc npc = s.Add<Npc>("World/Npcs/Npc" + i);
+                    npc.transform.position = new Vector3(-5f, 0f, -1.5f + 3f * i);
+                    npc.animator = s.Add<Animator>("World/Npcs/Npc" + i + "/Model");
+                    npc.animator.runtimeAnimatorController = Animators.Npc();
+                    npcs.npcList.Add(npc);
+                }
+            }
 
             CameraEffectController cameraEffect = s.Add<CameraEffectController>("Managers/CameraEffectController");
             cameraEffect.camera = cam;
@@ -225,9 +279,11 @@ namespace Host
             ending.gameObject.SetActive(false);
 
             s.Add<BackKey>("Managers/BackKey");
+            GameObject removeAdButton = GamePopupParts(s, popups, tiles, cam);
 
             // Last, so that its Start (which starts the game) runs after the Starts of the managers it resets.
             GameManager game = s.Add<GameManager>("Managers/GameManager");
+            game.removeAdButtonObject = removeAdButton;
             game.mainCamera = cam;
             game.endingCinema = ending;
             game.zombieWaveCanvas = wave;
@@ -313,7 +369,28 @@ namespace Host
             giveUp.wallHpUI = Gauge<WallHpUI>(s, "Prefabs/gameGiveUpPopupSample/WallHp");
             popups.towerContinueRewardPopupSample = Prefab<TowerContinueRewardPopup>(s, "towerContinueRewardPopupSample");
             popups.stageUnlockPopupSample = Prefab<StageUnlockUI>(s, "stageUnlockPopupSample");
+            popups.stageUnlockPopupSample.GetComponent<StageUnlockUI>().aniObject = s.Add<TransformBehaviour>("Prefabs/stageUnlockPopupSample/Panel");
             popups.adRewardPopupSample = Prefab<AdRewardPopup>(s, "adRewardPopupSample");
+        }
+
+        /// <summary>The parts the mission list and the tutorial reward popups fill: the list's row prefab, the reward's item slots
+        /// (as many as a tutorial gives); and the how-to popup's pages.</summary>
+        private static void MissionAndTutorialSamples(SceneBuilder s, PopupManager popups)
+        {
+            popups.missionListPopupSample.GetComponent<MissionListPopup>().missionObjectSample = Prefab<MissionObject>(s, "missionObjectSample");
+            TutorialRewardPopup reward = popups.tutorialRewardPopupSample.GetComponent<TutorialRewardPopup>();
+            SetField(reward, "rewardObject", s.Object("Prefabs/tutorialRewardPopupSample/Rewards"));
+            reward.itemList = new List<TutorialRewardItem>();
+            for (int i = 0; i < 3; i++) reward.itemList.Add(s.Add<TutorialRewardItem>("Prefabs/tutorialRewardPopupSample/Rewards/Item" + i));
+            HowToPages(s, "Prefabs/tutorialPopupSample");
+        }
+
+        /// <summary>The how-to popup (the map's and the game's): a pager dot per page, the first lit as it opens.</summary>
+        internal static void HowToPages(SceneBuilder s, string path)
+        {
+            TutorialPopup howTo = s.Add<TutorialPopup>(path);
+            howTo.pager = new List<UISprite>();
+            for (int i = 0; i < 3; i++) howTo.pager.Add(s.Add<UISprite>(path + "/Pager/Dot" + i));
         }
 
         /// <summary>The stage-4 ending's giant: it walks its waypoints and smashes the towers at the [Attack] points.</summary>

@@ -18,6 +18,7 @@ namespace Host
             s.Add<UserDataTrackingManager>("Services/UserDataTrackingManager");
             s.Add<GameSpeedManager>("Services/GameSpeedManager");
             s.Add<EventTrackingManager>("Services/EventTrackingManager");
+            Ads(s);
             s.Add<UIRoot>("UI Root");
             s.Add<LoadingUIPannel>("UI Root/LoadingUIPannel");
             MapPopups(s);
@@ -113,6 +114,8 @@ namespace Host
             popups.optionPopupSample = MapSample<OptionPopup>(s, "optionPopupSample").gameObject;
             popups.quitPopupSample = MapSample<QuitPopup>(s, "quitPopupSample").gameObject;
             popups.stageUnlockPopupSample = MapSample<StageUnlockUI>(s, "stageUnlockPopupSample", typeof(UIWidget)).gameObject;
+            popups.tutorialPopupSample = MapSample<TutorialPopup>(s, "tutorialPopupSample").gameObject;
+            HowToPages(s, "Samples/tutorialPopupSample");
 
             StorePopup store = MapSample<StorePopup>(s, "storePopupSample");
             store.iapPurchaseButtonList = new List<IapPurchaseButton>();

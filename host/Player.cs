@@ -19,6 +19,8 @@ namespace Host
             this.output = output ?? Console.WriteLine;
             Engine.Reset();
             Localization.language = Localization.knownLanguages[0]; // a fresh run speaks the table's first language until LanguageSetting picks one
+            // and reads its sound options afresh from the save (OptionManager keeps them in a plain static).
+            typeof(OptionManager).GetField("__instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Engine.Log = this.output;
             Engine.HasScene = Scenes.Has;
             Engine.SceneBuilder = Scenes.Build;
@@ -134,6 +136,9 @@ namespace Host
                 .FirstOrDefault(mb => objectName == null || Show.PathOf(mb.transform).Split('/').Contains(objectName) || Show.PathOf(mb.transform).EndsWith(objectName)
                     || mb.GetComponentsInChildren<UILabel>().Any(l => l.text == objectName));
             if (handler == null) { output("no button for " + (objectName != null ? objectName + "/" : "") + target + " on the screen"); return; }
+            // A button whose collider is off (greyed out) takes no touch.
+            Collider collider = handler.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) { output("button " + handler.name + " is off"); Frames(1); return; }
             MethodInfo m = handler.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
             if (m == null) { output("no handler " + target); return; }

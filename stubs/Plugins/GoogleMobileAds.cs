@@ -50,7 +50,15 @@ namespace GoogleMobileAds.Api
 
         private RewardBasedVideoAd() { }
 
-        public static RewardBasedVideoAd Instance { get { return instance ?? (instance = new RewardBasedVideoAd()); } }
+        /// <summary>The plug-in's one rewarded video, for the life of the app: a new run (a fresh engine) gets a fresh one.</summary>
+        public static RewardBasedVideoAd Instance
+        {
+            get
+            {
+                if (AdsFrameDriver.Ensure() || instance == null) instance = new RewardBasedVideoAd();
+                return instance;
+            }
+        }
 
         public string adUnitId { get; private set; }
 
@@ -156,15 +164,20 @@ namespace GoogleMobileAds.Api
 
         internal static void NextFrame(Action action)
         {
-            if (driver == null)
-            {
-                pending.Clear();
-                GameObject go = new GameObject("GoogleMobileAds");
-                go.hideFlags = HideFlags.HideAndDontSave;
-                Object.DontDestroyOnLoad(go);
-                driver = go.AddComponent<AdsFrameDriver>();
-            }
+            Ensure();
             pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+        }
+
+        /// <summary>Makes the driver for this run if there is none yet; true when it was made.</summary>
+        internal static bool Ensure()
+        {
+            if (driver != null) return false;
+            pending.Clear();
+            GameObject go = new GameObject("GoogleMobileAds");
+            go.hideFlags = HideFlags.HideAndDontSave;
+            Object.DontDestroyOnLoad(go);
+            driver = go.AddComponent<AdsFrameDriver>();
+            return true;
         }
 
         void Update()

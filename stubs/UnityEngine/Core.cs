@@ -105,7 +105,10 @@ namespace UnityEngine
 
         private static void Set(string key, object value)
         {
-            Values[key] = JsonSerializer.SerializeToElement(value);
+            JsonElement element = JsonSerializer.SerializeToElement(value);
+            // The same value again (a game that sets its coins every frame) leaves the file as it is.
+            if (Values.TryGetValue(key, out JsonElement old) && old.GetRawText() == element.GetRawText()) return;
+            Values[key] = element;
             Save();
         }
 

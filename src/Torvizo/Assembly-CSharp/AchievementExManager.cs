@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// 업적.. rawAchievementData의 id는 업적 종류(category), value는 달성 기준값.
-/// 종류마다 최고 기록(value)과 이미 보고한 업적 수(rewardCount)를 저장하고, 새로 달성한 업적을 소셜 플랫폼에 보고한다.
+/// create_tower는 만든 타워 값 이하의 업적을 모두, clear_stage는 깬 스테이지의 업적만 달성한다.
+/// 기록(UserAchievementData)마다 최고값(value)과 이미 보고한 업적 수(rewardCount)를 저장하고, 새로 달성한 업적을 소셜 플랫폼에 보고한다.
 /// </summary>
 public class AchievementExManager : Singleton<AchievementExManager>
 {
@@ -14,6 +15,7 @@ public class AchievementExManager : Singleton<AchievementExManager>
 
 	// 종류별 업적, 기준값 오름차순
 	private Dictionary<string, List<RawAchievementData>> achievementDataDict = new Dictionary<string, List<RawAchievementData>>();
+	// create_tower 는 종류 하나, clear_stage 는 스테이지마다 (clear_stage_N)
 	private Dictionary<string, UserAchievementData> userAchievementDataDict = new Dictionary<string, UserAchievementData>();
 
 	public void LoadAchievementDataFromCSV()
@@ -41,21 +43,21 @@ public class AchievementExManager : Singleton<AchievementExManager>
 
 	public void ReportAchievementCreateTower(int towerValue)
 	{
-		ReportAchievement(CATEGORY_CREATE_TOWER, towerValue);
+		ReportAchievement(CATEGORY_CREATE_TOWER, CATEGORY_CREATE_TOWER, towerValue, data => data.Value <= towerValue);
 	}
 
 	public void ReportAchievementClearStage(int stageIndex)
 	{
-		ReportAchievement(CATEGORY_CLEAR_STAGE, stageIndex);
+		ReportAchievement(CATEGORY_CLEAR_STAGE + "_" + stageIndex, CATEGORY_CLEAR_STAGE, stageIndex, data => data.Value == stageIndex);
 	}
 
-	void ReportAchievement(string category, int value)
+	void ReportAchievement(string userKey, string category, int value, System.Predicate<RawAchievementData> reached)
 	{
 		UserAchievementData userData;
-		if (!userAchievementDataDict.TryGetValue(category, out userData))
+		if (!userAchievementDataDict.TryGetValue(userKey, out userData))
 		{
 			userData = new UserAchievementData(category);
-			userAchievementDataDict.Add(category, userData);
+			userAchievementDataDict.Add(userKey, userData);
 		}
 
 		int lastValue = userData.value;
@@ -66,9 +68,11 @@ public class AchievementExManager : Singleton<AchievementExManager>
 		List<RawAchievementData> list;
 		if (achievementDataDict.TryGetValue(category, out list))
 		{
-			while (userData.rewardCount < list.Count && list[userData.rewardCount].Value <= userData.value)
+			// 달성한 업적 중 아직 보고하지 않은 것 (기준값 오름차순이므로 앞의 rewardCount 개는 보고됨)
+			List<RawAchievementData> reachedList = list.FindAll(reached);
+			while (userData.rewardCount < reachedList.Count)
 			{
-				RawAchievementData data = list[userData.rewardCount];
+				RawAchievementData data = reachedList[userData.rewardCount];
 				Debug.Log("Achievement : " + category + " " + data.Value);
 				Singleton<SocialPlatformManager>.Instance.ReportProgress(data.AchievementStoreID, 100.0f);
 				userData.rewardCount++;

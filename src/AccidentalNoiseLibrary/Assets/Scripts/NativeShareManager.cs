@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 
@@ -9,15 +8,10 @@ public class NativeShareManager : SceneSingleton<NativeShareManager>
 {
 	private const string SCREENSHOT_FILE_NAME = "screenshot.png";
 
-	// 화면을 그릴 수 없어 1x1 PNG로 자리만 채운다.
-	private static readonly byte[] placeholderScreenshot = Convert.FromBase64String(
-		"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
-
 	public string MakeScreenshot()
 	{
-		string path = Path.Combine(Application.persistentDataPath, SCREENSHOT_FILE_NAME);
-		File.WriteAllBytes(path, placeholderScreenshot);
-		Debug.Log("NativeShareManager :: screenshot " + path);
+		ScreenCapture.CaptureScreenshot(SCREENSHOT_FILE_NAME);
+		Debug.Log("NativeShareManager :: screenshot " + SCREENSHOT_FILE_NAME);
 		return SCREENSHOT_FILE_NAME;
 	}
 

@@ -159,6 +159,17 @@ public class IAPHelper
 			SceneSingleton<GameManager>.Instance.SetNoAdPurchasedUser();
 		}
 
+		// 광고 제거 버튼은 산 뒤로 보이지 않는다 (맵에도 있다).
+		foreach (RemoveAdButton removeAdButton in Object.FindObjectsOfType<RemoveAdButton>())
+		{
+			removeAdButton.gameObject.SetActive(false);
+		}
+
+		if (SceneSingleton<UIControlManager>.Instance != null)
+		{
+			SceneSingleton<UIControlManager>.Instance.UpdateTopUIButtonBundleBg();
+		}
+
 		if (SceneSingleton<AdsBannerManager>.Instance != null)
 		{
 			SceneSingleton<AdsBannerManager>.Instance.Hide();

@@ -66,7 +66,7 @@ public class CoinManager : SceneSingleton<CoinManager>
 
     public bool CanUseCoin(int amount)
     {
-        return true;
+        return coin >= amount;
     }
     
     public void PreserveCoin()

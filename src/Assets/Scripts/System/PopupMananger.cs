@@ -168,9 +168,10 @@ public class PopupManager : SceneSingleton<PopupManager>
 				gameAlertPopup.callbackParamKey = (string)notification.userInfo["callbackParamKey"];
 				gameAlertPopup.callbackParamValue = callbackParamValue;
 
-				// 알리기만 하는 팝업은 확인 버튼 하나, 나머지는 예/아니오
+				// GameManager.On_Closed_GameAlert_Popup이 확인만 처리하는 팝업은 확인 버튼 하나, 나머지는 예/아니오
 				GameAlertPopup.EAlertType alertType = GameAlertPopup.EAlertType.TYPE_YESNO;
-				if (callbackParamValue == "ALERT_BEFORE_GAMEOVER" || callbackParamValue == "ALERT_LAST_ZOMBIE_WAVE" || callbackParamValue == "ALERT_NO_ADS")
+				if (callbackParamValue == "ALERT_BEFORE_GAMEOVER" || callbackParamValue == "ALERT_LAST_ZOMBIE_WAVE" || callbackParamValue == "ALERT_NO_ADS"
+					|| callbackParamValue == "ALERT_TUTORIAL_MORE_CHANCE" || callbackParamValue == "ALERT_AUTO_ALIGN")
 				{
 					alertType = GameAlertPopup.EAlertType.TYPE_OK;
 				}

@@ -40,6 +40,7 @@ public class SkillButton : MonoBehaviour
         if (nextSkillData == null)
         {
             this.priceLabel.text = string.Format("{0}", "NO DATA");
+            this.nextSkillData = null;
         }
         else
         {
