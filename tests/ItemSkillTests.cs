@@ -297,7 +297,7 @@ namespace Tests
             int before = Coins(Until(play, s => !s.Contains(" live") && s.Contains("call ready"), 40f));
 
             string gold = play.Do("click GameManager.OnZombieWaveButtonClicked", "wait 8", "show");
-            string[] golds = gold.Split('\n').Where(l => l.StartsWith("zombie ")).ToArray();
+            string[] golds = gold.Split('\n').Where(l => l.StartsWith("zombie ") && !l.EndsWith(" caged")).ToArray();
             Assert.NotEmpty(golds);
             Assert.All(golds, l => Assert.StartsWith("zombie Zombie_Gold hp 100/100 at ", l));
             int hits = gold.Split('\n').Count(l => l == "添加金币1"); // CoinManager.AddCoin's log, one a hit

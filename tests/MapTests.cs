@@ -138,7 +138,7 @@ namespace Tests
             Play play = MapAfterTutorial();
             string option = play.Do("click MapSceneManager.OnOptionButtonClicked", "show");
             Assert.Contains("popup OptionPopup", option);
-            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Time.timeScale < 0.001f);
             Assert.DoesNotContain("popup", play.Do("click OptionPopup.OnCloseButtonClicked", "show"));
 
             string store = play.Do("click MapSceneManager.OnStoreButtonClicked", "show");

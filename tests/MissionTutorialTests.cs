@@ -93,7 +93,7 @@ namespace Tests
             Assert.Contains("popup MissionRewardUI", card);
             Assert.Contains("missionRewardUIPrefab/descriptionLabel: Undo x1", card);
             Assert.Contains("missionRewardUIPrefab/afterLabel: x1", card);
-            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Time.timeScale < 0.001f);
             string second = play.Do("click MissionRewardUI.OnOkButtonClocked", "wait 4", "show");
             Assert.Contains("Items/Item_Undo/Count: 1", second);
             Assert.Contains("missionRewardUIPrefab/descriptionLabel: Tower range +10%", second);
@@ -136,7 +136,7 @@ namespace Tests
 
             // Its button opens it until OK; from it the list: the missions in play first, then the ones done.
             Assert.Contains("Mission/Mission1/Title: 4. Make a combo of 2", play.Do("click GameManager.OnCurrentMissionButtonClicked", "wait 1", "show"));
-            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Time.timeScale < 0.001f);
             string list = play.Do("click CurrentMissionUI.OnShowTotalMissionButtonClicked", "wait 1", "show");
             Assert.Contains("popup MissionListPopup", list);
             Assert.Equal(new[]

@@ -74,7 +74,7 @@ namespace Tests
             Assert.Contains("labelTitle: Alert", ask);
             Assert.Contains("labelMessage: Restart the game?", ask);
             Assert.Contains("alert buttons Yes · No", ask);
-            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Time.timeScale < 0.001f);
 
             string kept = play.Do("click GameAlertPopup.OnCancelButtonClicked", "wait 0.5", "show");
             Assert.DoesNotContain("popup GameAlertPopup", kept);

@@ -11,9 +11,12 @@ namespace UnityEngine
     {
         private static float scale = 1f;
 
+        /// <summary>The scaled clock, kept in double as Unity does inside, so that a tiny time scale still moves it.</summary>
+        internal static double Clock;
+
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
+        public static float time { get { return (float)Clock; } }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time; } }
@@ -32,13 +35,14 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * scale;
             unscaledTime += dt;
-            time += deltaTime;
+            Clock += (double)dt * scale;
         }
 
         internal static void ResetClock()
         {
             scale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = unscaledDeltaTime = unscaledTime = 0f;
+            Clock = 0d;
             frameCount = 0;
         }
     }

@@ -15,7 +15,7 @@ namespace UnityEngine
         internal bool Done;
         private object waitingFor;
         private int readyFrame;
-        private float readyTime;
+        private double readyTime;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
         {
@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             waitingFor = instruction;
             readyFrame = Time.frameCount + 1;
-            if (instruction is WaitForSeconds w) readyTime = Time.time + w.Seconds;
+            if (instruction is WaitForSeconds w) readyTime = Time.Clock + w.Seconds;
         }
 
         internal bool Ready(bool endOfFrame)
@@ -41,7 +41,7 @@ namespace UnityEngine
             if (w is AsyncOperation op) return op.isDone;
             if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (Time.frameCount < readyFrame) return false;
-            return !(w is WaitForSeconds) || Time.time >= readyTime;
+            return !(w is WaitForSeconds) || Time.Clock >= readyTime;
         }
     }
 

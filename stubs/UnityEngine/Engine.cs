@@ -13,7 +13,7 @@ namespace UnityEngine
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<InvokeCall> invokes = new List<InvokeCall>();
-        private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         private static int suspended;
         private static string pendingScene;
@@ -34,7 +34,8 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public string Method;
-            public float Due, Repeat;
+            public double Due;
+            public float Repeat;
         }
 
         // ---------- registry ----------
@@ -328,7 +329,7 @@ namespace UnityEngine
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
         {
-            invokes.Add(new InvokeCall { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeat });
+            invokes.Add(new InvokeCall { Owner = owner, Method = method, Due = Time.Clock + time, Repeat = repeat });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -346,7 +347,7 @@ namespace UnityEngine
             foreach (InvokeCall call in invokes.ToArray())
             {
                 if (call.Owner.destroyed) { invokes.Remove(call); continue; }
-                if (Time.time < call.Due || !invokes.Contains(call)) continue;
+                if (Time.Clock < call.Due || !invokes.Contains(call)) continue;
                 if (call.Repeat > 0f) call.Due += call.Repeat;
                 else invokes.Remove(call);
                 CallMessage(call.Owner, call.Method, null, false);
@@ -358,14 +359,14 @@ namespace UnityEngine
         internal static void Destroy(Object obj, float t)
         {
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
-            destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+            destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.Clock + t));
         }
 
         private static void RunDestroys()
         {
-            foreach (KeyValuePair<Object, float> p in destroyQueue.ToArray())
+            foreach (KeyValuePair<Object, double> p in destroyQueue.ToArray())
             {
-                if (p.Value > Time.time) continue;
+                if (p.Value > Time.Clock) continue;
                 destroyQueue.Remove(p);
                 DestroyNow(p.Key);
             }

@@ -7,6 +7,8 @@ public class GameSpeedManager : SceneSingleton<GameSpeedManager>
 {
 	private const float NORMAL_SPEED = 1.0f;
 	private const float GAME_OVER_SPEED = 2.0f;
+	// 멈춤: 0이 아닌 아주 작은 값. TransformBehaviour의 ignoreTimeScale 애니메이션과 "초 * Time.timeScale" 대기가 멈춤 중에도 실제 시간으로 돈다.
+	private const float PAUSE_SPEED = 0.000001f;
 
 	public bool isGameOverSpeed = false;
 
@@ -26,7 +28,7 @@ public class GameSpeedManager : SceneSingleton<GameSpeedManager>
 			speedBeforePause = Time.timeScale;
 			paused = true;
 		}
-		Time.timeScale = 0f;
+		Time.timeScale = PAUSE_SPEED;
 	}
 
 	public void Resume()
