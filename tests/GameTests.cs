@@ -3,58 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
     public class GameTests
     {
-        private static readonly string[] TutorialKeys =
-            { "tutorial.file.name", "tutorial.stage00.file.name", "tutorial.stage01.file.name", "tutorial.stage02.file.name", "tutorial.stage03.file.name", "tutorial.stage04.file.name" };
-
-        /// <summary>A save whose stage tutorials are done (and whatever the setup saves through the game), then the scene loaded as a player types it.</summary>
-        private static Play Load(string scene, Action setup = null)
-        {
-            Play play = new Play("Intro");
-            foreach (string key in TutorialKeys) Utility.saveValue(key, false);
-            if (setup != null) setup();
-            play.Do("scene " + scene, "wait 1");
-            return play;
-        }
+        /// <summary>A save whose tutorials are done (and whatever the setup saves through the game), then the scene loaded as a player types it.</summary>
+        private static Play Load(string scene, Action setup = null) { return Play.Saved(scene, setup).Then("wait 1"); }
 
         /// <summary>The stage loaded and its start-of-game popups closed (the tower tutorial, then the missions panel that closes itself).</summary>
-        private static Play Stage(string scene, Action setup = null)
-        {
-            Play play = Load(scene, setup);
-            play.Do("click TowerTutorialPopup.OnOkButtonClicked", "wait 3");
-            return play;
-        }
-
-        /// <summary>Saves a game of the stage as GameArchiveManager does: rows top (swipe up) first, "." an empty tile.</summary>
-        private static void Archive(string stage, string rows, Action<GameArchiveData> more = null)
-        {
-            GameArchiveData archive = new GameArchiveData();
-            string[] lines = rows.Split('/');
-            int[] blocks = new int[16];
-            for (int r = 0; r < 4; r++)
-            {
-                string[] cells = lines[r].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                for (int col = 0; col < 4; col++) blocks[col * 4 + (3 - r)] = cells[col] == "." ? 0 : int.Parse(cells[col]);
-            }
-            archive.blockArchiveData = blocks.ToList();
-            if (more != null) more(archive);
-            Utility.saveValue("game.archive.stage" + stage + ".data", RenlavioJSON.Json.Serialize(archive));
-        }
-
-        /// <summary>The board a `show` printed, rows top first, cells separated by one space.</summary>
-        private static string Board(string show)
-        {
-            return string.Join(" / ", show.Split('\n').Where(l => l.StartsWith("board "))
-                .Select(l => string.Join(" ", l.Substring(6).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
-        }
-
-        private static string[] Cells(string show) { return Board(show).Split(' ').Where(c => c != "/").ToArray(); }
-
-        private static string Hud(string show) { return show.Split('\n').FirstOrDefault(l => l.StartsWith("hud ")) ?? ""; }
+        private static Play Stage(string scene, Action setup = null) { return Load(scene, setup).Then("click TowerTutorialPopup.OnOkButtonClicked", "wait 3"); }
 
         // ---------- the jobs ----------
 

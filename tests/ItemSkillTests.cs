@@ -4,39 +4,16 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
     public class ItemSkillTests
     {
-        private static readonly string[] TutorialKeys =
-            { "tutorial.file.name", "tutorial.stage00.file.name", "tutorial.stage01.file.name", "tutorial.stage02.file.name", "tutorial.stage03.file.name", "tutorial.stage04.file.name", "tutorial.map.file.name" };
-
-        /// <summary>The stage on a save whose tutorials are done, with what the setup saves, its start-of-game panels closed.</summary>
+        /// <summary>The stage on a save whose tutorials are done (the tower popup's too), with what the setup saves, its start-of-game panels closed.</summary>
         private static Play Stage(string scene, Action setup = null, string data = null)
         {
-            Play play = new Play("Intro", data);
-            foreach (string key in TutorialKeys) Utility.saveValue(key, false);
-            PlayerPrefs.SetInt("tutorial_popup_show", 1);
-            if (setup != null) setup();
-            play.Do("scene " + scene, "wait 4");
-            return play;
-        }
-
-        /// <summary>Saves a game of the stage as GameArchiveManager does: rows top (swipe up) first, "." an empty tile.</summary>
-        private static void Archive(string stage, string rows, Action<GameArchiveData> more = null)
-        {
-            GameArchiveData archive = new GameArchiveData();
-            string[] lines = rows.Split('/');
-            int[] blocks = new int[16];
-            for (int r = 0; r < 4; r++)
-            {
-                string[] cells = lines[r].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                for (int col = 0; col < 4; col++) blocks[col * 4 + (3 - r)] = cells[col] == "." ? 0 : int.Parse(cells[col]);
-            }
-            archive.blockArchiveData = blocks.ToList();
-            if (more != null) more(archive);
-            Utility.saveValue("game.archive.stage" + stage + ".data", RenlavioJSON.Json.Serialize(archive));
+            return Play.Saved(scene, () => { PlayerPrefs.SetInt("tutorial_popup_show", 1); if (setup != null) setup(); }, data).Then("wait 4");
         }
 
         /// <summary>The item inventory as ItemManager saves it: undo, constructor, cleaner, vaccine.</summary>
@@ -45,15 +22,6 @@ namespace Tests
             Utility.saveDictionary("item.inventory", new Dictionary<EItemType, int>
                 { { EItemType.Item_Undo, undo }, { EItemType.Item_Constructor, constructor }, { EItemType.Item_Cleaner, cleaner }, { EItemType.Item_Vaccine, vaccine } });
         }
-
-        /// <summary>The board a `show` printed, rows top first, cells separated by one space.</summary>
-        private static string Board(string show)
-        {
-            return string.Join(" / ", show.Split('\n').Where(l => l.StartsWith("board "))
-                .Select(l => string.Join(" ", l.Substring(6).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
-        }
-
-        private static string Line(string show, string start) { return show.Split('\n').FirstOrDefault(l => l.StartsWith(start)) ?? ""; }
 
         /// <summary>Marks the stage's first three missions done, so that no mission reward pauses the game.</summary>
         private static void MissionsDone(int stage)
@@ -73,20 +41,7 @@ namespace Tests
         private static string Skill(string name) { return "click " + name + "/SkillButton.OnUseSkillButtonClicked"; }
 
         /// <summary>Plays on, a quarter second at a time, until the screen shows the text (at most the seconds given); returns the last screen.</summary>
-        private static string Until(Play play, string text, float seconds) { return Until(play, s => s.Contains(text), seconds); }
-
-        private static string Until(Play play, Func<string, bool> shown, float seconds)
-        {
-            string show = play.Do("show");
-            for (float t = 0f; t < seconds && !shown(show); t += 0.25f) show = play.Do("wait 0.25", "show");
-            return show;
-        }
-
-        private static int Coins(string show)
-        {
-            string hud = Line(show, "hud ");
-            return int.Parse(hud.Substring(hud.IndexOf("coins ") + 6).Split(' ')[0], System.Globalization.NumberStyles.AllowThousands);
-        }
+        private static string Until(Play play, string text, float seconds) { return Play.Until(play, seconds, s => s.Contains(text)); }
 
         // ---------- the jobs ----------
 
@@ -294,7 +249,7 @@ namespace Tests
                 MissionsDone(2);
             });
             play.Do("click GameManager.OnZombieWaveButtonClicked", "wait 3");
-            int before = Coins(Until(play, s => !s.Contains(" live") && s.Contains("call ready"), 40f));
+            int before = Coins(Play.Until(play, 40f, s => !s.Contains(" live") && s.Contains("call ready")));
 
             string gold = play.Do("click GameManager.OnZombieWaveButtonClicked", "wait 8", "show");
             string[] golds = gold.Split('\n').Where(l => l.StartsWith("zombie ") && !l.EndsWith(" caged")).ToArray();

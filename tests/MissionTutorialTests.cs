@@ -3,23 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
     public class MissionTutorialTests
     {
-        private static readonly string[] TutorialKeys =
-            { "tutorial.file.name", "tutorial.stage00.file.name", "tutorial.stage01.file.name", "tutorial.stage02.file.name", "tutorial.stage03.file.name", "tutorial.stage04.file.name", "tutorial.map.file.name" };
-
         /// <summary>A save whose tutorials (the stages', the map's, the tower popup's) are done, with what the setup saves, then the scene loaded.</summary>
         private static Play Load(string scene, Action setup = null, string data = null)
         {
-            Play play = new Play("Intro", data);
-            foreach (string key in TutorialKeys) Utility.saveValue(key, false);
-            PlayerPrefs.SetInt("tutorial_popup_show", 1);
-            if (setup != null) setup();
-            play.Do("scene " + scene, "wait 1");
-            return play;
+            return Play.Saved(scene, () => { PlayerPrefs.SetInt("tutorial_popup_show", 1); if (setup != null) setup(); }, data).Then("wait 1");
         }
 
         /// <summary>Saves the player's missions as MissionManager keeps them: "stage-index=value" (complete once the value reaches the mission's).</summary>
@@ -34,22 +27,6 @@ namespace Tests
             Utility.SaveDataToJSON("user_mission_data_log_v_1.1.0", saved);
         }
 
-        /// <summary>Saves a game of the stage as GameArchiveManager does: rows top (swipe up) first, "." an empty tile.</summary>
-        private static void Archive(string stage, string rows, Action<GameArchiveData> more = null)
-        {
-            GameArchiveData archive = new GameArchiveData();
-            string[] lines = rows.Split('/');
-            int[] blocks = new int[16];
-            for (int r = 0; r < 4; r++)
-            {
-                string[] cells = lines[r].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                for (int col = 0; col < 4; col++) blocks[col * 4 + (3 - r)] = cells[col] == "." ? 0 : int.Parse(cells[col]);
-            }
-            archive.blockArchiveData = blocks.ToList();
-            if (more != null) more(archive);
-            Utility.saveValue("game.archive.stage" + stage + ".data", RenlavioJSON.Json.Serialize(archive));
-        }
-
         /// <summary>The mission list's rows as it shows them: "number title · reward · progress".</summary>
         private static string[] ListRows(string show)
         {
@@ -61,13 +38,6 @@ namespace Tests
                 else rows[rows.Count - 1] += (l.Contains("/missionTitleLabel:") ? " " : " · ") + text;
             }
             return rows.ToArray();
-        }
-
-        /// <summary>The board a `show` printed, rows top first, cells separated by one space.</summary>
-        private static string Board(string show)
-        {
-            return string.Join(" / ", show.Split('\n').Where(l => l.StartsWith("board "))
-                .Select(l => string.Join(" ", l.Substring(6).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
         }
 
         /// <summary>The achievements reported to the platform, in order.</summary>
@@ -215,6 +185,7 @@ namespace Tests
         public void AFirstPlayRunsTheStagesTutorialStepByStepRemembersItAndTheOptionPopupShowsTheHowToPagesAgain()
         {
             Play play = new Play("Game_Stage02");
+            TakeTodaysBonus(); // read only when the start-of-game popups come, after the tutorial
             Assert.Contains("tutorialDialogueUiSample/dialogueLabel: Zombies are coming to the Market. Let us build towers.", play.Do("wait 1", "show"));
 
             // Forced towers, then the swipe guide: a wrong swipe is refused with a warning, the asked one merges.
@@ -313,6 +284,7 @@ namespace Tests
         {
             // The Plaza's tutorial merges twice; its "merge 5 times" mission starts at 0 when the stage starts for real.
             Play play = new Play("Game_Stage00");
+            TakeTodaysBonus(); // read only when the start-of-game popups come, after the tutorial
             play.Do("wait 1", "click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe right", "wait 1.5", "swipe right", "wait 1.5",
                 "click TutorialDialogUI.OnOkButtonClicked", "wait 1", "click TutorialRewardPopup.OnOkButtonClicked", "wait 1");
             string panel = play.Do("click TowerTutorialPopup.OnOkButtonClicked", "wait 1", "show");

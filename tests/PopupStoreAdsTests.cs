@@ -6,48 +6,17 @@ using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
     public class PopupStoreAdsTests
     {
-        private static readonly string[] TutorialKeys =
-            { "tutorial.file.name", "tutorial.stage00.file.name", "tutorial.stage01.file.name", "tutorial.stage02.file.name", "tutorial.stage03.file.name", "tutorial.stage04.file.name", "tutorial.map.file.name" };
-
-        /// <summary>The scene on a save whose tutorials are done, with what the setup saves, its start-of-game panels closed.</summary>
+        /// <summary>The scene on a save whose tutorials are done (the tower popup's too), with what the setup saves, its start-of-game panels closed.</summary>
         private static Play Load(string scene, Action setup = null, string data = null)
         {
-            Play play = new Play("Intro", data);
-            foreach (string key in TutorialKeys) Utility.saveValue(key, false);
-            PlayerPrefs.SetInt("tutorial_popup_show", 1);
-            if (setup != null) setup();
-            play.Do("scene " + scene, "wait 4");
-            return play;
+            return Play.Saved(scene, () => { PlayerPrefs.SetInt("tutorial_popup_show", 1); if (setup != null) setup(); }, data).Then("wait 4");
         }
-
-        /// <summary>Saves a game of the stage as GameArchiveManager does: rows top (swipe up) first, "." an empty tile.</summary>
-        private static void Archive(string stage, string rows)
-        {
-            GameArchiveData archive = new GameArchiveData();
-            string[] lines = rows.Split('/');
-            int[] blocks = new int[16];
-            for (int r = 0; r < 4; r++)
-            {
-                string[] cells = lines[r].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                for (int col = 0; col < 4; col++) blocks[col * 4 + (3 - r)] = cells[col] == "." ? 0 : int.Parse(cells[col]);
-            }
-            archive.blockArchiveData = blocks.ToList();
-            Utility.saveValue("game.archive.stage" + stage + ".data", RenlavioJSON.Json.Serialize(archive));
-        }
-
-        /// <summary>The board a `show` printed, rows top first, cells separated by one space.</summary>
-        private static string Board(string show)
-        {
-            return string.Join(" / ", show.Split('\n').Where(l => l.StartsWith("board "))
-                .Select(l => string.Join(" ", l.Substring(6).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
-        }
-
-        private static string[] Cells(string show) { return Board(show).Split(' ').Where(c => c != "/").ToArray(); }
 
         private static int Count(string show, string item)
         {
@@ -268,8 +237,9 @@ namespace Tests
         [Fact]
         public void TheDailyBonusComesOnceADayAndGrantsWhatItSays()
         {
-            Play play = Load("Game_Stage02");
-            string bonus = play.Do("click GameManager.MakeDailyBonusPopup", "show");
+            // A save that has never taken the bonus: it comes by itself as the stage starts.
+            Play play = Load("Game_Stage02", () => PlayerPrefs.DeleteKey("last_daily_bonus_day"));
+            string bonus = play.Do("show");
             Assert.Contains("popup DailyBonusPopup", bonus);
             string message = bonus.Split('\n').First(l => l.Contains("dailyBonusPopupSample(Clone)/labelMessage: "));
             string[] items = { "Undo", "Constructor", "Cleaner", "Vaccine" };
@@ -282,10 +252,10 @@ namespace Tests
             Assert.Equal(amount, Count(granted, "Item_" + item));
             Assert.Equal(DateTime.Now.DayOfYear, PlayerPrefs.GetInt("last_daily_bonus_day"));
 
-            Assert.DoesNotContain("popup DailyBonusPopup", play.Do("click GameManager.MakeDailyBonusPopup", "show"));
-            Assert.DoesNotContain("popup DailyBonusPopup", Load("Game_Stage02", null, play.Data).Do("click GameManager.MakeDailyBonusPopup", "show"));
+            // Not again the same day; on another day it comes again.
+            Assert.DoesNotContain("popup DailyBonusPopup", play.Do("scene Game_Stage02", "wait 4", "show"));
             Play tomorrow = Load("Game_Stage02", () => PlayerPrefs.SetInt("last_daily_bonus_day", DateTime.Now.DayOfYear - 1), play.Data);
-            Assert.Contains("popup DailyBonusPopup", tomorrow.Do("click GameManager.MakeDailyBonusPopup", "show"));
+            Assert.Contains("popup DailyBonusPopup", tomorrow.Do("show"));
         }
 
         [Fact]

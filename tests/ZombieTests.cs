@@ -3,49 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
     public class ZombieTests
     {
-        private static readonly string[] TutorialKeys =
-            { "tutorial.file.name", "tutorial.stage00.file.name", "tutorial.stage01.file.name", "tutorial.stage02.file.name", "tutorial.stage03.file.name", "tutorial.stage04.file.name" };
-
         /// <summary>The stage with its tutorials done (and whatever the setup saves), loaded, its start popups closed.</summary>
         private static Play Stage(string scene, Action setup = null, string data = null)
         {
-            Play play = new Play("Intro", data);
-            foreach (string key in TutorialKeys) Utility.saveValue(key, false);
-            if (setup != null) setup();
-            play.Do("scene " + scene, "wait 1", "click TowerTutorialPopup.OnOkButtonClicked", "wait 3");
-            return play;
+            return Play.Saved(scene, setup, data).Then("wait 1", "click TowerTutorialPopup.OnOkButtonClicked", "wait 3");
         }
 
-        /// <summary>Saves a game of the stage as GameArchiveManager does: rows top (swipe up) first, "." an empty tile.</summary>
-        private static void Archive(string stage, string rows, Action<GameArchiveData> more = null)
-        {
-            GameArchiveData archive = new GameArchiveData();
-            string[] lines = rows.Split('/');
-            int[] blocks = new int[16];
-            for (int r = 0; r < 4; r++)
-            {
-                string[] cells = lines[r].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                for (int col = 0; col < 4; col++) blocks[col * 4 + (3 - r)] = cells[col] == "." ? 0 : int.Parse(cells[col]);
-            }
-            archive.blockArchiveData = blocks.ToList();
-            if (more != null) more(archive);
-            Utility.saveValue("game.archive.stage" + stage + ".data", RenlavioJSON.Json.Serialize(archive));
-        }
-
-        private static string Hud(string show) { return show.Split('\n').FirstOrDefault(l => l.StartsWith("hud ")) ?? ""; }
-
-        private static string Board(string show)
-        {
-            return string.Join(" / ", show.Split('\n').Where(l => l.StartsWith("board "))
-                .Select(l => string.Join(" ", l.Substring(6).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
-        }
-
-        private static int[] Cells(string show) { return Board(show).Split(' ').Where(c => c != "/" && c != ".").Select(int.Parse).ToArray(); }
+        /// <summary>The towers' and zombie blocks' values, top row first.</summary>
+        private static int[] Cells(string show) { return Play.Cells(show).Where(c => c != ".").Select(int.Parse).ToArray(); }
 
         /// <summary>A zombie as `show` lists it: "zombie NAME hp HP/INIT at X,Z STATE".</summary>
         private sealed class Z
@@ -76,23 +47,13 @@ namespace Tests
         /// a mission completed on the way (its reward popup stops the game) is taken.</summary>
         private static string Until(Play play, float seconds, Func<string, bool> seen)
         {
-            string show = play.Do("show");
-            for (float t = 0f; ; t += 0.25f)
-            {
-                if (show.Contains("popup MissionRewardUI")) show = play.Do("click MissionRewardUI.OnOkButtonClocked", "show");
-                if (t >= seconds || seen(show)) return show;
-                show = play.Do("wait 0.25", "show");
-            }
+            return Play.Until(play, seconds, seen, sh => sh.Contains("popup MissionRewardUI") ? play.Do("click MissionRewardUI.OnOkButtonClocked", "show") : sh);
         }
 
         private static float Truck(string show)
         {
             return float.Parse(show.Split('\n').First(l => l.StartsWith("truck at ")).Substring(9).Split(',')[0], System.Globalization.CultureInfo.InvariantCulture);
         }
-
-        private static int Coins(string show) { return int.Parse(System.Text.RegularExpressions.Regex.Match(Hud(show), @"coins ([\d,]+)").Groups[1].Value.Replace(",", "")); }
-
-        private static int Score(string show) { return int.Parse(System.Text.RegularExpressions.Regex.Match(Hud(show), @"score ([\d,]+)").Groups[1].Value.Replace(",", "")); }
 
         // ---------- the jobs ----------
 

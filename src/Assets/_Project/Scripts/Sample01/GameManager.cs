@@ -2233,6 +2233,7 @@ public class GameManager : SceneSingleton<GameManager>
 
 		var autoCreateFuncList = new List<Func<bool>>();
 		autoCreateFuncList.Add(MakeTutorialPopup);
+		autoCreateFuncList.Add(MakeDailyBonusPopup);
 		if (isRestoreArchive == false)
 		{
 			if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Stage_01)
