@@ -18,6 +18,8 @@ namespace Host
             s.Add<UserDataTrackingManager>("Services/UserDataTrackingManager");
             s.Add<GameSpeedManager>("Services/GameSpeedManager");
             s.Add<EventTrackingManager>("Services/EventTrackingManager");
+            // The map's ItemManager keeps the inventory the store grants to; the towers it selects are the Game scene's.
+            Wiring.LeaveEmpty(s.Add<ItemManager>("Services/ItemManager"), "towerSelectUI");
             Ads(s);
             s.Add<UIRoot>("UI Root");
             s.Add<LoadingUIPannel>("UI Root/LoadingUIPannel");

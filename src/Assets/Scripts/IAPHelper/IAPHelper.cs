@@ -9,9 +9,6 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class IAPHelper
 {
-	// ItemManager가 인벤토리를 저장하는 파일
-	private const string ITEM_INVENTORY_FILE = "item.inventory";
-
 	private static IAPHelper instance;
 
 	public static IAPHelper Instance
@@ -117,36 +114,8 @@ public class IAPHelper
 		}
 		else
 		{
-			GiveItem((EItemType)iapData.Reward, iapData.Value);
+			SceneSingleton<ItemManager>.Instance.PurchaseItem((EItemType)iapData.Reward, iapData.Value);
 		}
-	}
-
-	void GiveItem(EItemType itemType, int count)
-	{
-		if (SceneSingleton<ItemManager>.Instance != null)
-		{
-			SceneSingleton<ItemManager>.Instance.PurchaseItem(itemType, count);
-			return;
-		}
-
-		// 맵처럼 ItemManager가 없는 씬: 저장된 인벤토리에 바로 더한다.
-		if (itemType == EItemType.Item_Unknown)
-			return;
-
-		Dictionary<EItemType, int> inventory = Utility.loadDictionary<EItemType, int>(ITEM_INVENTORY_FILE);
-
-		for (int i = 0; i < (int)EItemType.Item_All; i++)
-		{
-			EItemType type = (EItemType)i;
-			if (itemType == EItemType.Item_All || itemType == type)
-			{
-				int currentCount;
-				inventory.TryGetValue(type, out currentCount);
-				inventory[type] = currentCount + count;
-			}
-		}
-
-		Utility.saveDictionary(ITEM_INVENTORY_FILE, inventory);
 	}
 
 	void SetNoAdPurchased()
