@@ -39,8 +39,7 @@ namespace Host
         {
             for (Type t = type; t != null && t.Assembly == GameAssembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly)
-                        yield return f;
+                    if (Engine.IsSerialized(f)) yield return f;
         }
 
         private static void Fill(object target, GameObject holder, List<Component> scene, int depth)
