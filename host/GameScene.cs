@@ -34,6 +34,8 @@ namespace Host
 
             // UI
             UIRoot uiRoot = s.Add<UIRoot>("UI Root");
+            // The UI stands apart from the world, as under NGUI's own camera: the main camera's rays find only the world's colliders.
+            uiRoot.transform.position = new Vector3(1000f, 0f, 0f);
             UIPanel uiPanel = s.Add<UIPanel>("UI Root");
             ScoreManager score = s.Add<ScoreManager>("Managers/ScoreManager");
             score.labelCurrentScore = s.Add<UILabel>("UI Root/Top/Score");
@@ -68,6 +70,8 @@ namespace Host
             ui.tutorialUI.GetComponent<TutorialUI>().aniObject = s.Add<TransformBehaviour>("UI Root/Tutorial/Panel");
             CurrentMissionUI missions = s.Add<CurrentMissionUI>("UI Root/Mission");
             ui.currentMissionUI = missions.gameObject;
+            // Blitz has no missions: its panel holds no total progress.
+            if (name == "Game") Wiring.LeaveEmpty(missions, nameof(CurrentMissionUI.totalMissionProgressObject));
             // The panel's own back key, on while it shows: the back key then closes it.
             missions.backKey = s.Add<BackKey>("UI Root/Mission");
             missions.backKey.onBackKey.Add(new EventDelegate(missions.OnOkButtonClicked));
@@ -385,12 +389,24 @@ namespace Host
             HowToPages(s, "Prefabs/tutorialPopupSample");
         }
 
-        /// <summary>The how-to popup (the map's and the game's): a pager dot per page, the first lit as it opens.</summary>
+        /// <summary>The how-to popup (the map's and the game's): its pages side by side in a scroll view that clips to one page
+        /// (a drag on a page moves them), and a pager dot per page, the first lit as it opens.</summary>
         internal static void HowToPages(SceneBuilder s, string path)
         {
+            const int pageWidth = 544, pageHeight = 700;
             TutorialPopup howTo = s.Add<TutorialPopup>(path);
+            s.Add<UIPanel>(path + "/Scroll").SetRect(0f, 0f, pageWidth, pageHeight);
+            howTo.scroll = s.Add<UIScrollView>(path + "/Scroll");
             howTo.pager = new List<UISprite>();
-            for (int i = 0; i < 3; i++) howTo.pager.Add(s.Add<UISprite>(path + "/Pager/Dot" + i));
+            for (int i = 0; i < 3; i++)
+            {
+                UIWidget page = s.Add<UIWidget>(path + "/Scroll/Page" + i);
+                page.width = pageWidth;
+                page.height = pageHeight;
+                page.transform.localPosition = new Vector3(pageWidth * i, 0f, 0f);
+                s.Add<UIDragScrollView>(path + "/Scroll/Page" + i);
+                howTo.pager.Add(s.Add<UISprite>(path + "/Pager/Dot" + i));
+            }
         }
 
         /// <summary>The stage-4 ending's giant: it walks its waypoints and smashes the towers at the [Attack] points.</summary>

@@ -112,7 +112,12 @@ namespace Host
             PopupManager popups = s.Add<PopupManager>("UI Root/PopupManager");
             popups.popupUiParent = s.Object("UI Root/Popups");
             Wiring.LeaveEmpty(popups, "currentPopup");
-            popups.mapOptionPopupSample = MapSample<OptionPopup>(s, "mapOptionPopupSample").gameObject;
+            OptionPopup mapOption = MapSample<OptionPopup>(s, "mapOptionPopupSample");
+            popups.mapOptionPopupSample = mapOption.gameObject;
+            // Its buttons: no collection or mission list, which the map cannot fill (they need a game's managers and stage).
+            foreach (string handler in new[] { "OnCloseButtonClicked", "OnBgmButtonClicked", "OnSfxButtonClicked", "OnAchievementButtonClicked", "OnLeaderBoardButtonClicked",
+                "OnRestorePurchaseButtonClicked", "OnTutorialButtonClicked", "OnLanguageButtonClicked", "OnSocialLinkButtonClicked" })
+                s.Add<UIButton>("Samples/mapOptionPopupSample/" + handler).onClick.Add(new EventDelegate(mapOption, handler));
             popups.optionPopupSample = MapSample<OptionPopup>(s, "optionPopupSample").gameObject;
             popups.quitPopupSample = MapSample<QuitPopup>(s, "quitPopupSample").gameObject;
             popups.stageUnlockPopupSample = MapSample<StageUnlockUI>(s, "stageUnlockPopupSample", typeof(UIWidget)).gameObject;

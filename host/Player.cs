@@ -106,6 +106,20 @@ namespace Host
                 case "down": by = new Vector3(150f, -150f, 0f); break;
                 default: output("swipe left|right|up|down"); return;
             }
+            // On a popup's pages the finger runs three quarters of the screen straight across (or up and down), and NGUI hands the
+            // press and the drag to the page under it.
+            GameObject popup = PopupManager.Instance != null ? PopupManager.Instance.currentPopup : null;
+            UIDragScrollView page = popup != null ? popup.GetComponentInChildren<UIDragScrollView>() : null;
+            if (page != null)
+            {
+                Vector2 across = (direction == "left" || direction == "right" ? new Vector2(by.x, 0f) : new Vector2(0f, by.y)).normalized * Screen.width * 0.75f;
+                page.SendMessage("OnPress", true);
+                Frames(1);
+                page.SendMessage("OnDrag", across);
+                page.SendMessage("OnPress", false);
+                Frames(2);
+                return;
+            }
             Input.SetMouse(from, true);
             Frames(1);
             Input.SetMouse(from + by * 0.5f, true);
@@ -142,6 +156,9 @@ namespace Host
             MethodInfo m = handler.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
             if (m == null) { output("no handler " + target); return; }
+            // An object built with its buttons offers only the handlers they are wired to.
+            List<EventDelegate> wired = handler.GetComponentsInChildren<UIButton>().SelectMany(b => b.onClick).Where(d => d.target == handler).ToList();
+            if (wired.Count > 0 && !wired.Any(d => d.methodName == method)) { output("no button for " + target + " on " + handler.name); return; }
             object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
             try { m.Invoke(handler, args); }
             catch (TargetInvocationException e) { Engine.LogException(e.InnerException, target); }

@@ -93,12 +93,12 @@ namespace Host
         }
 
         /// <summary>The reward-ad ice cream truck beside the board: tapped, it offers a video for an item. It drives in (Appear) when
-        /// AdsManager shows it, sending its start and finish events, and waits out of play (Idle) otherwise.</summary>
+        /// AdsManager shows it, sending its start and finish events, and waits out of play (Idle, no touch reaches it) otherwise.</summary>
         private static GameObject RewardTruck(SceneBuilder s, Camera cam)
         {
             const string path = "World/RewardAdsTruck";
             RuntimeAnimatorController c = new RuntimeAnimatorController { name = "RewardAdsTruck" };
-            c.AddState("Idle", 1f, true);
+            c.AddState("Idle", 1f, true).AddBehaviour(ScriptableObject.CreateInstance<OutOfPlay>());
             c.AddState("Appear", 10f, false).AddEvent(0f, "OnAnimationEventStart").AddEvent(10f, "OnAnimationEventFinish");
             c.AddExitTransition("Appear", "Idle");
             s.Add<Animator>(path).runtimeAnimatorController = c;
@@ -109,5 +109,12 @@ namespace Host
             truck.transform.position = new Vector3(3f, 0f, -3f);
             return truck.gameObject;
         }
+    }
+
+    /// <summary>A state in which its object waits out of play: its collider takes no touch until the state ends.</summary>
+    public sealed class OutOfPlay : StateMachineBehaviour
+    {
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { animator.GetComponent<Collider>().enabled = false; }
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { animator.GetComponent<Collider>().enabled = true; }
     }
 }

@@ -64,6 +64,11 @@ namespace Host
             story.textLabel = s.Add<UILabel>("UI Root/Story/textLabel");
             s.Add<TypewriterEffect>("UI Root/Story/textLabel").charsPerSecond = 40;
             story.audioclip = Clips(4);
+            // The prompt that comes when the story is typed, and the grey layer that fades in over the story as it leaves.
+            story.continueLabel = s.Add<UILabel>("UI Root/Story/continueLabel");
+            story.continueLabel.text = "Touch to continue";
+            story.grayBg = s.Add<UISprite>("UI Root/Story/grayBg");
+            story.grayBg.alpha = 0f;
             IntroStoryProduction road = s.Add<IntroStoryProduction>("IntroStory");
             for (int i = 0; i < 3; i++) s.Object("IntroStory/Roads/Road" + i).transform.position = new Vector3(0f, 0f, -10f * i);
             foreach (string kind in new[] { "Zombies", "Cars", "Rocks" })

@@ -115,6 +115,29 @@ namespace Tests
             string warned = play.Do("swipe left", "show");
             Assert.Contains("labelMessage: No more moves. Use an item or the game ends.", warned);
             Assert.Contains("popup GameGiveUpPopup", play.Do("click GameAlertPopup.OnOkButtonClicked", "wait 0.5", "swipe down", "show"));
+
+            // Elsewhere below 8 it clears the whole board: two new blocks come, and a swipe moves them (a move brings one more).
+            play = Stage("Game_Stage00", () => Archive("00", "2 4 2 4 / 4 2 4 2 / 2 4 2 4 / 4 2 4 2"));
+            Assert.Equal(2, Cells(play.Do("swipe left", "click GameAlertPopup.OnOkButtonClicked", "wait 0.5", "show")).Count(c => c != "."));
+            Assert.True(Cells(play.Do("swipe left", "wait 1", "swipe right", "wait 1", "show")).Count(c => c != ".") > 2);
+        }
+
+        [Fact]
+        public void AFullBoardRightAfterThePlazasTutorialOffersTheTidyUpVideoThenWarnsAsAFreshLaunchDoes()
+        {
+            Play play = new Play("Game_Stage00");
+            TakeTodaysBonus();
+            play.Do("wait 1", "click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe right", "wait 1.5", "swipe right", "wait 1.5",
+                "click TutorialDialogUI.OnOkButtonClicked", "wait 1", "click TutorialRewardPopup.OnOkButtonClicked", "wait 1", "click TowerTutorialPopup.OnOkButtonClicked", "wait 3");
+
+            // Rows filled by left and right, now and then up: the board fills, with an 8 or more; the mission cards taken on the way.
+            string[] moves = { "swipe left", "swipe right", "swipe up" };
+            string show = "";
+            for (int i = 0; i < 500 && !show.Contains("popup GameAlertPopup"); i++)
+                show = play.Do(show.Contains("popup MissionRewardUI") ? "click MissionRewardUI.OnOkButtonClocked" : moves[i % 3], "wait 0.2", "show");
+            Assert.Contains("labelMessage: Watch a video to tidy up the board?", show);
+            Assert.Contains("labelMessage: No more moves. Use an item or the game ends.", play.Do("click GameAlertPopup.OnCancelButtonClicked", "show"));
+            Assert.DoesNotContain("Exception", play.All);
         }
 
         [Fact]
@@ -129,6 +152,9 @@ namespace Tests
             string released = play.Do("release", "show");
             Assert.DoesNotContain("TowerInfo", released);
             Assert.DoesNotContain("range", released);
+
+            // A touch near the board's centre (here on Tile(2,1)) reaches the tile, not a UI button.
+            Assert.Contains("TowerInfo/Values: Crossbow Tower / 16", play.Do("hold 405 640", "wait 1.5", "show", "release"));
 
             string info = play.Do("hold InfoButton", "wait 0.2", "show", "release");
             Assert.Contains("range Tile(0,0) 0.0 · Tile(2,1) 1.6 · Tile(1,2) 1.5", info);
@@ -239,6 +265,7 @@ namespace Tests
                 Config.BLITZ_MODE_TIME = 20;
                 Play play = Stage("Game");
                 string start = play.Do("wait 2", "show");
+                Assert.DoesNotContain("Exception", play.All);
                 Assert.Contains("hud score 0 (best 0) · time 20", start);
                 Assert.Equal(2, Cells(start).Count(c => c != "."));
 

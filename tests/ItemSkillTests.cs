@@ -165,6 +165,8 @@ namespace Tests
             play.Do("swipe down");
             Assert.Contains("hud score 20 (best 0) · coins 20 ·", Until(play, "hud score 20 ", 25f));
 
+            // A Plaza game between, which shows no coins, leaves them as they were.
+            Stage("Game_Stage00", null, play.Data).Do("swipe left", "wait 1");
             Assert.Contains("coins 20 ·", Stage("Game_Stage02", null, play.Data).Do("show"));
         }
 

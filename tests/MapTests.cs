@@ -139,6 +139,9 @@ namespace Tests
             string option = play.Do("click MapSceneManager.OnOptionButtonClicked", "show");
             Assert.Contains("popup OptionPopup", option);
             Assert.True(Time.timeScale < 0.001f);
+            // The map's has no collection or mission list (a game's managers fill them).
+            Assert.Contains("no button for OptionPopup.OnCollectionButtonClicked", play.Do("click OptionPopup.OnCollectionButtonClicked", "click OptionPopup.OnMissionListButtonClicked"));
+            Assert.Contains("popup OptionPopup", play.Do("show"));
             Assert.DoesNotContain("popup", play.Do("click OptionPopup.OnCloseButtonClicked", "show"));
 
             string store = play.Do("click MapSceneManager.OnStoreButtonClicked", "show");

@@ -227,6 +227,7 @@ namespace Tests
             string howTo = again.Do("click TowerTutorialPopup.OnOkButtonClicked", "wait 3", "click GameManager.OnOptionButtonClicked", "click OptionPopup.OnTutorialButtonClicked", "show");
             Assert.Contains("popup TutorialPopup", howTo);
             Assert.Contains("pages 1/3", howTo);
+            Assert.Contains("pages 2/3", again.Do("swipe left", "show"));
         }
 
         [Fact]

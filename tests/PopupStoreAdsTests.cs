@@ -226,6 +226,7 @@ namespace Tests
             Assert.Contains("card Zombie: unlocked, new\n", zombies);
             Assert.Contains("card Runner: locked\n", zombies);
             Assert.DoesNotContain("card Crossbow", zombies);
+            Assert.DoesNotContain("card Outer Zombie", zombies);
 
             // Seen, they are no longer new; what was met is kept.
             Assert.Contains("button collection\n", play.Do("click CollectionPopup.OnOkButtonClicked", "wait 0.2", "show") + "\n");
@@ -262,7 +263,9 @@ namespace Tests
         public void TheRewardVideoAfterTheTruckOfferGrantsTheItemItsPopupShows()
         {
             Play play = Load("Game_Stage02");
-            string offer = play.Do("tap RewardAdsTruck", "show");
+            // Waiting out of play (ads are off, so it never drives in by itself), the truck takes no touch; in sight, it offers a video.
+            Assert.DoesNotContain("popup", play.Do("tap RewardAdsTruck", "show"));
+            string offer = play.Do("click AdsManager.ShowRewardAdsObject", "wait 1", "tap RewardAdsTruck", "show");
             Assert.Contains("labelTitle: Reward", offer);
             Alert(offer, "Watch a video to get a free item?", false);
 
@@ -372,13 +375,15 @@ namespace Tests
         {
             Play play = Load("Game_Stage02");
             int from = FB.Events.Count;
-            play.Do("tap RewardAdsTruck", "click GameAlertPopup.OnCancelButtonClicked");
+            play.Do("click AdsManager.ShowRewardAdsObject", "wait 1", "tap RewardAdsTruck", "click GameAlertPopup.OnCancelButtonClicked");
             play.Do("click GameManager.OnReStartGameButtonClicked", "click GameAlertPopup.OnOkButtonClicked", "wait 1");
             Store.ApproveNextPurchaseForTest("item_cleaner_3");
             play.Do("click GameManager.OnStoreButtonClicked", "click item_cleaner_3/IapPurchaseButton.OnPurchaseButtonClicked");
             List<FB.LoggedEvent> events = FB.Events.Skip(from).ToList();
 
-            Assert.Equal(new[] { "rewardad", "rewardad", "tower", "retry", "fb_mobile_purchase" }, events.Select(e => e.Name).ToArray());
+            Assert.Equal(new[] { "rewardad", "rewardad", "rewardad", "tower", "retry", "fb_mobile_purchase" }, events.Select(e => e.Name).ToArray());
+            Assert.Equal("plane on", events[0].Parameters["itemreward"]);
+            events.RemoveAt(0);
             Assert.Equal("plane touch", events[0].Parameters["itemreward"]);
             Assert.Equal("no", events[1].Parameters["itemreward"]);
             Assert.Equal("stage_2", events[1].Parameters["chapter"]);

@@ -14,7 +14,11 @@ namespace Tests
             string story = play.Do("show");
             Assert.Contains("textLabel: The dead have risen.", story);
 
-            string loading = play.Do("click StorySceneManager.OnContinueButtonClicked", "wait 0.2", "show");
+            Assert.Contains("continueLabel: Touch to continue", story);
+
+            // The grey layer fades in over the story, then Loading comes.
+            Assert.Contains("== scene Intro ==", play.Do("click StorySceneManager.OnContinueButtonClicked", "wait 2", "show"));
+            string loading = play.Do("wait 0.8", "show");
             Assert.Contains("== scene Loading ==", loading);
             Assert.Contains("== scene Map ==", play.Do("wait 1", "show"));
         }

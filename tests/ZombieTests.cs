@@ -173,6 +173,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ACannonTowersBallsFlyTheirCurveOntoTheZombies()
+        {
+            Play play = Stage("Game_Stage02", () => Archive("02", ". . . 128 / . . . . / . . . . / 2 . . ."));
+            play.Do("click GameManager.OnZombieWaveButtonClicked", "wait 4");
+            string after = Until(play, 10f, sh => Zombies(sh).Count == 0);
+            Assert.Contains("life 3/3", Hud(after));
+            Assert.Equal(15, Coins(after));
+            Assert.DoesNotContain("Exception", play.All);
+        }
+
+        [Fact]
         public void CriticalHitsDoubleTheDamageSplashHitsTheZombiesNearTheTargetAndHitsSlowThem()
         {
             Play play = Stage("Game_Stage02", () => Archive("02", ". . . . / . . . . / . . . . / . . . 16"));

@@ -17,6 +17,9 @@ public class EventDelegate
 
     public EventDelegate(Callback call) { mCallback = call; }
 
+    public MonoBehaviour target { get { return mTarget; } }
+    public string methodName { get { return mMethodName; } }
+
     public EventDelegate(MonoBehaviour target, string methodName)
     {
         mTarget = target;

@@ -988,6 +988,17 @@ public class TileManager : SceneSingleton<TileManager>
             }
         }
 
+        if (GetEmptyTileList().Count == MAX_TILE * MAX_TILE)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Tile emptyTile = GetEmptyTile();
+                Block block = SceneSingleton<BlockManager>.Instance.CreateRandomBlock();
+                block.transform.localPosition = emptyTile.transform.localPosition;
+                emptyTile.SetBlock(block);
+            }
+        }
+
         CheckGameOverCondition();
     }
 

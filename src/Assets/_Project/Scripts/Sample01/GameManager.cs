@@ -250,8 +250,9 @@ public class GameManager : SceneSingleton<GameManager>
 
 			//실전스킬 초기화
 			SceneSingleton<SkillManager>.Instance.Reset();
-			SceneSingleton<CoinManager>.Instance.Reset();
 		}
+
+		SceneSingleton<CoinManager>.Instance.Reset();
 
 		gameStatus = EGameStatus.Idle;
 
@@ -369,7 +370,7 @@ public class GameManager : SceneSingleton<GameManager>
 		{
 			if (SceneSingleton<TutorialManager>.Instance.tutorialMode)
 			{
-				curZombieWaveData = null;
+				curZombieWaveData = new ZombieWaveData();
 
 				// 튜토리얼 시작
 				SceneSingleton<TutorialManager>.Instance.StartTutorial();
