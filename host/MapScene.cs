@@ -114,7 +114,7 @@ namespace Host
             Wiring.LeaveEmpty(popups, "currentPopup");
             OptionPopup mapOption = MapSample<OptionPopup>(s, "mapOptionPopupSample");
             popups.mapOptionPopupSample = mapOption.gameObject;
-            // Its buttons: no collection or mission list, which the map cannot fill (they need a game's managers and stage).
+            // Its buttons: none for what only a game serves (the collection and mission list it fills, restart, back to the map).
             foreach (string handler in new[] { "OnCloseButtonClicked", "OnBgmButtonClicked", "OnSfxButtonClicked", "OnAchievementButtonClicked", "OnLeaderBoardButtonClicked",
                 "OnRestorePurchaseButtonClicked", "OnTutorialButtonClicked", "OnLanguageButtonClicked", "OnSocialLinkButtonClicked" })
                 s.Add<UIButton>("Samples/mapOptionPopupSample/" + handler).onClick.Add(new EventDelegate(mapOption, handler));
