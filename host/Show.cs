@@ -73,7 +73,7 @@ namespace Host
             if (hud.Count > 0) sb.AppendLine("hud " + string.Join(" · ", hud));
             // Attack ranges drawn on the ground (a held tower's, or all after the info button), with their radius.
             List<string> ranges = tiles.Where(t => t.GetComponent<LineRenderer>() is LineRenderer l && l.enabled && l.startColor.a > 0f && t.CurrentBlock != null)
-                .Select(t => t.name + " " + (t.CurrentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE).ToString("0.0#")).ToList();
+                .Select(t => t.name + " " + Vector3.Distance(t.GetComponent<LineRenderer>().GetPosition(0), t.transform.position).ToString("0.0#")).ToList();
             if (ranges.Count > 0) sb.AppendLine("range " + string.Join(" · ", ranges));
         }
 

@@ -208,7 +208,11 @@ namespace Tests
         [Fact]
         public void ABoardWithNoMoveWarnsThenOffersToGiveUpAndGivingUpEndsTheGame()
         {
-            Play play = Stage("Game_Stage02", () => Archive("02", "8 16 8 16 / 16 8 16 8 / 8 16 8 16 / 16 8 16 8"));
+            // Two equal zombie blocks side by side can still merge: a swipe that moves nothing warns of nothing.
+            Play play = Stage("Game_Stage02", () => Archive("02", "8 16 8 16 / 16 8 16 8 / 8 16 8 16 / -4 -4 16 8"));
+            Assert.DoesNotContain("popup GameAlertPopup", play.Do("swipe up", "show"));
+
+            play = Stage("Game_Stage02", () => Archive("02", "8 16 8 16 / 16 8 16 8 / 8 16 8 16 / 16 8 16 8"));
             string warned = play.Do("swipe left", "show");
             Assert.Contains("popup GameAlertPopup", warned);
             Assert.Contains("labelMessage: ", warned);
@@ -274,6 +278,8 @@ namespace Tests
                 string over = play.Do("wait 35", "show");
                 Assert.Contains("popup GameOverPopup", over);
                 Assert.Contains("Result/Title: Game Over", over);
+                // Blitz keeps out of the stages' leaderboards: its score goes to the default one.
+                Assert.Contains("[social] playgames: leaderboard " + SocialPlatformManager.leaderboard_id_google + " score", over);
             }
             finally
             {

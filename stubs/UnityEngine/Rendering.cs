@@ -90,5 +90,7 @@ namespace UnityEngine
             if (index < 0 || index >= m_Positions.Count) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
+
+        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 }

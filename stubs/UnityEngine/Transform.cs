@@ -39,7 +39,8 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            if (newParent == parentTransform) return;
+            // As Unity: no change to the same parent, nor to itself or one of its children.
+            if (newParent == parentTransform || (newParent != null && newParent.IsChildOf(this))) return;
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;

@@ -154,7 +154,7 @@ public class Bullet : TransformBehaviour
     {
         var chance = PassiveData.CRITICAL_CHANCE;
 
-        var randomValue = Random.Range(1f, 100f);
+        var randomValue = Random.Range(0f, 100f);
 
         var isCritical = false;
         if ( randomValue < chance)

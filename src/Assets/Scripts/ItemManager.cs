@@ -158,7 +158,8 @@ public class ItemManager : SceneSingleton<ItemManager>
 
         UpdateItemCount();
 
-        SaveItemInventory();
+        if (saveFile)
+            SaveItemInventory();
     }
 
     public bool UseItem(EItemType itemType)

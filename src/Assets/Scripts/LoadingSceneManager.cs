@@ -31,23 +31,23 @@ public class LoadingSceneManager : MonoBehaviour
     {
         string nextSceneName = string.Empty;
 
-        if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Initial)
+        if (gameMode == EGameMode.Initial)
         {
             nextSceneName = "Game_Stage00";
         }
-        else if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_01)
+        else if (gameMode == EGameMode.Stage_01)
         {
             nextSceneName = "Game_Stage01";
         }
-        else if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_02)
+        else if (gameMode == EGameMode.Stage_02)
         {
             nextSceneName = "Game_Stage02";
         }
-        else if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_03)
+        else if (gameMode == EGameMode.Stage_03)
         {
             nextSceneName = "Game_Stage03";
         }
-        else if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_04)
+        else if (gameMode == EGameMode.Stage_04)
         {
             nextSceneName = "Game_Stage04";
         }

@@ -19,7 +19,7 @@ public class BulletLaser : Bullet
         }
     }
 
-    public virtual IEnumerator ShotBulletCoroutine()
+    public override IEnumerator ShotBulletCoroutine()
     {
         lineRenderer.enabled = true;
         startLight.gameObject.SetActive(true);

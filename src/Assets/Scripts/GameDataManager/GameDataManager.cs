@@ -110,13 +110,13 @@ public class GameDataManager : Singleton<GameDataManager>
         stageZombieWaveDataDict.Add(1, waveDataDict1);
 
         SOZombieWaveData stage2Data = Resources.Load<SOZombieWaveData>("ScriptableObjects/ZombieWaveDataScriptableObject_Stage02");
-        zombieWaveDataList = stage2Data.list;
+        List<ZombieWaveData> list2 = stage2Data.list;
 
         Dictionary<int, ZombieWaveData> waveDataDict2 = new Dictionary<int, ZombieWaveData>();
 
-        for (int i = 0; i < zombieWaveDataList.Count; i++)
+        for (int i = 0; i < list2.Count; i++)
         {
-            ZombieWaveData zombieWaveData = zombieWaveDataList[i];
+            ZombieWaveData zombieWaveData = list2[i];
 
             if (!waveDataDict2.ContainsKey(zombieWaveData.Index))
             {
@@ -161,6 +161,8 @@ public class GameDataManager : Singleton<GameDataManager>
         }
 
         stageZombieWaveDataDict.Add(4, waveDataDict4);
+
+        zombieWaveDataList = zombieWaveDataList.Concat(list2).Concat(list3).Concat(list4).ToList();
     }
 
     private void LoadSkillDataFromCSV()

@@ -693,6 +693,9 @@ public class MissionManager : Singleton<MissionManager>
         {
             PassiveData passiveData = GetPassiveData(unlockedPassiveKey);
 
+            if (passiveData == null)
+                continue;
+
             if (passiveData.Type == "unlock_slow")
             {
                 if (completePassiveConditionKeyHashSet.Contains(passiveData.ConditionKey))

@@ -126,7 +126,7 @@ public class TileManager : SceneSingleton<TileManager>
 
                 LineRenderer lineRenderer = firstTile.GetComponent<LineRenderer>();
                 if (lineRenderer == null)
-                    lineRenderer = gameObject.AddComponent<LineRenderer>();
+                    lineRenderer = firstTile.gameObject.AddComponent<LineRenderer>();
 
                 Color c1 = new Color(1, 0, 0, 0.5f);
                 Color c2 = new Color(1, 0, 0, 0.0f);
@@ -845,8 +845,9 @@ public class TileManager : SceneSingleton<TileManager>
                 {
                     if (Mathf.Abs(v.CurrentBlock.Value) == Mathf.Abs(checkTile.CurrentBlock.Value))
                     {
-                        //하나라도 0보다 크면..
-                        if (v.CurrentBlock.Value > 0 || checkTile.CurrentBlock.Value > 0)
+                        //하나라도 0보다 크거나, 합칠 수 있는 좀비 블록끼리면..
+                        if (v.CurrentBlock.Value > 0 || checkTile.CurrentBlock.Value > 0
+                            || (v.CurrentBlock.Value < 0 && Mathf.Abs(v.CurrentBlock.Value) < SceneSingleton<GameManager>.Instance.stageData.MaxTowerValue / 2))
                             return false;
                     }
                 }
@@ -860,8 +861,9 @@ public class TileManager : SceneSingleton<TileManager>
                 {
                     if (Mathf.Abs(v.CurrentBlock.Value) == Mathf.Abs(checkTile.CurrentBlock.Value))
                     {
-                        //하나라도 0보다 크면..
-                        if (v.CurrentBlock.Value > 0 || checkTile.CurrentBlock.Value > 0)
+                        //하나라도 0보다 크거나, 합칠 수 있는 좀비 블록끼리면..
+                        if (v.CurrentBlock.Value > 0 || checkTile.CurrentBlock.Value > 0
+                            || (v.CurrentBlock.Value < 0 && Mathf.Abs(v.CurrentBlock.Value) < SceneSingleton<GameManager>.Instance.stageData.MaxTowerValue / 2))
                             return false;
                     }
                 }
@@ -927,17 +929,17 @@ public class TileManager : SceneSingleton<TileManager>
                 else
                 {
                     Block block = SceneSingleton<BlockManager>.Instance.CreateBlock(data);
+                    if (block == null)
+                    {
+                        Debug.LogError("Fail to create block");
+                        continue;
+                    }
+
                     maxValue = Mathf.Max(maxValue, block.Value);
                     for (int value = block.Value; value > 1; value /= 2)
                     {
                         //PassiveCondition Key 생성
                         Singleton<MissionManager>.Instance.AddPassiveConditionKey("build_tower", value.ToString());
-                    }
-
-                    if (block == null)
-                    {
-                        Debug.LogError("Fail to create block");
-                        return;
                     }
 
                     block.transform.localPosition = tile.transform.localPosition;
@@ -1205,12 +1207,12 @@ public class TileManager : SceneSingleton<TileManager>
                 else
                 {
                     Block block = SceneSingleton<BlockManager>.Instance.CreateBlock(data);
-                    maxValue = Mathf.Max(maxValue, block.Value);
                     if (block == null)
                     {
                         Debug.LogError("Fail to create block");
-                        return;
+                        continue;
                     }
+                    maxValue = Mathf.Max(maxValue, block.Value);
 
                     block.transform.localPosition = tile.transform.localPosition;
                     tile.SetBlock(block);

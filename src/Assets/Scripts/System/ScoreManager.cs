@@ -163,7 +163,7 @@ public class ScoreManager : SceneSingleton<ScoreManager>
 		}
 		else
 		{
-			Singleton<SocialPlatformManager>.Instance.ReportScore(score, "LEADERBOARD_ID_STAGE_00");
+			Singleton<SocialPlatformManager>.Instance.ReportScore(score, string.Empty);
 		}
 	}
 

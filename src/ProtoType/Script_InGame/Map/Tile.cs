@@ -18,6 +18,7 @@ public class Tile : MonoBehaviour
 
     public MeshRenderer plateMeshRender;
     public List<Material> materialList;
+    private Material attackRangeMaterial;
     protected readonly Color colorTile = Color.white;
     protected readonly Color colorDisableTile = new Color(0.38431373f, 0.4117647f, 0.07450981f);
     public List<BattleFieldTile> LinkedBattleFieldTiles
@@ -181,7 +182,9 @@ public class Tile : MonoBehaviour
 
 
         // set line renderer material
-        lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
+        if (attackRangeMaterial == null)
+            attackRangeMaterial = new Material(Shader.Find("Particles/Additive"));
+        lineRenderer.material = attackRangeMaterial;
 
         // set line color
         Color blockColor = new Color(1.0f, 1.0f, 1.0f, 0.3f);
@@ -199,6 +202,12 @@ public class Tile : MonoBehaviour
         // draw shape
         int positionCount = 0;
         float radius = currentBlock.TowerData.AttackRange * PassiveData.ATTACK_RANGE;
+
+        // 스테이지 1은 사거리 x 1.5
+        if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_01)
+        {
+            radius *= 1.5f;
+        }
 
         for (float i = 0; i < 2 * Mathf.PI; i = i + circlePrecision)
         {

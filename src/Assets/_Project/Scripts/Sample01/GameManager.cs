@@ -124,9 +124,10 @@ public class GameManager : SceneSingleton<GameManager>
 	{
 	}
 
-	void OnDestory()
+	void OnDestroy()
 	{
-		SceneSingleton<UserInputController>.Instance.eventDeleage -= OnUserInputEvent;
+		if (SceneSingleton<UserInputController>.Instance != null)
+			SceneSingleton<UserInputController>.Instance.eventDeleage -= OnUserInputEvent;
 	}
 
 	void OnApplicationPause(bool pauseStatus)
@@ -2210,7 +2211,8 @@ public class GameManager : SceneSingleton<GameManager>
 		AddToCageZombieChangeToLastArchiveData(zombieThrowData.zombie);
 		GameObjectPool.Destroy(zombieThrowData.zombie.gameObject);
 
-		gameStatus = EGameStatus.Idle;
+		if (gameStatus != EGameStatus.GameOver)
+			gameStatus = EGameStatus.Idle;
 		SceneSingleton<ItemManager>.Instance.UpdateItemButtonStatus();
 
 		if (SceneSingleton<TutorialManager>.Instance.tutorialMode && SceneSingleton<TutorialManager>.Instance.GetProcessingTutorialDataList().Count > 0)
