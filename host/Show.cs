@@ -94,7 +94,7 @@ namespace Host
 
         /// <summary>The zombies (kind, hp, place on the ground, state: live, killed, caged (in the cage, wandering the town or not); slowed,
         /// attacking, tipped over) and the items they carry (by icon), the bullets in flight, the wave's road arrow, the trucks, the wave
-        /// call button (ready, busy while a wave comes, cooling down) and the wave canvas's warnings.</summary>
+        /// call button (ready, busy while a wave comes, cooling down), the wave canvas's warnings and the game's looping sounds.</summary>
         private static void Zombies(StringBuilder sb)
         {
             foreach (Zombie z in Object.FindObjectsOfType<Zombie>())
@@ -116,6 +116,9 @@ namespace Host
             ZombieWaveCanvas wave = GameManager.Instance != null ? GameManager.Instance.zombieWaveCanvas : null;
             if (wave != null && Shown(wave.gameObject) && wave.waveWaringSprite.alpha > 0f) sb.AppendLine("warning zombies coming");
             if (wave != null && Shown(wave.gameObject) && wave.waveProgressTimer.transform.localScale.x > 1.01f) sb.AppendLine("warning last seconds");
+            if (GameSceneSound.Instance != null)
+                foreach (AudioSource a in Object.FindObjectsOfType<AudioSource>())
+                    if (a.loop && a.isPlaying && System.Array.IndexOf(GameSceneSound.Instance.clips, a.clip) >= 0) sb.AppendLine("sound looping " + (EGameSceneSound)System.Array.IndexOf(GameSceneSound.Instance.clips, a.clip));
         }
 
         private static string Ground(Transform t) { return t.position.x.ToString("0.0") + "," + t.position.z.ToString("0.0"); }

@@ -290,6 +290,7 @@ namespace Tests
             play.Do("click GameManager.OnZombieWaveButtonClicked");
             string charging = Until(play, 4f, sh => sh.Contains("uiExplosionTimerPrefab/valueLabel: 5"));
             Assert.Contains("zombie ExploderZombie hp 25/25", charging);
+            Assert.Contains("sound looping ExploderWalk", charging);
             Assert.Contains("uiExplosionTimerPrefab/valueLabel: 3", Until(play, 3f, sh => sh.Contains("uiExplosionTimerPrefab/valueLabel: 3")));
             string blown = Until(play, 6f, sh => !sh.Contains("zombie ExploderZombie"));
             int[] was = Cells(before), now = Cells(blown);
@@ -297,12 +298,14 @@ namespace Tests
             Assert.All(was.Zip(now, (a, b) => a == b || b == -a), Assert.True);
             Assert.Contains(now, v => v < 0);
             Assert.Equal(Board(before).Replace("-", ""), Board(blown).Replace("-", ""));
+            Assert.DoesNotContain("sound looping", blown);
 
-            // Shot down on the way, it falls without a blast: the towers stay, it pays its 15 coins.
+            // Shot down on the way, it falls without a blast: the towers stay, it pays its 15 coins. Blown or fallen, its sounds stop.
             play = Stage("Game_Stage03", () => Archive("03", ". . . 16 / . . . 16 / . . . 16 / . . . 16", a => a.waveIndex = 1));
             play.Do("click GameManager.OnZombieWaveButtonClicked");
             string killed = Until(play, 10f, sh => sh.Contains("zombie ExploderZombie") && Zombies(sh).First(z => z.Name == "ExploderZombie").State == "killed");
             Assert.True(Coins(killed) >= 15);
+            Assert.DoesNotContain("sound looping", killed);
             string after = Until(play, 3f, sh => !sh.Contains("zombie ExploderZombie"));
             Assert.Equal("16 16 16 16", string.Join(" ", Cells(after)));
         }
@@ -378,11 +381,10 @@ namespace Tests
         [Fact]
         public void AGeneratorWaveIsMadeFromTheTurnsPlayedAndPastTheDataTheWavesComeAgainStronger()
         {
-            // The Market's fifth wave is generated: 50 turns make 105 hp of zombies, the strongest first, each kind twice.
+            // The Market's fifth wave is generated: 50 turns make 105 hp of zombies, the strongest first, each kind once.
             Play play = Stage("Game_Stage02", () => Archive("02", "2 . . . / 4 . . . / . . . . / . . . .", a => { a.waveIndex = 4; a.totalTurns = 50; }));
-            play.Do("click GameManager.OnZombieWaveButtonClicked");
-            string generated = Until(play, 12f, sh => Zombies(sh).Count == 6);
-            Assert.Equal(new[] { "InfectedZombie", "InfectedZombie", "Zombie_Fat", "Zombie_Fat", "Zombie_Runner", "Zombie_Runner" }, Zombies(generated).Select(z => z.Name).OrderBy(n => n).ToArray());
+            string generated = play.Do("click GameManager.OnZombieWaveButtonClicked", "wait 9", "show");
+            Assert.Equal(new[] { "InfectedZombie", "Zombie_Fat", "Zombie_Runner" }, Zombies(generated).Select(z => z.Name).OrderBy(n => n).ToArray());
 
             // After the last wave of the data (the sixth) the second comes again as wave 7, its zombies half as strong again.
             play = Stage("Game_Stage02", () => Archive("02", ". . . 16 / . . . 32 / . . . 16 / 2 . . 32", a => a.waveIndex = 5));

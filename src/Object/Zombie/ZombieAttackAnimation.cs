@@ -11,7 +11,7 @@ public class ZombieAttackAnimation : StateMachineBehaviour
         zombie = animator.GetComponentInParent<Zombie>();
     }
 
-    private void OnStateExit(Animator animator , AnimatorStateInfo stateInfo , int layerIndex)
+    public override void OnStateExit(Animator animator , AnimatorStateInfo stateInfo , int layerIndex)
     {
         if ( zombie != null )
         {

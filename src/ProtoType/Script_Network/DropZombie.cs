@@ -113,7 +113,10 @@ public class DropZombie : TransformBehaviour
         lastVelocity = velocity;
 
         deltaPosition.Normalize();
-        transform.forward = deltaPosition;
+        if (deltaPosition.magnitude > 0.0f)
+        {
+            transform.forward = deltaPosition;
+        }
 
         animator.SetFloat("velocity", velocity);
     }

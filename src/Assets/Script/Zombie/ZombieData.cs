@@ -60,7 +60,7 @@ public class ZombieData
 		{
 			this.reward = (int) Mathf.Floor(zombieData.Reward * configData.MagReward * rotationCount);
 			this.hp = (int) Mathf.Floor(zombieData.Hp * configData.MagHp * rotationCount);
-			this.scale = zombieData.Scale * 1f + (configData.MagScale - 1f) * rotationCount;
+			this.scale = zombieData.Scale * (1f + (configData.MagScale - 1f) * rotationCount);
 			this.attack = (int) Mathf.Floor(zombieData.Attack * configData.MagAttack * rotationCount);
 			this.score = (int) Mathf.Floor(zombieData.Score * configData.MagScore * rotationCount);
 		}

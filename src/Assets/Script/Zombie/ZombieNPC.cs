@@ -141,7 +141,8 @@ public class ZombieNPC : Zombie
 		
 		StopCoroutine(moveLocalFunc.Method.Name);
 		StopCoroutine(nameof(this.StartZombieOutsideAttackAnimation));
-		StopCoroutine(nameof(this.StartZombieOutsideAttackAnimation));
+		StopCoroutine(nameof(this.StartZombieOutsideMoveAnimation));
+		StopCoroutine(nameof(this.StarttZombieOutsideIdleAnimation));
 	}
 
 	IEnumerator StartZombieOutsideMoveAnimation(object obj)

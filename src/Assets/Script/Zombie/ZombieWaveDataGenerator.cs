@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class ZombieWaveDataGenerator
@@ -43,10 +44,9 @@ public class ZombieWaveDataGenerator
             
             var data = new ZombieIndexCount(zombieData.Index, count);
             resultList.Add(data);
-            resultList.Add(data);
         }
         
-        resultList.Sort((a, b) => 1 - 2 * UnityEngine.Random.Range(0, 2));
+        resultList = resultList.OrderBy(data => UnityEngine.Random.value).ToList();
 
         result.WaveDataList = resultList;
         return result;

@@ -61,8 +61,14 @@ public class MoveWay : MonoBehaviour
 
     void OnDestroy()
     {
-        moveWayDict.Clear();
-		moveWayGroupListDict.Clear ();
+        if (moveWayDict.ContainsKey(name) && moveWayDict[name] == this)
+        {
+            moveWayDict.Remove(name);
+        }
+		string group = name.Split ('_')[0];
+		if (moveWayGroupListDict.ContainsKey (group) && moveWayGroupListDict [group].Remove (this) && moveWayGroupListDict [group].Count == 0) {
+			moveWayGroupListDict.Remove (group);
+		}
     }
 
     public static List<GameObject> GetAllPoints()

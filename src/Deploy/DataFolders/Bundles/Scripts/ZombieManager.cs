@@ -132,6 +132,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 		zombieKills = 0;
 		doingZombieWave = false;
 		doingZombieDrop = false;
+		doingTruckWave = false;
 		StopCoroutine(new Func<object, IEnumerator>(CreateZombieWaveCoroutine).Method.Name);
 		StopCoroutine(new Func<object, IEnumerator>(CreateZombieDropCoroutine).Method.Name);
 		StopCoroutine(new Func<object, IEnumerator>(CreateTruckWaveCoroutine).Method.Name);
@@ -335,6 +336,8 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 		zombie.transform.forward = new Vector3(1, 0, 0);
 		zombie.SetZombieData(data);
 
+		zombiesOnDropList.Add(zombie);
+
 		return zombie;
 	}
 
@@ -370,7 +373,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 
 	public void KillTruck(InfectedTruck infectedTruck)
 	{
-		if (!infectedOnWaveList.Contains(infectedTruck))
+		if (infectedOnWaveList.Contains(infectedTruck))
 		{
 			infectedOnWaveList.Remove(infectedTruck);
 			zombieKills++;
@@ -731,7 +734,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 			Zombie zombie = GameObjectPool.Instantiate<Zombie>(zombiePrefabSampleDict[zombieData.PrefabName]);
 			zombie.transform.parent = zombieLayoutParent.transform;
 			zombie.transform.localScale = Vector3.one;
-			zombie.transform.localPosition = cage.transform.position;
+			zombie.transform.position = cage.transform.position;
 
 			zombie.transform.forward = Vector3.forward;
 			zombie.SetZombieData(zombieData);
@@ -1033,6 +1036,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 		block.transform.localPosition = targetTile.gameObject.transform.localPosition;
 		targetTile.SetBlock(block);
 
+		zombiesOnDropList.Remove(zombie);
 		GameObjectPool.Destroy(zombie.gameObject);
 
 		SceneSingleton<EffectManager>.Instance.ZombieBlockDustEffect(targetTile.transform.position);
@@ -1048,6 +1052,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 
 		yield return new WaitForSeconds ( duration );
 
+		zombiesOnDropList.Remove(zombie);
 		GameObjectPool.Destroy(zombie.gameObject);
 	}
 }

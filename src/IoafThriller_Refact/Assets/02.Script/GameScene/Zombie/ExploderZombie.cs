@@ -87,6 +87,7 @@ public class ExploderZombie : Zombie
         animator.Play("Death");
         this.status = EZombieStatus.Killed;
         StopCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
+        GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderWalk);
     }
 
     public void CheckTowerInRadius()
@@ -153,6 +154,8 @@ public class ExploderZombie : Zombie
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
        
         StopCoroutine(new Func<IEnumerator>(ExploderChargeStart).Method.Name);
+        GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderCharging);
+        GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderWalk);
 
         StartCoroutine(new Func<IEnumerator>(ExploderDeathRoutine).Method.Name);
 
