@@ -126,6 +126,15 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMissionsPanelClosedWhileItSlidesInLeavesTheGameRunning()
+        {
+            Play play = Load("Game_Stage02");
+            play.Do("wait 3", "click GameManager.OnCurrentMissionButtonClicked", "wait 0.2", "click CurrentMissionUI.OnOkButtonClicked", "wait 1");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.DoesNotContain("popup Mission", play.Do("show"));
+        }
+
+        [Fact]
         public void UnlockedPassivesApplyInPlayAndShowOnTheMapEnabledOnceTheirConditionIsBuilt()
         {
             // The Plaza's tower-of-8 mission gave +10% range; the Market's first two are done, its third (a zombie block destroyed) unlocks the slow.

@@ -154,6 +154,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSocialLinkOpensTheWebPageOnlyWhenTheAppDidNotOpen()
+        {
+            Play play = Load("Game_Stage02");
+            play.Do("click GameManager.OnOptionButtonClicked");
+            string web = play.Do("click OptionPopup.OnSocialLinkButtonClicked", "wait 1.5");
+            Assert.Contains("[open url] fb://page/000000000000000", web);
+            Assert.Contains("[open url] https://www.facebook.com/", web);
+            // The app opens: the game leaves the screen and comes back later.
+            Assert.DoesNotContain("[open url] https://", play.Do("click OptionPopup.OnSocialLinkButtonClicked", "pause on", "pause off", "wait 1.5"));
+        }
+
+        [Fact]
         public void TheStoreListsItsPricesAPurchaseIsUnpaidUnlessApprovedThenTheItemsAreGrantedAndKept()
         {
             Play play = Load("Game_Stage02");

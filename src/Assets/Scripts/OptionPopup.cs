@@ -25,7 +25,7 @@ public class OptionPopup : MonoBehaviour {
 	}
 
 	void OnApplicationPause(bool paused) {
-		mIsAppLeft = paused;
+		mIsAppLeft |= paused;
 	}
 	
 	// Update is called once per frame
@@ -162,6 +162,7 @@ public class OptionPopup : MonoBehaviour {
 	public void OnSocialLinkButtonClicked()
 	{
 		Debug.Log("OnSocialLinkButtonClicked");
+		mIsAppLeft = false;
 
 		if (Application.systemLanguage == SystemLanguage.Japanese)
 		{
@@ -185,7 +186,7 @@ public class OptionPopup : MonoBehaviour {
 	{
 		Application.OpenURL("fb://page/000000000000000");
 
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSecondsRealtime(1f);
 
 		if(mIsAppLeft) {
 			mIsAppLeft = false;
@@ -201,7 +202,7 @@ public class OptionPopup : MonoBehaviour {
 	{
 		Application.OpenURL("twitter:///user?screen_name=example_account");
 
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSecondsRealtime(1f);
 
 		if(mIsAppLeft) {
 			mIsAppLeft = false;

@@ -38,6 +38,14 @@ public class TransformBehaviour : MonoBehaviour
 			tbTimeScale = value;
 		}
 	}
+	// 一帧的动画时间: ignoreTimeScale 时用不受 Time.timeScale 影响的时间 (Time.timeScale 为 0 时也走)
+	private float DeltaTime
+	{
+		get
+		{
+			return (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) * tbTimeScale;
+		}
+	}
 
     protected void Awake()
     {
@@ -101,7 +109,7 @@ public class TransformBehaviour : MonoBehaviour
         float t1 = 0;
         while(t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             target.transform.localPosition = Vector3.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
             yield return null;
         }
@@ -120,7 +128,7 @@ public class TransformBehaviour : MonoBehaviour
         Vector3 tempLP = Vector3.zero;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             tempLP = target.transform.localPosition;
             target.transform.localPosition = Vector3.LerpUnclamped(tempLP + tData.startValue, tempLP + tData.targetValue, tData.Evaludate(t1));
             yield return null;
@@ -141,7 +149,7 @@ public class TransformBehaviour : MonoBehaviour
         Vector3 tempP = Vector3.zero;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             tempP = target.transform.position;
             target.transform.position = Vector3.LerpUnclamped(tempP + tData.startValue, tempP + tData.targetValue, tData.Evaludate(t1));
             yield return null;
@@ -190,7 +198,7 @@ public class TransformBehaviour : MonoBehaviour
         float t1 = 0;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             yield return null;
         }
     }
@@ -208,7 +216,7 @@ public class TransformBehaviour : MonoBehaviour
 
          while(t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             target.transform.position = Vector3.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
             yield return null;
         }
@@ -231,12 +239,11 @@ public class TransformBehaviour : MonoBehaviour
             target = tData.target;
         }
         target.transform.position = tData.startValue;
-        transform.position = tData.startValue;
 
         while (true)
         {
-            dir = (tData.targetValue - transform.position).normalized * distance;
-            tmpVector = dir * Time.deltaTime * TimeScale / oldDistance;
+            dir = (tData.targetValue - target.transform.position).normalized * distance;
+            tmpVector = dir * DeltaTime / oldDistance;
 
             transDistance += tmpVector.magnitude;
 
@@ -276,12 +283,12 @@ public class TransformBehaviour : MonoBehaviour
 
         StartCoroutine(moveWorldFunc.Method.Name, new TransformData<Vector3>(tData.startValue, tData.targetValue, tData.time, target, TransformMethod.EaseIn));
 
-        StartCoroutine(moveWorldFuncLegacy.Method.Name, new TransformData<Vector3>(Vector3.zero, direction, tData.time, target, TransformMethod.Bounce));
+        StartCoroutine(moveWorldRelativeFunc.Method.Name, new TransformData<Vector3>(Vector3.zero, direction, tData.time, target, TransformMethod.Bounce));
 
         float t1 = 0;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             yield return null;
         }
     }
@@ -301,8 +308,8 @@ public class TransformBehaviour : MonoBehaviour
         float oldValue = Vector3.Angle(axis, target.transform.position);
         while (t2 < t1)
         {
-            t2 += Time.deltaTime * TimeScale;
-            transform.RotateAround(axis, Vector3.forward, speed * Time.deltaTime * TimeScale);
+            t2 += DeltaTime;
+            target.transform.RotateAround(target.transform.position, axis, speed * DeltaTime);
             yield return null;
         }
     }
@@ -321,13 +328,15 @@ public class TransformBehaviour : MonoBehaviour
         float t2 = 0;
         float oldValue = Vector3.Angle(axis, target.transform.position);
         float newValue = oldValue + value;
+        float angle = oldValue;
         while (t2 < t1)
         {
-            t2 += Time.deltaTime * TimeScale;
-            transform.RotateAround(axis, Vector3.forward, Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(t2)));
+            t2 += DeltaTime;
+            target.transform.RotateAround(target.transform.position, axis, Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(t2)) - angle);
+            angle = Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(t2));
             yield return null;
         }
-        transform.RotateAround(axis, Vector3.forward, Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(tData.time)));
+        target.transform.RotateAround(target.transform.position, axis, Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(tData.time)) - angle);
     }
 
     public virtual IEnumerator TLocalRotateCoroutine(System.Object obj)
@@ -342,7 +351,7 @@ public class TransformBehaviour : MonoBehaviour
         float t1 = 0;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             target.transform.localRotation = Quaternion.AngleAxis(Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1)), Vector3.forward);
             yield return null;
         }
@@ -361,7 +370,7 @@ public class TransformBehaviour : MonoBehaviour
         float t1 = 0;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             target.transform.forward = Vector3.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
             yield return null;
         }
@@ -380,7 +389,7 @@ public class TransformBehaviour : MonoBehaviour
         float t1 = 0;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             target.transform.localScale = Vector3.one * Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
             yield return null;
         }
@@ -399,7 +408,7 @@ public class TransformBehaviour : MonoBehaviour
         float t1 = 0;
         while (t1 < tData.time)
         {
-            t1 += Time.deltaTime * TimeScale;
+            t1 += DeltaTime;
             t.x = Mathf.LerpUnclamped(tData.startValue.x, tData.targetValue.x, tData.Evaludate(t1));
             t.y = Mathf.LerpUnclamped(tData.startValue.y, tData.targetValue.y, tData.Evaludate(t1));
             t.z = Mathf.LerpUnclamped(tData.startValue.z, tData.targetValue.z, tData.Evaludate(t1));
@@ -429,7 +438,7 @@ public class TransformBehaviour : MonoBehaviour
             float t1 = 0;
             while (t1 < tData.time)
             {
-                t1 += Time.deltaTime * TimeScale;
+                t1 += DeltaTime;
                 rt.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
                 yield return null;
             }

@@ -105,7 +105,10 @@ public class UIControlManager : SceneSingleton<UIControlManager>
 			tutorialUI.SetActive(true);
 			skillUI.SetActive(false);
 			coinUI.SetActive(false);
-			wallHpUI.SetActive(false);
+			if (wallHpUI != null)
+			{
+				wallHpUI.SetActive(false);
+			}
 			currentMissionUI.SetActive(false);
 		}
 		else if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_01)
@@ -115,7 +118,10 @@ public class UIControlManager : SceneSingleton<UIControlManager>
 			tutorialUI.SetActive(true);
 			skillUI.SetActive(false);
 			coinUI.SetActive(false);
-			wallHpUI.SetActive(false);
+			if (wallHpUI != null)
+			{
+				wallHpUI.SetActive(false);
+			}
 			currentMissionUI.SetActive(false);
 		}
 		else

@@ -35,10 +35,11 @@ public class CompleteMissionObject : MonoBehaviour
 	{
 		this.missionData = missionData;
 
-		if(missionData != null)
+		if(missionData == null)
 		{
-			missionKey = missionData.Key;
+			return;
 		}
+		missionKey = missionData.Key;
 
 		if (string.IsNullOrEmpty(missionData.Description))
 		{

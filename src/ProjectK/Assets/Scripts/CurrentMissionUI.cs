@@ -78,6 +78,7 @@ public class CurrentMissionUI : TransformBehaviour
         backKey.enabled = false;
         SceneSingleton<PopupManager>.Instance.ClosedPopup(gameObject);
         dimmedObject.SetActive(false);
+        StopCoroutine("AppearAnimationCoroutine");
         StopCoroutine("DisappearAnimationCoroutine");
         StartCoroutine("DisappearAnimationCoroutine");
     }

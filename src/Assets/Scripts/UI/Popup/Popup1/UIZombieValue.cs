@@ -31,7 +31,7 @@ public class UIZombieValue : MonoBehaviour
 		}
 		destroy = false;
 	}
-	private void OnDiable()
+	private void OnDisable()
 	{
 		zombie = null;
 		StopAllCoroutines();
