@@ -273,6 +273,17 @@ namespace Host
             cameraEffect.cameraMove = cameraMove;
             cameraEffect.uiRoot = uiRoot;
             cameraEffect.uiPanel = uiPanel;
+            // The screenshot mode's camera pans over the town, up to half a screen beyond each edge of the view.
+            System.Func<string, float, float, GameObject> bound = (side, x, y) =>
+            {
+                GameObject go = s.Object("World/CameraBounds/" + side);
+                go.transform.position = cam.ScreenToWorldPoint(new Vector3(x, y, 20f));
+                return go;
+            };
+            cameraEffect.cameraBoundaryObjectLeft = bound("Left", -360f, 640f);
+            cameraEffect.cameraBoundaryObjectRight = bound("Right", 1080f, 640f);
+            cameraEffect.cameraBoundaryObjectTop = bound("Top", 360f, 1920f);
+            cameraEffect.cameraBoundaryObjectBottom = bound("Bottom", 360f, -640f);
 
             EndingCinema ending = s.Add<EndingCinema>("World/EndingCinema");
             ending.uiPanel = uiPanel;

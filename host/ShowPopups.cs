@@ -8,8 +8,9 @@ namespace Host
     public static partial class Show
     {
         /// <summary>What the popups and their buttons show beyond their labels: an alert's buttons, the loading panel, the game over's
-        /// share mode, the collection's tab and cards (locked or not, new), the tower-continue reward's cards ("?" face down, the
-        /// chosen one starred), the remove-ads and collection buttons (with the collection's "new" mark), the reward-ad truck.</summary>
+        /// share mode (and where its camera stands), the collection's tab and cards (locked or not, new), the tower-continue reward's
+        /// cards ("?" face down, the chosen one starred), the remove-ads and collection buttons (with the collection's "new" mark),
+        /// the reward-ad truck.</summary>
         private static void PopupParts(StringBuilder sb)
         {
             foreach (GameAlertPopup alert in Object.FindObjectsOfType<GameAlertPopup>())
@@ -18,7 +19,10 @@ namespace Host
             if (loading != null && loading.loadingObject != null && Shown(loading.loadingObject)) sb.AppendLine("loading");
             foreach (GameOverPopup over in Object.FindObjectsOfType<GameOverPopup>())
                 if (over.isActiveAndEnabled && Shown(over.sharePopupObject))
+                {
                     sb.AppendLine("share mode: " + (Shown(over.buttonShare.gameObject) ? "share button" : "camera button"));
+                    sb.AppendLine("camera at " + Camera.main.transform.localPosition.x.ToString("F0") + " " + Camera.main.transform.localPosition.y.ToString("F0"));
+                }
 
             foreach (CollectionPopup collection in Object.FindObjectsOfType<CollectionPopup>())
                 if (collection.isActiveAndEnabled) sb.AppendLine("collection tab " + (Shown(collection.scrollviewTower.gameObject) ? "towers" : "zombies"));

@@ -371,6 +371,16 @@ namespace Tests
         }
 
         [Fact]
+        public void InShareModeTheCameraSlidesOnAfterASwipeStraightAcrossOrUpAndDown()
+        {
+            Play play = Load("Game_Stage00", () => Archive("00", "128 128 . . / . . . . / . . . . / . . . ."));
+            play.Do("swipe left", "wait 2", "click GameOverPopup.OnShareButtonClicked");
+            Assert.Contains("camera at -288 0", play.Do("hold 300 640", "hold 340 640", "hold 380 640", "show"));
+            Assert.Contains("camera at -2160 0", play.Do("release", "wait 1", "show"));
+            Assert.Contains("camera at -2160 3840", play.Do("hold 380 640", "hold 380 600", "hold 380 560", "release", "wait 1", "show"));
+        }
+
+        [Fact]
         public void EventTrackingManagersEventsReachFacebookWithTheirParameters()
         {
             Play play = Load("Game_Stage02");

@@ -291,15 +291,15 @@ public class ItemButton : MonoBehaviour
 
         if (this.gameObject.activeSelf == false) return;
 
-        var t = GetComponent<TransformBehaviour>();
+        var t = itemIconSprite.GetComponent<TransformBehaviour>();
         if (t == null)
         {
-            t = this.gameObject.AddComponent<TransformBehaviour>();
+            t = itemIconSprite.gameObject.AddComponent<TransformBehaviour>();
         }
 
         t.StopAllCoroutines();
         this.StopAllCoroutines();
-        transform.localRotation = Quaternion.identity;
+        itemIconSprite.transform.localRotation = Quaternion.identity;
     }
 
     public void StartCheckRemainCoroutine()

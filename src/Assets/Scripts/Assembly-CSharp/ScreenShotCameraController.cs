@@ -162,6 +162,7 @@ public class ScreenShotCameraController : MonoBehaviour
     {
         draggedTime = 0.0f;
        originPosition = prevTouchedPosition = touchedPosition = Input.mousePosition;
+        prevDirection = Vector3.zero;
         dStatus = EDragStatus.Touched;
 
         Debug.Log("OnTouchBegan :: Touch Posistion  => " + touchedPosition);
@@ -244,7 +245,7 @@ public class ScreenShotCameraController : MonoBehaviour
         slideVelocity.x -= fraction * Time.unscaledDeltaTime * (prevDirection.x);
         slideVelocity.y -= fraction * Time.unscaledDeltaTime * (prevDirection.y);
         
-        if (slideVelocity.x * prevDirection.x < 1f || slideVelocity.y * prevDirection.y < 1f)
+        if ((prevDirection.x != 0f && slideVelocity.x * prevDirection.x < 1f) || (prevDirection.y != 0f && slideVelocity.y * prevDirection.y < 1f))
         {
             slideVelocity = Vector3.zero; // => 0으로 1보다 작으니 초기화
             dStatus = EDragStatus.Stopped;
@@ -298,8 +299,8 @@ public class ScreenShotCameraController : MonoBehaviour
         float slideX = draggedTime != 0f ? velocityX / draggedTime : 0f;
         float slideY = draggedTime != 0f ? velocityY / draggedTime : 0f;
 
-        float roleX = slideX - fraction * Time.unscaledDeltaTime;
-        float roleY = slideY - fraction * Time.unscaledDeltaTime;
+        float roleX = slideX - fraction * Time.unscaledDeltaTime * prevDirection.x;
+        float roleY = slideY - fraction * Time.unscaledDeltaTime * prevDirection.y;
         
         slideVelocity.x = roleX;
         slideVelocity.y = roleY;

@@ -60,6 +60,7 @@ public class UIExplosionTimer : MonoBehaviour
 		StopCoroutine(checkExplosionTime.Method.Name);
 		StartCoroutine(checkExplosionTime.Method.Name);
 		System.Func<IEnumerator> setValueLabel = SetValueLabel;
+		StopCoroutine(setValueLabel.Method.Name);
 		StartCoroutine(setValueLabel.Method.Name);
 	}
 	IEnumerator SelfDestroyCoroutine()

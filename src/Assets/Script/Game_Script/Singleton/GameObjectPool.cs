@@ -140,6 +140,7 @@ public class GameObjectPool
             }
         }
         _Pools.Clear();
+        ComponentDict.Clear();
     }
 
     /// <summary>

@@ -32,6 +32,7 @@ public class Npc : TransformBehaviour
 
     public void SetCoord(int col, int row)
         {
+        StopCoroutine("StartNpcOutsideMoveAnimation");
         StopCoroutine("StartMoveAnimation");
         StopCoroutine("StartLookAroundAnimation");
         StopCoroutine("StartIdleAnimation");

@@ -111,6 +111,7 @@ public class UIZombieItem : MonoBehaviour
 		}
 		if (go == null)
 		{
+			GameObjectPool.Destroy(gameObject);
 			yield break;
 		}
 		TransformBehaviour tb = TransformBehaviour.GetTransformBehaviour(gameObject);

@@ -125,6 +125,11 @@ public class WallHpUI : MonoBehaviour
 		}
 	}
 
+	void OnDisable()
+	{
+		doingDamageAnimation = false;
+	}
+
 	/// <summary>
 	/// 피격 연출을 시작한다.
 	/// </summary>

@@ -54,7 +54,7 @@ public class StageUnlockUI : MonoBehaviour {
 			yield return new WaitForSeconds (2f);
 			float timer = 0f;
 			while (timer <= 0.5f) {
-				float fadeRatio = Mathf.Lerp (1f, 0f, timer);
+				float fadeRatio = Mathf.Lerp (1f, 0f, timer / 0.5f);
 				widget.alpha = fadeRatio;
 				timer += Time.deltaTime;
 				yield return null;
