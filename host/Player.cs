@@ -82,10 +82,12 @@ namespace Host
         private void Hold(string[] words)
         {
             Vector3 screen;
-            if (words.Length == 3) screen = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
+            float x, y;
+            if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) screen = new Vector3(x, y, 0f);
             else
             {
-                GameObject go = words.Length == 2 ? GameObject.Find(words[1]) : null;
+                GameObject go = words.Length > 1 ? GameObject.Find(string.Join(" ", words.Skip(1))) : null;
                 if (go == null || Camera.main == null) { output("nothing to hold: " + string.Join(" ", words.Skip(1))); return; }
                 screen = Camera.main.WorldToScreenPoint(go.transform.position);
             }

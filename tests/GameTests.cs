@@ -159,6 +159,7 @@ namespace Tests
             string info = play.Do("hold InfoButton", "wait 0.2", "show", "release");
             Assert.Contains("range Tile(0,0) 0.0 · Tile(2,1) 1.6 · Tile(1,2) 1.5", info);
             Assert.Contains("DamageEffects/blockValueEffectLabelPrefab: 16", info);
+            Assert.DoesNotContain("nothing to hold", play.Do("hold UI Root/Top/Score", "release"));
         }
 
         [Fact]

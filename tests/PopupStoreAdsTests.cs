@@ -348,6 +348,24 @@ namespace Tests
         }
 
         [Fact]
+        public void OnAnIPhoneAdMobLoadsAndShowsTheIosAdUnits()
+        {
+            try
+            {
+                Application.platform = RuntimePlatform.IPhonePlayer;
+                Play play = Load("Game_Stage02");
+                Assert.Contains("InterstitialAd ad loaded.YOUR_IOS_RETRY_INTERSTITIAL_AD_UNIT_ID", play.All);
+                Assert.Contains("RewardVideo ad loaded.:YOUR_IOS_REWARDED_AD_UNIT_ID", play.All);
+                Assert.True(AdsManager.Instance.IsReady("RetryVideo"));
+                Assert.Contains("[ads] showing interstitial YOUR_IOS_RETRY_INTERSTITIAL_AD_UNIT_ID", play.Do("click AdsManager.ShowAds RetryVideo", "wait 0.2"));
+            }
+            finally
+            {
+                Application.platform = RuntimePlatform.LinuxPlayer;
+            }
+        }
+
+        [Fact]
         public void GameOverShareTakesAScreenshotHandsItToTheShareSheetAndCloseReturnsToThePopup()
         {
             Play play = Load("Game_Stage00", () => Archive("00", "128 128 . . / . . . . / . . . . / . . . ."));
@@ -387,7 +405,7 @@ namespace Tests
             Assert.Equal("plane touch", events[0].Parameters["itemreward"]);
             Assert.Equal("no", events[1].Parameters["itemreward"]);
             Assert.Equal("stage_2", events[1].Parameters["chapter"]);
-            Assert.Equal(new Dictionary<string, object> { { "move", "1~99" }, { "wave", "0" }, { "upgrade", "0" }, { "hammer", "0" }, { "coin", "0" }, { "chapter", "stage_2" } },
+            Assert.Equal(new Dictionary<string, object> { { "move", "0~99" }, { "wave", "0" }, { "upgrade", "0" }, { "hammer", "0" }, { "coin", "0" }, { "chapter", "stage_2" } },
                 events[3].Parameters);
             Assert.Equal(1f, events[3].Value);
             Assert.Equal("item_cleaner_3", events[4].Parameters["sku"]);
@@ -422,6 +440,15 @@ namespace Tests
             Assert.Equal(new[] { "CancelPendingNotification" }, AndroidJavaObject.Calls.Select(c => c.method).ToArray());
             Assert.Equal(ids["review_popup_title"], AndroidJavaObject.Calls[0].args[0]);
             Assert.False(Utility.isValueStored(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME));
+
+            // Scheduling a message again moves its notification to the new time.
+            LocalNotification.AddPushNotification(DateTime.Now.AddHours(2), "Dead 2048", "alert");
+            int before = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME)["alert"];
+            AndroidJavaObject.Calls.Clear();
+            LocalNotification.AddPushNotification(DateTime.Now.AddHours(3), "Dead 2048", "alert");
+            Assert.Equal(new[] { "CancelPendingNotification", "SetNotification" }, AndroidJavaObject.Calls.Select(c => c.method).ToArray());
+            Assert.Equal(before, AndroidJavaObject.Calls[0].args[0]);
+            Assert.Equal(AndroidJavaObject.Calls[1].args[0], Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME)["alert"]);
         }
     }
 }

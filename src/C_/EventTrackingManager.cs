@@ -473,17 +473,17 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
 
     private string GetMoveEventString(int move)
     {
-        if (move <= 10000)
+        if (move < 10000)
         {
             int moveNum = move / 100;
-            string str = string.Format("{0}~{1}", moveNum * 100 + 1, (moveNum + 1) * 100 - 1);
+            string str = string.Format("{0}~{1}", moveNum * 100, (moveNum + 1) * 100 - 1);
 
             return str;
         }
         else if (move < 500000)
         {
             int moveNum = move / 1000;
-            string str = string.Format("{0}~{1}", moveNum * 1000 + 1, (moveNum + 1) * 1000 - 1);
+            string str = string.Format("{0}~{1}", moveNum * 1000, (moveNum + 1) * 1000 - 1);
 
             return str;
         }
@@ -518,7 +518,7 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
         else
         {
             int moveIndex = coin / 100;
-            string str = string.Format("{0}~{1}", moveIndex * 100 + 1, (moveIndex + 1) * 100 - 1);
+            string str = string.Format("{0}~{1}", moveIndex * 100, (moveIndex + 1) * 100 - 1);
 
             return str;
         }

@@ -24,7 +24,7 @@ public class SocialPlatformManager : Singleton<SocialPlatformManager>
 	{
 		get
 		{
-			return this.activePlatform != null && this.activePlatform.localUser != null;
+			return this.activePlatform != null && this.activePlatform.localUser != null && this.activePlatform.localUser.authenticated;
 		}
 	}
 
@@ -54,6 +54,7 @@ public class SocialPlatformManager : Singleton<SocialPlatformManager>
 			NGUITools.AddChild<GameCircleManager>(gameObject);
 			UnityEngine.Social.Active = GameCircleSocial.Instance;
 		}
+		this.activePlatform = UnityEngine.Social.Active;
 		UnityEngine.Social.localUser.Authenticate(new Action<bool>(this.DefaultAuthenticateCallback));
 	}
 	

@@ -18,7 +18,11 @@ public class LocalNotification
         int id = (int)DateTime.Now.Ticks;
         {
             Dictionary<string, int> temp = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME);
-            temp.Add(message, id);
+            if (temp.ContainsKey(message))
+            {
+                AndroidLocalNotification.CancelNotification(temp[message]);
+            }
+            temp[message] = id;
             Utility.saveDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME, temp);
             message = Localization.Get(message, true);
             AndroidLocalNotification.SendNotificaiton(id, fireDate, title, message, Color.clear);

@@ -23,20 +23,20 @@ internal class AndroidLocalNotification
 
 	public static void SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound = true, bool vibrate = true, bool lights = true, string bigIcon = "", NotificationExecuteMode executeMode = NotificationExecuteMode.Inexact)
 	{
-		AndroidJavaClass pluginClass = new AndroidJavaClass(fullClassName);
+		using AndroidJavaClass pluginClass = new AndroidJavaClass(fullClassName);
 		int color = (bgColor.a << 24) | (bgColor.r << 16) | (bgColor.g << 8) | bgColor.b;
 		pluginClass.CallStatic("SetNotification", id, delay * 1000L, title, message, message, sound ? 1 : 0, vibrate ? 1 : 0, lights ? 1 : 0, bigIcon, "app_icon", color, (int)executeMode, mainActivityClassName);
 	}
 
     public static void CancelNotification(int id)
 	{
-		AndroidJavaClass pluginClass = new AndroidJavaClass(fullClassName);
+		using AndroidJavaClass pluginClass = new AndroidJavaClass(fullClassName);
 		pluginClass.CallStatic("CancelPendingNotification", id);
 	}
 	
     public static void CancelAllNotifications()
 	{
-		AndroidJavaClass pluginClass = new AndroidJavaClass(fullClassName);
+		using AndroidJavaClass pluginClass = new AndroidJavaClass(fullClassName);
 		pluginClass.CallStatic("CancelAllPendingNotifications");
 	}
 	

@@ -19,7 +19,7 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform {
     AdZoneIdType[] GetZoneIdTypes() {
         if (!manager.zoneIdDictByAdsPlatform.ContainsKey(Name)) {
             Debug.LogWarning("adcolony zoneid not exist!!");
-            return null;
+            return new AdZoneIdType[0];
         }
         var zoneIds = manager.zoneIdDictByAdsPlatform[Name];
         var list = new AdZoneIdType[zoneIds.Count];
@@ -67,7 +67,9 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform {
                 rewardAdId = adId.zoneId;
             }
         }
-        LoadVideoAd(rewardAdId);
+        if (isAddedRewarded) {
+            LoadVideoAd(rewardAdId);
+        }
     }
 
     private void LoadVideoAd(string placementId) {

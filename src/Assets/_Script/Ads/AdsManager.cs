@@ -108,7 +108,9 @@ public class AdsManager : MonoBehaviour {
         iosDict.Add("GameOverVideo", new AdZoneIdType("YOUR_IOS_GAMEOVER_INTERSTITIAL_AD_UNIT_ID", EAdsType.Interstitial));
         iosDict.Add("PauseVideo", new AdZoneIdType("YOUR_IOS_PAUSE_INTERSTITIAL_AD_UNIT_ID", EAdsType.Interstitial));
 
-        if (Utility.IsAmazonDevice) {
+        if (Application.platform == RuntimePlatform.IPhonePlayer) {
+            zoneIdDictByAdsPlatform.Add("admob", iosDict);
+        } else if (Utility.IsAmazonDevice) {
             zoneIdDictByAdsPlatform.Add("admob", AmazonDict);
         } else {
             zoneIdDictByAdsPlatform.Add("admob", androidZoneDict);
@@ -163,7 +165,7 @@ public class AdsManager : MonoBehaviour {
             if (adsPlatformDict.ContainsKey(platformName)) {
                 var platform = (adsPlatformDict[platformName]);
                 currentZoneId = zoneId;
-                {
+                if (zoneIdDictByAdsPlatform.ContainsKey(platformName) && zoneIdDictByAdsPlatform[platformName].ContainsKey(zoneId)) {
                     AdZoneIdType adType = zoneIdDictByAdsPlatform[platformName][zoneId];
                     string zid = adType.zoneId;
                     platform.Load(zid);
