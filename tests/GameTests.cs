@@ -127,14 +127,14 @@ namespace Tests
         {
             Play play = new Play("Game_Stage00");
             TakeTodaysBonus();
-            play.Do("wait 1", "click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe right", "wait 1.5", "swipe right", "wait 1.5",
+            play.Do("wait 1", "click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe right", "wait 1.5", "swipe right", "wait 2.5",
                 "click TutorialDialogUI.OnOkButtonClicked", "wait 1", "click TutorialRewardPopup.OnOkButtonClicked", "wait 1", "click TowerTutorialPopup.OnOkButtonClicked", "wait 3");
 
             // Rows filled by left and right, now and then up: the board fills, with an 8 or more; the mission cards taken on the way.
             string[] moves = { "swipe left", "swipe right", "swipe up" };
             string show = "";
             for (int i = 0; i < 500 && !show.Contains("popup GameAlertPopup"); i++)
-                show = play.Do(show.Contains("popup MissionRewardUI") ? "click MissionRewardUI.OnOkButtonClocked" : moves[i % 3], "wait 0.2", "show");
+                show = play.Do(show.Contains("popup MissionRewardUI") ? "click MissionRewardUI.OnOkButtonClocked" : moves[i % 3], "wait 0.5", "show");
             Assert.Contains("labelMessage: Watch a video to tidy up the board?", show);
             Assert.Contains("labelMessage: No more moves. Use an item or the game ends.", play.Do("click GameAlertPopup.OnCancelButtonClicked", "show"));
             Assert.DoesNotContain("Exception", play.All);

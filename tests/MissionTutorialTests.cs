@@ -201,7 +201,7 @@ namespace Tests
             string guide = play.Do("click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe left", "show");
             Assert.Contains("guide swipe right (warning)", guide);
             Assert.Equal(". . . . / . . . . / . 2 2 . / . . . .", Board(guide));
-            string merged = play.Do("wait 1", "swipe right", "wait 1.5", "swipe right", "wait 1.5", "show");
+            string merged = play.Do("wait 1", "swipe right", "wait 1.5", "swipe right", "wait 2.5", "show");
             Assert.Equal(". . . . / . . . . / . . . 8 / . . . .", Board(merged));
             Assert.Contains("dialogueLabel: A tower of 8 can shoot. Here they come!", merged);
             Assert.Contains("score 12", merged);
@@ -211,7 +211,7 @@ namespace Tests
             string skill = play.Do("click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "click Skill_RepairWall/SkillButton.OnUseSkillButtonClicked", "show");
             Assert.Contains("guide skill damage (warning)", skill);
             Assert.Contains("coins 200", skill);
-            string thrown = play.Do("wait 1", "click Skill_TowerDamage/SkillButton.OnUseSkillButtonClicked", "wait 1.5", "click TutorialDialogUI.OnOkButtonClicked", "wait 3", "show");
+            string thrown = play.Do("wait 1", "click Skill_TowerDamage/SkillButton.OnUseSkillButtonClicked", "wait 1.5", "click TutorialDialogUI.OnOkButtonClicked", "wait 4", "show");
             Assert.Contains("coins 150", thrown);
             Assert.Contains("guide swipe right", thrown);
             Assert.Equal(". . . . / . -2 2 . / . . . 8 / . . . .", Board(thrown));
@@ -295,7 +295,7 @@ namespace Tests
             // The Plaza's tutorial merges twice; its "merge 5 times" mission starts at 0 when the stage starts for real.
             Play play = new Play("Game_Stage00");
             TakeTodaysBonus(); // read only when the start-of-game popups come, after the tutorial
-            play.Do("wait 1", "click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe right", "wait 1.5", "swipe right", "wait 1.5",
+            play.Do("wait 1", "click TutorialDialogUI.OnOkButtonClicked", "wait 1.5", "swipe right", "wait 1.5", "swipe right", "wait 2.5",
                 "click TutorialDialogUI.OnOkButtonClicked", "wait 1", "click TutorialRewardPopup.OnOkButtonClicked", "wait 1");
             string panel = play.Do("click TowerTutorialPopup.OnOkButtonClicked", "wait 1", "show");
             Assert.Contains("Mission/Mission0/Title: 1. Merge towers 5 times", panel);

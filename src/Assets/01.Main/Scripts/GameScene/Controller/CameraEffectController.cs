@@ -316,11 +316,13 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         cameraMoveAni.ignoreTimeScale = true;
 
         yield return StartCoroutine(CameraZoomInCoroutine());
+        Time.timeScale = 0.1f;
         yield return new WaitForSeconds(1f * Time.timeScale);
 
         cameraFollowTargetList.Clear();
         orghographicTargetSize = maxOrthographicSize;
         yield return StartCoroutine(CameraZoomInCoroutine());
+        Time.timeScale = 0.1f;
         yield return new WaitForSeconds(0.5f * Time.timeScale);
 
         Time.timeScale = originTimeScale;
@@ -343,6 +345,7 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         cameraMoveAni.ignoreTimeScale = true;
 
         yield return StartCoroutine(CameraZoomInCoroutine());
+        Time.timeScale = 0.1f;
         yield return new WaitForSeconds(1f * Time.timeScale);
 
         Time.timeScale = originTimeScale;
