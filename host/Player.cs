@@ -59,7 +59,7 @@ namespace Host
                 case "swipe": Swipe(arg); break;
                 case "touch": Touch(new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f)); break;
                 case "tap": Tap(arg); break;
-                case "hold": Hold(words); break;
+                case "hold": Hold(arg); break;
                 case "release": Input.SetMouse(Input.mousePosition, false); Frames(2); break;
                 case "click": Click(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Frames(1); break;
@@ -79,16 +79,17 @@ namespace Host
         }
 
         /// <summary>`hold OBJECTNAME` or `hold X Y`: presses there and keeps the finger down (through `wait`) until `release`.</summary>
-        private void Hold(string[] words)
+        private void Hold(string arg)
         {
             Vector3 screen;
+            string[] xy = arg.Split(' ');
             float x, y;
-            if (words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-                && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) screen = new Vector3(x, y, 0f);
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) screen = new Vector3(x, y, 0f);
             else
             {
-                GameObject go = words.Length > 1 ? GameObject.Find(string.Join(" ", words.Skip(1))) : null;
-                if (go == null || Camera.main == null) { output("nothing to hold: " + string.Join(" ", words.Skip(1))); return; }
+                GameObject go = arg.Length > 0 ? GameObject.Find(arg) : null;
+                if (go == null || Camera.main == null) { output("nothing to hold: " + arg); return; }
                 screen = Camera.main.WorldToScreenPoint(go.transform.position);
             }
             Input.SetMouse(screen, true);

@@ -117,8 +117,11 @@ namespace Host
             if (wave != null && Shown(wave.gameObject) && wave.waveWaringSprite.alpha > 0f) sb.AppendLine("warning zombies coming");
             if (wave != null && Shown(wave.gameObject) && wave.waveProgressTimer.transform.localScale.x > 1.01f) sb.AppendLine("warning last seconds");
             if (GameSceneSound.Instance != null)
-                foreach (AudioSource a in Object.FindObjectsOfType<AudioSource>())
-                    if (a.loop && a.isPlaying && System.Array.IndexOf(GameSceneSound.Instance.clips, a.clip) >= 0) sb.AppendLine("sound looping " + (EGameSceneSound)System.Array.IndexOf(GameSceneSound.Instance.clips, a.clip));
+                foreach (AudioSource a in Object.FindObjectsOfType<AudioSource>().Where(source => source.loop && source.isPlaying))
+                {
+                    int sound = System.Array.IndexOf(GameSceneSound.Instance.clips, a.clip);
+                    if (sound >= 0) sb.AppendLine("sound looping " + (EGameSceneSound)sound);
+                }
         }
 
         private static string Ground(Transform t) { return t.position.x.ToString("0.0") + "," + t.position.z.ToString("0.0"); }

@@ -332,8 +332,9 @@ public class TransformBehaviour : MonoBehaviour
         while (t2 < t1)
         {
             t2 += DeltaTime;
-            target.transform.RotateAround(target.transform.position, axis, Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(t2)) - angle);
-            angle = Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(t2));
+            float nextAngle = Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(t2));
+            target.transform.RotateAround(target.transform.position, axis, nextAngle - angle);
+            angle = nextAngle;
             yield return null;
         }
         target.transform.RotateAround(target.transform.position, axis, Mathf.LerpUnclamped(oldValue, newValue, tData.Evaludate(tData.time)) - angle);
