@@ -31,7 +31,7 @@ public class ItemManager : SceneSingleton<ItemManager>
 
     public void Reset()
     {
-        if(Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Initial)
+        if(Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_00)
         {
             foreach(var item in itemButtonList)
             {

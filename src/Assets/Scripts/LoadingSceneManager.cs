@@ -31,7 +31,7 @@ public class LoadingSceneManager : MonoBehaviour
     {
         string nextSceneName = string.Empty;
 
-        if (gameMode == EGameMode.Initial)
+        if (gameMode == EGameMode.Stage_00)
         {
             nextSceneName = "Game_Stage00";
         }

@@ -223,7 +223,7 @@ public class GameManager : SceneSingleton<GameManager>
 			SceneSingleton<NpcManager>.Instance.Reset();
 		}
 
-		if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None)
+		if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Stage_00)
 		{
 			// Wall HP표기 초기화
 			if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_01)
@@ -287,7 +287,7 @@ public class GameManager : SceneSingleton<GameManager>
 				// 총 턴 횟수 복원
 				totalTurns = archiveData.totalTurns;
 
-				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None && Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Blitz)
+				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Stage_00 && Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Blitz)
 				{
 					// ZombieWaveIndex 복원
 					waveIndex = archiveData.waveIndex;
@@ -378,7 +378,7 @@ public class GameManager : SceneSingleton<GameManager>
 			}
 			else
 			{
-				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.None && Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Blitz)
+				if (Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Stage_00 && Singleton<GameModeManager>.Instance.CurrentGameMode != EGameMode.Blitz)
 				{
 					curZombieWaveData = Singleton<GameDataManager>.Instance.GetZombieWaveData(Singleton<GameModeManager>.Instance.CurrentGameMode, waveIndex);
 					if (curZombieWaveData.Times > 0)

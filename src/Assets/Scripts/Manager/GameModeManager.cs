@@ -12,11 +12,6 @@ public enum EGameMode
     Blitz,
     Tutorial,
     Stage_Tutorial,
-    // 첫 스테이지(Stage_00)의 다른 이름들: 좀비 웨이브가 없는 스테이지
-    None = Stage_00,
-    Initial = Stage_00,
-    Normal = Stage_00,
-    Plaza = Stage_00,
 }
 
 public class GameModeManager : Singleton<GameModeManager>

@@ -27,7 +27,7 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 	
 	public void Awake()
 	{
-		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Normal)
+		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_00)
 		{
 			tutorialFileName = "tutorial.stage00.file.name";
 		}
@@ -105,7 +105,7 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 			return;
 		}
 
-		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Normal)
+		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_00)
 		{
 			tutorialDataList = CSVReader.Read<TutorialData>("CSV/rawTutorialStage00Data");
 			tutorialZombieWaveDataList = new List<ZombieWaveData>();

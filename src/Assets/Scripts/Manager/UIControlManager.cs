@@ -98,7 +98,7 @@ public class UIControlManager : SceneSingleton<UIControlManager>
 
 	public void SetTutorialMode()
 	{
-		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Normal)
+		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_00)
 		{
 			UpdateGameModeUI();
 			
@@ -166,7 +166,7 @@ public class UIControlManager : SceneSingleton<UIControlManager>
 
 	public void UpdateGameModeUI()
 	{
-		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Normal)
+		if (Singleton<GameModeManager>.Instance.CurrentGameMode == EGameMode.Stage_00)
 		{
 			topUI.SetActive(true);
 			itemUI.SetActive(true);			

@@ -48,7 +48,7 @@ public class MapModeButton : MonoBehaviour
 		clipY = SceneSingleton<MapSceneManager>.Instance.mapModeButtonHeight / 2;
 		
 		GameObject stageFeature = null;
-		if (gameMode == EGameMode.Plaza)
+		if (gameMode == EGameMode.Stage_00)
 		{
 			stageFeature = Resources.Load<GameObject>(@"Prefabs/StageFeature/StageFeature_stage_00");
 		}
@@ -177,7 +177,7 @@ public class MapModeButton : MonoBehaviour
 	{
 		StageData stageData = Singleton<GameDataManager>.Instance.GetStageData((int)gameMode);
 
-		if (gameMode == EGameMode.Plaza)
+		if (gameMode == EGameMode.Stage_00)
 		{
 			spriteBase.spriteName = "2048_stage_05_01";
 			spriteBaseShine.spriteName = "2048_stage_05_01";
@@ -227,7 +227,7 @@ public class MapModeButton : MonoBehaviour
 		int highTurnScore = ScoreManager.GetMaxTurnScore(gameMode);
 		labelMaxScore.text = string.Format("{0:N0}", highScore);
 		
-		if (gameMode == EGameMode.Plaza)
+		if (gameMode == EGameMode.Stage_00)
 		{
 			labelMaxWaveTitle.text = Localization.Get("turns");
 			labelMaxWave.text = string.Format("{0:N0}", highTurnScore);
@@ -269,7 +269,7 @@ public class MapModeButton : MonoBehaviour
 		}
 		else
 		{
-            if (gameMode != EGameMode.Plaza && gameMode != EGameMode.Stage_02)
+            if (gameMode != EGameMode.Stage_00 && gameMode != EGameMode.Stage_02)
             {
                 EGameMode unlockMode;
 
@@ -403,7 +403,7 @@ public class MapModeButton : MonoBehaviour
 				{
 					if (tutorial.Type == TutorialType.Type_GuideButton)
 					{
-						if ((tutorial.ActionData.Equals("stage_00") == true && gameMode != EGameMode.Plaza) ||
+						if ((tutorial.ActionData.Equals("stage_00") == true && gameMode != EGameMode.Stage_00) ||
 							(tutorial.ActionData.Equals("stage_01") == true && gameMode != EGameMode.Stage_01) ||
 							(tutorial.ActionData.Equals("stage_02") == true && gameMode != EGameMode.Stage_02) ||
 							(tutorial.ActionData.Equals("stage_03") == true && gameMode != EGameMode.Stage_03) ||
