@@ -93,7 +93,7 @@ public class SkillButton : MonoBehaviour
                 {
                     if (oneProcessingTutorialData.Type == TutorialType.Type_UseSkill)
                     {
-                        if (oneProcessingTutorialData.ActionData.Equals("damage") && this.type != ESkillType.Skill_AttackDamage
+                        if (oneProcessingTutorialData.ActionData.Equals("damage") && this.type != ESkillType.Skill_TowerDamage
                         || oneProcessingTutorialData.ActionData.Equals("critical") && this.type != ESkillType.Skill_TowerCriticalHit
                         || oneProcessingTutorialData.ActionData.Equals("repair_wall") && this.type != ESkillType.Skill_RepairWall
                         || oneProcessingTutorialData.ActionData.Equals("clear_zombie") && this.type != ESkillType.Skill_ClearZombie)
@@ -129,7 +129,7 @@ public class SkillButton : MonoBehaviour
                 this.boxCollider.enabled = false;
             }
 
-            if (this.type == ESkillType.Skill_AttackDamage)
+            if (this.type == ESkillType.Skill_TowerDamage)
             {
                 if (this.skillIconSprite != null)
                 {
@@ -171,7 +171,7 @@ public class SkillButton : MonoBehaviour
                     this.boxCollider.enabled = false;
                 }
 
-                if (this.type == ESkillType.Skill_AttackDamage)
+                if (this.type == ESkillType.Skill_TowerDamage)
                 {
                     if (this.skillIconSprite != null)
                     {
@@ -243,7 +243,7 @@ public class SkillButton : MonoBehaviour
                         this.boxCollider.enabled = false;
                     }
 
-                    if (this.type == ESkillType.Skill_AttackDamage)
+                    if (this.type == ESkillType.Skill_TowerDamage)
                     {
                         if (this.skillIconSprite != null)
                         {
@@ -286,7 +286,7 @@ public class SkillButton : MonoBehaviour
                         this.boxCollider.enabled = true;
                     }
 
-                    if (this.type == ESkillType.Skill_AttackDamage)
+                    if (this.type == ESkillType.Skill_TowerDamage)
                     {
                         if (this.skillIconSprite != null)
                         {

@@ -6,8 +6,4 @@ public enum ESkillType
 	Skill_RepairWall = 3,
 	Skill_ClearZombie = 4,
 	Skill_All = 5,
-
-	// 같은 스킬(타워 공격력)의 다른 이름
-	Skill_AttackDamage = Skill_TowerDamage,
-	Skill_TowerUpgrade = Skill_TowerDamage,
 }

@@ -534,7 +534,7 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
 
     private string GetSkillEventString(ESkillType type)
     {
-        if (type == ESkillType.Skill_TowerUpgrade)
+        if (type == ESkillType.Skill_TowerDamage)
             return "upgrade";
         else if (type == ESkillType.Skill_TowerCriticalHit)
             return "criticalhit";
