@@ -464,7 +464,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
 
     public void SetCoord(Vector2 coord)
     {
-        var oldCoord = (Vector3)this.coord;
+        var oldCoord = this.coord;
         this.coord = coord;
         MoveAttacker(coord, oldCoord);
     }

@@ -194,7 +194,7 @@ public class Bullet : TransformBehaviour
             gameObject.transform.position = shotData.tower.gameObject.transform.position;
         }
 		
-		var dir = (Vector3)(shotData.target.gameObject.transform.position - gameObject.transform.position);
+		var dir = shotData.target.gameObject.transform.position - gameObject.transform.position;
 		gameObject.transform.forward = dir.normalized;
 
 		var transFormData = TransformData<Vector3>.Init

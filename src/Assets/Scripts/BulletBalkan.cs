@@ -20,7 +20,7 @@ public class BulletBalkan : Bullet
             gameObject.transform.position = shotData.tower.gameObject.transform.position;
         }
 
-        var dir = (Vector3)(shotData.target.characterModelBody.transform.position - gameObject.transform.position);
+        var dir = shotData.target.characterModelBody.transform.position - gameObject.transform.position;
         gameObject.transform.forward = dir.normalized;
 
         SceneSingleton<EffectManager>.Instance.RiffleShotEffect(gameObject.transform.position, gameObject.transform.forward);

@@ -20,7 +20,7 @@ public class BulletBasic : Bullet
             gameObject.transform.position = shotData.tower.gameObject.transform.position;
         }
 
-        var dir = (Vector3)(shotData.target.characterModelBody.transform.position - gameObject.transform.position);
+        var dir = shotData.target.characterModelBody.transform.position - gameObject.transform.position;
         gameObject.transform.forward = dir.normalized;
 
         var distance = dir.magnitude;
