@@ -8,7 +8,7 @@ public class SkillManager : SceneSingleton<SkillManager>
 
 	public List<SkillButton> skillButtonList;
 
-	private bool attackSpeedSKillEnabled;
+	private bool attackSpeedSkillEnabled;
 
 	public int upgradeTowerCount;
 	
@@ -28,7 +28,7 @@ public class SkillManager : SceneSingleton<SkillManager>
 	{
 		get
 		{
-			return this.attackSpeedSKillEnabled;
+			return this.attackSpeedSkillEnabled;
 		}
 	}
 
@@ -48,7 +48,7 @@ public class SkillManager : SceneSingleton<SkillManager>
 	public void Reset()
 	{
 		this.skillStatusDict.Clear();
-		this.attackSpeedSKillEnabled = false;
+		this.attackSpeedSkillEnabled = false;
 		this.skillStatusDict.Add(ESkillType.Skill_TowerDamage, 0);
 		this.skillStatusDict.Add(ESkillType.Skill_TowerCriticalHit, 0);
 		this.skillStatusDict.Add(ESkillType.Skill_AttackRange, 0);
@@ -91,8 +91,8 @@ public class SkillManager : SceneSingleton<SkillManager>
 			GameSceneSound.Instance.PlaySound(EGameSceneSound.SkillAttckSpeed);
 			this.upgradeRapairWall++;
 			SkillData skillData = Singleton<GameDataManager>.Instance.GetSkillData(type, level);
-			int num = Convert.ToInt32((float)Config.WALL_HP_COUNT * skillData.Value);
-			SceneSingleton<GameManager>.Instance.UpdateWallHp(num);
+			int repairHp = Convert.ToInt32(Config.WALL_HP_COUNT * skillData.Value);
+			SceneSingleton<GameManager>.Instance.UpdateWallHp(repairHp);
 		}
 		else if (type == ESkillType.Skill_ClearZombie)
 		{
@@ -137,24 +137,24 @@ public class SkillManager : SceneSingleton<SkillManager>
 				ESkillType key = skillButton.type;
 				if (this.skillStatusDict.ContainsKey(key))
 				{
-					int num = this.skillStatusDict[key];
-					SkillData skillData = Singleton<GameDataManager>.Instance.GetSkillData(key, num);
-					SkillData skillData2 = Singleton<GameDataManager>.Instance.GetSkillData(key, num + 1);
-					skillButton.SetSkillData(skillData, skillData2);
+					int level = this.skillStatusDict[key];
+					SkillData skillData = Singleton<GameDataManager>.Instance.GetSkillData(key, level);
+					SkillData nextSkillData = Singleton<GameDataManager>.Instance.GetSkillData(key, level + 1);
+					skillButton.SetSkillData(skillData, nextSkillData);
 				}
 			}
 		}
 		else
 		{
-			int num2 = this.skillStatusDict[targetSkillType];
-			SkillData skillData3 = Singleton<GameDataManager>.Instance.GetSkillData(targetSkillType, num2);
-			SkillData skillData4 = Singleton<GameDataManager>.Instance.GetSkillData(targetSkillType, num2 + 1);
+			int level = this.skillStatusDict[targetSkillType];
+			SkillData skillData = Singleton<GameDataManager>.Instance.GetSkillData(targetSkillType, level);
+			SkillData nextSkillData = Singleton<GameDataManager>.Instance.GetSkillData(targetSkillType, level + 1);
 			for (int j = 0; j < this.skillButtonList.Count; j++)
 			{
-				SkillButton skillButton2 = this.skillButtonList[j];
-				if (skillButton2.type == targetSkillType)
+				SkillButton skillButton = this.skillButtonList[j];
+				if (skillButton.type == targetSkillType)
 				{
-					skillButton2.SetSkillData(skillData3, skillData4);
+					skillButton.SetSkillData(skillData, nextSkillData);
 					break;
 				}
 			}
