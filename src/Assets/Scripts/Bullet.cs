@@ -197,9 +197,9 @@ public class Bullet : TransformBehaviour
 		var dir = shotData.target.gameObject.transform.position - gameObject.transform.position;
 		gameObject.transform.forward = dir.normalized;
 
-		var transFormData = TransformData<Vector3>.Init
+		var transformData = TransformData<Vector3>.Init
 		(gameObject.transform.position, shotData.target.gameObject.transform.position, 0.5f, TransformMethod.EaseIn);
-		PlayAnimation(moveWorldFunc, transFormData);
+		PlayAnimation(moveWorldFunc, transformData);
 
 		yield return new WaitForSeconds(0.5f);
 

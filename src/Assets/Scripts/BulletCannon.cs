@@ -26,7 +26,7 @@ public class BulletCannon : Bullet
 
         float progress = 0;
         float ptime = dir.magnitude / bulletSpeed;
-        var scale = gameObject.transform.position;
+        var startPosition = gameObject.transform.position;
         var next = Vector3.zero;
         SceneSingleton<EffectManager>.Instance.RiffleShotEffect(gameObject.transform.position, gameObject.transform.forward);
         var emission = smokeParticleSystem.emission;
@@ -37,12 +37,12 @@ public class BulletCannon : Bullet
             float t = progress / ptime;
             float h = curve.Evaluate(t);
             next = shotData.target.characterModel.transform.position;
-            Vector3 p1 = Vector3.Lerp(scale, next, t);
-            Vector3 p2 = Vector3.LerpUnclamped(scale, next, h);
+            Vector3 p1 = Vector3.Lerp(startPosition, next, t);
+            Vector3 p2 = Vector3.LerpUnclamped(startPosition, next, h);
             p1.y = p2.y;
 
             transform.position = p1;
-            transform.forward = next - scale;
+            transform.forward = next - startPosition;
             yield return null;
         }
         SceneSingleton<EffectManager>.Instance.CannonExplosionEffect(shotData.target.characterModelBody.transform.position);

@@ -47,7 +47,7 @@ public class BulletCrowbow : Bullet
         ptime = dir.magnitude / bulletSpeed;
         float progress = 0;
         float endProgress = ptime;
-        var scale = gameObject.transform.position;
+        var startPosition = gameObject.transform.position;
         var next = Vector3.zero;
         gameObject.transform.parent = shotData.target.transform;
         trail.Clear();
@@ -56,9 +56,9 @@ public class BulletCrowbow : Bullet
             progress += Time.deltaTime;
             float t = progress / endProgress;
             next = shotData.target.characterModelBody.transform.position;
-            Vector3 p1 = Vector3.Lerp(scale, next, t);
+            Vector3 p1 = Vector3.Lerp(startPosition, next, t);
             transform.position = p1;
-            gameObject.transform.forward = next - scale;
+            gameObject.transform.forward = next - startPosition;
 
 
             yield return null;

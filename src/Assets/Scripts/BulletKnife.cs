@@ -46,7 +46,7 @@ public class BulletKnife : Bullet
         var ptime = dir.magnitude / bulletSpeed;
         float progress = 0;
         float endProgress = ptime;
-        var scale = gameObject.transform.position;
+        var startPosition = gameObject.transform.position;
         var next = Vector3.zero;
 
         while (progress < endProgress)
@@ -54,9 +54,9 @@ public class BulletKnife : Bullet
             progress += Time.deltaTime;
             float t = progress / endProgress;
             next = shotData.target.characterModelBody.transform.position;
-            Vector3 p1 = Vector3.Lerp(scale, next, t);
+            Vector3 p1 = Vector3.Lerp(startPosition, next, t);
             transform.position = p1;
-            gameObject.transform.forward = next - scale;
+            gameObject.transform.forward = next - startPosition;
             yield return null;
         }
         StartCoroutine("TrailCoroutine", trail.transform.position);

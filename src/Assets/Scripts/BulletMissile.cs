@@ -34,9 +34,9 @@ public class BulletMissile : Bullet
         }
 
         // 총알 초기좌표 고정
-        var unitDir = ((shotData.target.characterModelBody.transform.position - transform.position));
+        var destDir = ((shotData.target.characterModelBody.transform.position - transform.position));
         var timer = 0.0f;
-        var destIsTime = unitDir.magnitude / bulletSpeed;
+        var destIsTime = destDir.magnitude / bulletSpeed;
         var sPosition = transform.position;
         var prePos   = Vector3.zero;
         transform.forward = Vector3.up;
