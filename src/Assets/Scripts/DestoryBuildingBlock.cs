@@ -48,13 +48,13 @@ public class DestoryBuildingBlock : Block {
         this.buildingAnimationObject.SetActive( false );
 
         // 파괴되는 좀비 타워 수치 
-        var zombieTayerValue = (int)obj;
+        var zombieTowerValue = (int)obj;
 
         // 블록이 터지는 이펙트
-        SceneSingleton<EffectManager>.Instance.BlockDestroyEffect( this.gameObject.transform.position, zombieTayerValue );
-        zombieTayerValue = Mathf.Abs( zombieTayerValue );
+        SceneSingleton<EffectManager>.Instance.BlockDestroyEffect( this.gameObject.transform.position, zombieTowerValue );
+        zombieTowerValue = Mathf.Abs( zombieTowerValue );
         // 좀비 타워값에 맞는 이펙트 생성 확인
-        var effectPrefab = SceneSingleton<EffectManager>.Instance.GetDestoryBuildingObjectEffectPrefab( zombieTayerValue );
+        var effectPrefab = SceneSingleton<EffectManager>.Instance.GetDestoryBuildingObjectEffectPrefab( zombieTowerValue );
         DestoryBuildingObjectEffect effect = null;
         if( effectPrefab != null ) {
             var effectObj = GameObjectPool.Instantiate( effectPrefab );

@@ -309,22 +309,22 @@ public class GameManager : SceneSingleton<GameManager>
 						// 일정 턴 진행 모드
 
 						// 복원되는 웨이브의 turn회수를 뺴고, 지나간 웨이브의 턴 회수 추출
-						var lastRituneTowerTurnCount = totalTurns;
+						var restoredTurnCount = totalTurns;
 						// 지나간 웨이브 수 만큼 반복
 						for (var i = 0; i < archiveData.waveIndex; i++)
 						{
 							ZombieWaveData data = Singleton<GameDataManager>.Instance.GetZombieWaveData(Singleton<GameModeManager>.Instance.CurrentGameMode, i);
 
-							lastRituneTowerTurnCount -= data.Turns;
+							restoredTurnCount -= data.Turns;
 						}
 
-						if (lastRituneTowerTurnCount < 0)
+						if (restoredTurnCount < 0)
 						{
-							lastRituneTowerTurnCount = 0;
+							restoredTurnCount = 0;
 						}
 						
 						// TurnCount 복원
-						turnCount = lastRituneTowerTurnCount;
+						turnCount = restoredTurnCount;
 						
 						zombieWaveCanvas.Set(curZombieWaveData, curZombieWaveData.Index, curZombieWaveData.Turns, turnCount);
 					}
@@ -2175,10 +2175,10 @@ public class GameManager : SceneSingleton<GameManager>
 		if (zombieThrowTrail != null)
 		{
 			TransformBehaviour
-				newNetwork = TransformBehaviour.GetTransformBehaviour(GameObjectPool.Instantiate(zombieThrowTrail));
+				throwTrail = TransformBehaviour.GetTransformBehaviour(GameObjectPool.Instantiate(zombieThrowTrail));
 			
-			newNetwork.PlayAnimation<Vector3>(zombieThrowData.zombie.moveWorldFunc, parabolaData);
-			newNetwork.PlayAnimation<Vector3>(zombieThrowData.zombie.moveWorldRelativeFunc,
+			throwTrail.PlayAnimation<Vector3>(zombieThrowData.zombie.moveWorldFunc, parabolaData);
+			throwTrail.PlayAnimation<Vector3>(zombieThrowData.zombie.moveWorldRelativeFunc,
 				new TransformData<Vector3>(Vector3.zero, Vector3.up * 3,
 					0.5f, TransformMethod.Bounce));
 		}
