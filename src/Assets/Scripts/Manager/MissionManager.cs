@@ -602,7 +602,7 @@ public class MissionManager : Singleton<MissionManager>
         return bIsComplete;
     }
 
-    bool CheckInProcessingMissions(EGameMode mode, string conditionKey, int value, CheckMissionDelegate Del)
+    bool CheckInProcessingMissions(EGameMode mode, string conditionKey, int value, CheckMissionDelegate checkDelegate)
     {
         if (!processingConditionKeyHashSet.Contains(conditionKey))
             return false;
@@ -613,7 +613,7 @@ public class MissionManager : Singleton<MissionManager>
             string key = processingMissionKeyList[i];
 
             MissionData missionData = stageMissionDataDic[mode].missionDataDict[key];
-            bIsComplete |= Del(conditionKey, value, missionData);
+            bIsComplete |= checkDelegate(conditionKey, value, missionData);
         }
 
         return bIsComplete;

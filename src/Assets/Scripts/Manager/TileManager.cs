@@ -1148,7 +1148,7 @@ public class TileManager : SceneSingleton<TileManager>
 
     public bool CanUseVaccine()
     {
-        bool reEnableVaccine = false;
+        bool canUseVaccine = false;
 
         if (dicTiles == null)
             return false;
@@ -1157,12 +1157,12 @@ public class TileManager : SceneSingleton<TileManager>
         {
             if (v.IsEmpty() == false && v.CurrentBlock.Value <= 0)
             {
-                reEnableVaccine = true;
+                canUseVaccine = true;
                 break;
             }
         }
 
-        return reEnableVaccine;
+        return canUseVaccine;
     }
 
     public void AutoAlignBlock()
