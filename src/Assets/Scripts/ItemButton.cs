@@ -332,14 +332,14 @@ public class ItemButton : MonoBehaviour
             if (itemCount > 0)
             {
                 PlayRemainAnimation();
-                this.StartCoroutine(StopRemainAimationCoroutine());
+                this.StartCoroutine(StopRemainAnimationCoroutine());
                 break;
             }
             yield return null;
         }
     }
 
-    private IEnumerator StopRemainAimationCoroutine()
+    private IEnumerator StopRemainAnimationCoroutine()
     {
         var tileManager = SceneSingleton<TileManager>.Instance;
         if (tileManager == null)

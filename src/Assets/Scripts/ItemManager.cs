@@ -14,7 +14,7 @@ public class ItemManager : SceneSingleton<ItemManager>
     bool towerSelectedMode = false;
     EItemType itemTypeForTowerSelectedMode = EItemType.Item_Unknown;
 
-    readonly string itemInveontoryFilePath = "item.inventory";
+    readonly string itemInventoryFilePath = "item.inventory";
 
     public int hammerUseCount = 0;
 
@@ -62,8 +62,8 @@ public class ItemManager : SceneSingleton<ItemManager>
 
     void LoadItemInventory()
     {
-        if (Utility.isValueStored(itemInveontoryFilePath))
-            itemInventoryDict = Utility.loadDictionary<EItemType, int>(itemInveontoryFilePath);
+        if (Utility.isValueStored(itemInventoryFilePath))
+            itemInventoryDict = Utility.loadDictionary<EItemType, int>(itemInventoryFilePath);
         else
             itemInventoryDict = new Dictionary<EItemType, int>();
 
@@ -73,7 +73,7 @@ public class ItemManager : SceneSingleton<ItemManager>
 
     bool SaveItemInventory()
     {
-        return Utility.saveDictionary(itemInveontoryFilePath, itemInventoryDict);
+        return Utility.saveDictionary(itemInventoryFilePath, itemInventoryDict);
     }
 
     public void StartCheckRemainCoroutine()

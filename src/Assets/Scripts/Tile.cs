@@ -94,13 +94,13 @@ public class Tile : MonoBehaviour
         
         if (currentBlock.CanAttack)
         {
-            StopCoroutine(nameof(ZombieAttckCoroutine));
-            StartCoroutine(nameof(ZombieAttckCoroutine));
+            StopCoroutine(nameof(ZombieAttackCoroutine));
+            StartCoroutine(nameof(ZombieAttackCoroutine));
             block.DestoryTowerSleepEffect();
         }
         else
         {
-            StopCoroutine(nameof(ZombieAttckCoroutine));
+            StopCoroutine(nameof(ZombieAttackCoroutine));
             block.DestoryTowerSleepEffect();
         }
    
@@ -248,7 +248,7 @@ public class Tile : MonoBehaviour
         yield return null;
     }
 
-    IEnumerator ZombieAttckCoroutine()
+    IEnumerator ZombieAttackCoroutine()
     {
         ZombieManager zombieManager = SceneSingleton<ZombieManager>.Instance;
         SkillManager skillManager = SceneSingleton<SkillManager>.Instance;

@@ -388,7 +388,7 @@ public class BlockManager : SceneSingleton<BlockManager>
     }
     #endregion
 
-    void RemoveUpnormalBlocks()
+    void RemoveAbnormalBlocks()
     {
         List<Tile> allTiles = SceneSingleton<TileManager>.Instance.GetAllTiles();
         HashSet<Block> tmpHashSet = new HashSet<Block>();
@@ -514,7 +514,7 @@ public class BlockManager : SceneSingleton<BlockManager>
         if (animationObjectList.Count == 0)
         {
             SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.BlockManager_AllBlockMoveEnded);
-            RemoveUpnormalBlocks();
+            RemoveAbnormalBlocks();
         }
     }
 
