@@ -1181,13 +1181,13 @@ public class TileManager : SceneSingleton<TileManager>
             }
         }
 
-        int intervalX = 4 - 1;
+        int intervalX = MAX_TILE - 1;
         int maxValue = 0;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < MAX_TILE; i++)
         {
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < MAX_TILE; j++)
             {
-                int dataIndex = i * 4 + j;
+                int dataIndex = i * MAX_TILE + j;
                 int data = datas[dataIndex];
 
                 Tile tile = null;
