@@ -8,7 +8,7 @@ public class InfectedZombie : Zombie
 {
     public bool canRotate = true;
 
-    public InfectedTruck.eTruck2 truck;
+    public InfectedTruck.ETruckType truck;
     public List<ParticleSystem> particles;
     public List<TrailRenderer> trails;
     public GameObject fireEffect;
@@ -321,11 +321,11 @@ public class InfectedZombie : Zombie
 
         SceneSingleton<EffectManager>.Instance.InfectedTruckExplosionLastEffect(effectPos);
 
-        if (truck == InfectedTruck.eTruck2.DumpTruck)
+        if (truck == InfectedTruck.ETruckType.DumpTruck)
         {
             WaitNDestroyDumpSmoke();
         }
-        else if (truck == InfectedTruck.eTruck2.iceCreamTruck)
+        else if (truck == InfectedTruck.ETruckType.iceCreamTruck)
         {
             if(fireEffect != null)
                 GameObjectPool.Destroy(fireEffect);
@@ -343,11 +343,11 @@ public class InfectedZombie : Zombie
     {
         switch (truck)
         {
-            case InfectedTruck.eTruck2.iceCreamTruck:
+            case InfectedTruck.ETruckType.iceCreamTruck:
                 fireEffect = SceneSingleton<EffectManager>.Instance.InfectedTruckSmokeEffect(transform);
         
                 break;
-            case InfectedTruck.eTruck2.DumpTruck:
+            case InfectedTruck.ETruckType.DumpTruck:
                 Vector3 effectPos = transform.position;
                 fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(effectPos);
 

@@ -3,8 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 public class InfectedTruck : Zombie {
-	public enum eTruck2 { iceCreamTruck, DumpTruck }
-	public InfectedTruck.eTruck2 truck;
+	public enum ETruckType { iceCreamTruck, DumpTruck }
+	public InfectedTruck.ETruckType truck;
 	public bool canRotate = true;
 	public float tRotationScale = 0.1f;
 	public float deadWaitSecond = 4f;
@@ -40,13 +40,13 @@ public class InfectedTruck : Zombie {
 	protected override void OnDisable() {
 		base.OnDisable();
 		if(fireEffect != null) {
-			if(truck == eTruck2.DumpTruck) {
+			if(truck == ETruckType.DumpTruck) {
 				var mainModule = fireEffect.GetComponent<ParticleSystem>().main;
 				mainModule.loop = false;
 				Action destroyDumpSmoke = DestroyDumpSmoke;
 				Invoke(destroyDumpSmoke.Method.Name, 2f);
 			} else
-				if(truck == eTruck2.iceCreamTruck) {
+				if(truck == ETruckType.iceCreamTruck) {
 				GameObjectPool.Destroy(fireEffect);
 			}
 		}
@@ -136,10 +136,10 @@ public class InfectedTruck : Zombie {
 
 	private void ChoiceSmokeEffectNStart() {
 		switch(truck) {
-			case eTruck2.iceCreamTruck:
+			case ETruckType.iceCreamTruck:
 				fireEffect = SceneSingleton<EffectManager>.Instance.InfectedTruckSmokeEffect(transform);
 				break;
-			case eTruck2.DumpTruck:
+			case ETruckType.DumpTruck:
 				fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(transform.position);
 				break;
 		}
