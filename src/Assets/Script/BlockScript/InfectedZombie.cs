@@ -118,8 +118,7 @@ public class InfectedZombie : Zombie
             return;
         }
 
-        Func<IEnumerator> func = WaitNDestroyDumpSmokeCoroutine;
-        StartCoroutine(func.Method.Name);
+        StartCoroutine(nameof(WaitNDestroyDumpSmokeCoroutine));
     }
 
     IEnumerator WaitNDestroyDumpSmokeCoroutine()
@@ -135,8 +134,7 @@ public class InfectedZombie : Zombie
         var main = fireEffect.GetComponent<ParticleSystem>().main;
         main.loop = false;
 
-        Action act = DestroyDumpSmoke;
-        Invoke(act.Method.Name, delayTime + 2);
+        Invoke(nameof(DestroyDumpSmoke), delayTime + 2);
 
     }
 
@@ -175,8 +173,7 @@ public class InfectedZombie : Zombie
 
     public void MoveIn()
     {
-        Func<IEnumerator> func = MoveCoroutine;
-        StartCoroutine(func.Method.Name);
+        StartCoroutine(nameof(MoveCoroutine));
     }
 
     void SetParticleEmittion(bool enable)
@@ -209,8 +206,7 @@ public class InfectedZombie : Zombie
             yield break;
         }
 
-        Func<object, IEnumerator> moveWayFunc = MoveWayCoroutine;
-        object obj = StartCoroutine(moveWayFunc.Method.Name, moveWay);
+        object obj = StartCoroutine(nameof(MoveWayCoroutine), moveWay);
 
         yield return obj;
     }
@@ -220,8 +216,7 @@ public class InfectedZombie : Zombie
         float speed = zombieData.Speed;
         if (!isTruck)
         {
-            Func<IEnumerator> chargeFunc = ExploderChargeStart;
-            StartCoroutine(chargeFunc.Method.Name);
+            StartCoroutine(nameof(ExploderChargeStart));
         }
 
         MoveWay truckWay = (MoveWay)obj;
@@ -286,8 +281,7 @@ public class InfectedZombie : Zombie
         if (isTruck)
         {
             SetParticleEmittion(false);
-            Func<IEnumerator> throwFunc = ThrowDamageToWall;
-            yield return StartCoroutine(throwFunc.Method.Name);
+            yield return StartCoroutine(nameof(ThrowDamageToWall));
         }
         else
         {
@@ -391,10 +385,8 @@ public class InfectedZombie : Zombie
         animator.Play("Death");
         status = Zombie.EZombieStatus.Killed;
 
-        Func<IEnumerator> moveFunc = MoveCoroutine;
-        Func<object, IEnumerator> moveWayFunc = MoveWayCoroutine;
-        StopCoroutine(moveFunc.Method.Name);
-        StopCoroutine(moveWayFunc.Method.Name);
+        StopCoroutine(nameof(MoveCoroutine));
+        StopCoroutine(nameof(MoveWayCoroutine));
     }
 
     public void CheckTowerInRadius()
@@ -447,13 +439,9 @@ public class InfectedZombie : Zombie
 
     public void Dead()
     {
-        Func<IEnumerator> moveFunc = MoveCoroutine;
-        Func<object, IEnumerator> moveWayFunc = MoveWayCoroutine;
-        Func<IEnumerator> throwFunc = ThrowDamageToWall;
-
-        StopCoroutine(moveFunc.Method.Name);
-        StopCoroutine(moveWayFunc.Method.Name);
-        StopCoroutine(throwFunc.Method.Name);
+        StopCoroutine(nameof(MoveCoroutine));
+        StopCoroutine(nameof(MoveWayCoroutine));
+        StopCoroutine(nameof(ThrowDamageToWall));
     }
 
 }

@@ -133,10 +133,10 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 		doingZombieWave = false;
 		doingZombieDrop = false;
 		doingTruckWave = false;
-		StopCoroutine(new Func<object, IEnumerator>(CreateZombieWaveCoroutine).Method.Name);
-		StopCoroutine(new Func<object, IEnumerator>(CreateZombieDropCoroutine).Method.Name);
-		StopCoroutine(new Func<object, IEnumerator>(CreateTruckWaveCoroutine).Method.Name);
-		StopCoroutine(new Func<object, IEnumerator>(CreateOuterZombieWaveCoroutine).Method.Name);
+		StopCoroutine(nameof(CreateZombieWaveCoroutine));
+		StopCoroutine(nameof(CreateZombieDropCoroutine));
+		StopCoroutine(nameof(CreateTruckWaveCoroutine));
+		StopCoroutine(nameof(CreateOuterZombieWaveCoroutine));
 
 		foreach (Zombie zombie in zombiesOnOuter)
 		{
@@ -508,8 +508,8 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 			return;
 		}
 
-		StartCoroutine(new Func<object, IEnumerator>(CreateZombieWaveCoroutine).Method.Name, zombieWaveData);
-		StartCoroutine(new Func<IEnumerator>(CreateZombieWaveSound).Method.Name);
+		StartCoroutine(nameof(CreateZombieWaveCoroutine), zombieWaveData);
+		StartCoroutine(nameof(CreateZombieWaveSound));
 
 		SceneSingleton<GameManager>.Instance.ShowTutorialUI(ETutoralType.StartZombieWave);
 
@@ -532,8 +532,8 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 			return;
 		}
 
-		StartCoroutine(new Func<object, IEnumerator>(CreateZombieDropCoroutine).Method.Name, zombieWaveData);
-		StartCoroutine(new Func<IEnumerator>(CreateZombieWaveSound).Method.Name);
+		StartCoroutine(nameof(CreateZombieDropCoroutine), zombieWaveData);
+		StartCoroutine(nameof(CreateZombieWaveSound));
 
 		SceneSingleton<GameManager>.Instance.ShowTutorialUI(ETutoralType.StartZombieDrop);
 	}
@@ -546,8 +546,8 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 			return;
 		}
 
-		StartCoroutine(new Func<object, IEnumerator>(CreateTruckWaveCoroutine).Method.Name, zombieWaveData);
-		StartCoroutine(new Func<IEnumerator>(CreateZombieWaveSound).Method.Name);
+		StartCoroutine(nameof(CreateTruckWaveCoroutine), zombieWaveData);
+		StartCoroutine(nameof(CreateZombieWaveSound));
 
 		SceneSingleton<GameManager>.Instance.ShowTutorialUI(ETutoralType.StartTruckWave);
 
@@ -565,8 +565,8 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 			return;
 		}
 
-		StartCoroutine(new Func<object, IEnumerator>(CreateOuterZombieWaveCoroutine).Method.Name, zombieWaveData);
-		StartCoroutine(new Func<IEnumerator>(CreateZombieWaveSound).Method.Name);
+		StartCoroutine(nameof(CreateOuterZombieWaveCoroutine), zombieWaveData);
+		StartCoroutine(nameof(CreateZombieWaveSound));
 
 		SceneSingleton<GameManager>.Instance.ShowTutorialUI(ETutoralType.StartZombieWave);
 
@@ -578,7 +578,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 
 	public void ForceEndWave()
 	{
-		StopCoroutine(new Func<object, IEnumerator>(CreateZombieWaveCoroutine).Method.Name);
+		StopCoroutine(nameof(CreateZombieWaveCoroutine));
 	}
 
 	public void RestoreZombieInCageArchiveData(int zombieIndexInCageArchiveData)

@@ -43,8 +43,7 @@ public class InfectedTruck : Zombie {
 			if(truck == ETruckType.DumpTruck) {
 				var mainModule = fireEffect.GetComponent<ParticleSystem>().main;
 				mainModule.loop = false;
-				Action destroyDumpSmoke = DestroyDumpSmoke;
-				Invoke(destroyDumpSmoke.Method.Name, 2f);
+				Invoke(nameof(DestroyDumpSmoke), 2f);
 			} else
 				if(truck == ETruckType.iceCreamTruck) {
 				GameObjectPool.Destroy(fireEffect);
@@ -108,8 +107,7 @@ public class InfectedTruck : Zombie {
 		var data = new System.Collections.Generic.Dictionary<string, Zombie>();
 		data.Add("Zombie", GetComponent<Zombie>());
 		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, data);
-		Func<IEnumerator> throwDamageToWall = ThrowDamageToWall;
-		yield return StartCoroutine(throwDamageToWall.Method.Name);
+		yield return StartCoroutine(nameof(ThrowDamageToWall));
 	}
 
 	protected override void OnMoveCoroutineFinish() {
@@ -147,12 +145,9 @@ public class InfectedTruck : Zombie {
 
 	public override void OnKill() {
 		GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
-		Func<IEnumerator> throwDamageToWall = ThrowDamageToWall;
-		StopCoroutine(throwDamageToWall.Method.Name);
-		Func<IEnumerator> roadMove = ZombieRoadMoveCoroutine;
-		StopCoroutine(roadMove.Method.Name);
-		Func<IEnumerator> checkTruckKill = CheckTruckKillCoroutine;
-		StartCoroutine(checkTruckKill.Method.Name);
+		StopCoroutine(nameof(ThrowDamageToWall));
+		StopCoroutine(nameof(ZombieRoadMoveCoroutine));
+		StartCoroutine(nameof(CheckTruckKillCoroutine));
 	}
 
 	public void CheckTowerInRadius() {

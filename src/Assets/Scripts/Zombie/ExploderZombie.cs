@@ -34,7 +34,7 @@ public class ExploderZombie : Zombie
 
     protected override IEnumerator ZombieRoadMoveCoroutine()
     {
-        StartCoroutine(new Func<IEnumerator>(ExploderChargeStart).Method.Name);
+        StartCoroutine(nameof(ExploderChargeStart));
 
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ExploderWalk, true);
 
@@ -86,7 +86,7 @@ public class ExploderZombie : Zombie
 
         animator.Play("Death");
         this.status = EZombieStatus.Killed;
-        StopCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
+        StopCoroutine(nameof(ZombieRoadMoveCoroutine));
         GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderWalk);
     }
 
@@ -153,11 +153,11 @@ public class ExploderZombie : Zombie
        
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
        
-        StopCoroutine(new Func<IEnumerator>(ExploderChargeStart).Method.Name);
+        StopCoroutine(nameof(ExploderChargeStart));
         GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderCharging);
         GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderWalk);
 
-        StartCoroutine(new Func<IEnumerator>(ExploderDeathRoutine).Method.Name);
+        StartCoroutine(nameof(ExploderDeathRoutine));
 
         animator.Play("Death");
         isDeath = true;

@@ -28,8 +28,8 @@ public class ZombieCollectionObject : MonoBehaviour
 
 	void OnDestroy()
 	{
-		this.StopCoroutine(new System.Func<IEnumerator>(RotateZombieCoroutine).Method.Name);
-		this.StopCoroutine(new System.Func<IEnumerator>(AttackZombieCoroutine).Method.Name);
+		this.StopCoroutine(nameof(RotateZombieCoroutine));
+		this.StopCoroutine(nameof(AttackZombieCoroutine));
 
 		if (this.zombie != null)
 		{
@@ -40,8 +40,8 @@ public class ZombieCollectionObject : MonoBehaviour
 
 	void OnDisable()
 	{
-		this.StopCoroutine(new System.Func<IEnumerator>(RotateZombieCoroutine).Method.Name);
-		this.StopCoroutine(new System.Func<IEnumerator>(AttackZombieCoroutine).Method.Name);
+		this.StopCoroutine(nameof(RotateZombieCoroutine));
+		this.StopCoroutine(nameof(AttackZombieCoroutine));
 	}
 
 	void OnEnable()
@@ -52,7 +52,7 @@ public class ZombieCollectionObject : MonoBehaviour
 		if (!this.zombie.gameObject.activeSelf)
 			return;
 
-		this.StartCoroutine(new System.Func<IEnumerator>(RotateZombieCoroutine).Method.Name);
+		this.StartCoroutine(nameof(RotateZombieCoroutine));
 	}
 
 	public void SetZombieData(ZombieCollectionData zombieCollectionData)
@@ -103,8 +103,8 @@ public class ZombieCollectionObject : MonoBehaviour
 
 	public void OnCollectionPlateClicked()
 	{
-		this.StopCoroutine(new System.Func<IEnumerator>(AttackZombieCoroutine).Method.Name);
-		this.StartCoroutine(new System.Func<IEnumerator>(AttackZombieCoroutine).Method.Name);
+		this.StopCoroutine(nameof(AttackZombieCoroutine));
+		this.StartCoroutine(nameof(AttackZombieCoroutine));
 	}
 
 	IEnumerator RotateZombieCoroutine ()

@@ -93,13 +93,13 @@ public class ZombieTruck : MonoBehaviour
     {
         if ( zombieTruckList[0] == this )
         {
-            StartCoroutine( new System.Func<IEnumerator>( MoveInCoroutine ).Method.Name );
+            StartCoroutine( nameof(MoveInCoroutine) );
         }
     }
 
     public void MoveOut()
     {
-        StartCoroutine( new System.Func<IEnumerator>( MoveOutCoroutine ).Method.Name );
+        StartCoroutine( nameof(MoveOutCoroutine) );
     }
 
     public void OpenDoor(bool door)
@@ -141,7 +141,7 @@ public class ZombieTruck : MonoBehaviour
         Dictionary< string , object > param = new Dictionary<string, object>();
         param.Add( "zombieTruck" , this );
         SceneSingleton<NotificationCenter>.Instance.PostNotification( Message.ZombieTruck_MoveIn_Start , param );
-        string moveWayName = new System.Func<object, IEnumerator>( MoveWayCoroutine ).Method.Name;
+        string moveWayName = nameof(MoveWayCoroutine);
         yield return StartCoroutine( moveWayName , truckMoveIn );
         canRotate = false;
         yield return new WaitForSeconds(0.2f);
@@ -168,7 +168,7 @@ public class ZombieTruck : MonoBehaviour
         Dictionary< string , object > param = new Dictionary<string, object>();
         param.Add( "zombieTruck" , this );
         SceneSingleton<NotificationCenter>.Instance.PostNotification( Message.ZombieTruck_MoveOut_Start , param );
-        yield return StartCoroutine( new System.Func<object, IEnumerator>( MoveWayCoroutine ).Method.Name , truckMoveWay );
+        yield return StartCoroutine( nameof(MoveWayCoroutine) , truckMoveWay );
         SceneSingleton<NotificationCenter>.Instance.PostNotification( Message.ZombieTruck_MoveOut_Finish , param );
         isTruckMoved = false;
     }

@@ -53,7 +53,7 @@ public class ZombieWaveButton : MonoBehaviour
         isCoolTime = true;
         coolTime = time;
         if( gameObject.activeSelf )
-            StartCoroutine(new System.Func<IEnumerator>(CreateCoolTimeAnimationCoroutine).Method.Name);
+            StartCoroutine(nameof(CreateCoolTimeAnimationCoroutine));
     }
     IEnumerator CreateCoolTimeAnimationCoroutine()
     {

@@ -92,7 +92,7 @@ public class ZombieWaveCanvas : MonoBehaviour
         guageBarLabel.gameObject.SetActive(false);
         
         if(gameObject.activeSelf)
-            StartCoroutine(new Func<IEnumerator>(CreateWaveWarningCoroutine).Method.Name);
+            StartCoroutine(nameof(CreateWaveWarningCoroutine));
     }
     public void StopWaveWarningAnimation()
     {
@@ -106,7 +106,7 @@ public class ZombieWaveCanvas : MonoBehaviour
         doingWaveWarning = false;
         
         if(gameObject.activeSelf)
-            StopCoroutine(new Func<IEnumerator>(CreateWaveWarningCoroutine).Method.Name);
+            StopCoroutine(nameof(CreateWaveWarningCoroutine));
     }
     IEnumerator CreateWaveWarningCoroutine()
     {

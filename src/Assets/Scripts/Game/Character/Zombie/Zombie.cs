@@ -225,7 +225,7 @@ public class Zombie : TransformBehaviour
         }
 
         StopCoroutine(moveWorldFunc.Method.Name);
-        StopCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
+        StopCoroutine(nameof(ZombieRoadMoveCoroutine));
 
         OnKill();
     }
@@ -236,7 +236,7 @@ public class Zombie : TransformBehaviour
 
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
 
-        StartCoroutine(new Func<IEnumerator>(CheckZombieKillAnimationEndCoroutine).Method.Name);
+        StartCoroutine(nameof(CheckZombieKillAnimationEndCoroutine));
     }
     
     public void KillGoldZombie() {
@@ -247,27 +247,27 @@ public class Zombie : TransformBehaviour
         
         
         StopCoroutine(moveWorldFunc.Method.Name);
-        StopCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
+        StopCoroutine(nameof(ZombieRoadMoveCoroutine));
         
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
 
-        StartCoroutine(new Func<IEnumerator>(CheckZombieKillAnimationEndCoroutine).Method.Name);
+        StartCoroutine(nameof(CheckZombieKillAnimationEndCoroutine));
     }
 
     public void Idle()
     {
         StopCoroutine(moveLocalFunc.Method.Name);
         StopCoroutine(moveWorldFunc.Method.Name);
-        StopCoroutine(new Func<IEnumerator>(StartIdleAnimation).Method.Name);
-        StopCoroutine(new Func<object, IEnumerator>(StartZombieTownMoveAnimation).Method.Name);
+        StopCoroutine(nameof(StartIdleAnimation));
+        StopCoroutine(nameof(StartZombieTownMoveAnimation));
     }
     public void Move()
     {
         if( !gameObject.activeSelf ){
             return;
         }
-        StopCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
-        StartCoroutine(new Func<IEnumerator>(ZombieRoadMoveCoroutine).Method.Name);
+        StopCoroutine(nameof(ZombieRoadMoveCoroutine));
+        StartCoroutine(nameof(ZombieRoadMoveCoroutine));
         
         if (!string.IsNullOrEmpty(zombieData.Option) &&
             zombieData.Option.Contains("heavy"))
@@ -285,8 +285,8 @@ public class Zombie : TransformBehaviour
 
 
 
-        StopCoroutine(new Func<IEnumerator>(InCageCoroutine).Method.Name);
-        StartCoroutine(new Func<IEnumerator>(InCageCoroutine).Method.Name);
+        StopCoroutine(nameof(InCageCoroutine));
+        StartCoroutine(nameof(InCageCoroutine));
 
         Dictionary<string, object> obj = new Dictionary<string, object>();
         obj.Add("zombie", this);
@@ -296,7 +296,7 @@ public class Zombie : TransformBehaviour
 
     public void Slow(float time)
     {
-        StartCoroutine(new Func<object, IEnumerator>(SlowCoroutine).Method.Name, time);
+        StartCoroutine(nameof(SlowCoroutine), time);
         SceneSingleton<EffectManager>.Instance.ZombieSlowEffect(this);
     }
 
@@ -371,12 +371,12 @@ public class Zombie : TransformBehaviour
 
     public void HeavyEffect()
     {
-        StopCoroutine(new Func<object, IEnumerator>(ToeCoroutine).Method.Name);
+        StopCoroutine(nameof(ToeCoroutine));
         if(leftToe != null){
-            StartCoroutine(new Func<object, IEnumerator>(ToeCoroutine).Method.Name, leftToe);
+            StartCoroutine(nameof(ToeCoroutine), leftToe);
         }
         if(rightToe != null){
-            StartCoroutine(new Func<object, IEnumerator>(ToeCoroutine).Method.Name, rightToe);
+            StartCoroutine(nameof(ToeCoroutine), rightToe);
         }
     }
 
@@ -405,10 +405,10 @@ public class Zombie : TransformBehaviour
             float zOffset = UnityEngine.Random.Range(-radius, radius);
             Vector3 goalPos = SceneSingleton<ZombieManager>.Instance.goalPosObject.transform.position + new Vector3(xOffset, 0, zOffset);
             
-            StartCoroutine(new Func<object, IEnumerator>(StartZombieTownMoveAnimation).Method.Name, goalPos);
+            StartCoroutine(nameof(StartZombieTownMoveAnimation), goalPos);
         }
         else if(action == EZombieAction.Idle ){
-            StartCoroutine(new Func<IEnumerator>(StartIdleAnimation).Method.Name );
+            StartCoroutine(nameof(StartIdleAnimation) );
         }
     }
 
