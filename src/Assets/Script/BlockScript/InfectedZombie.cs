@@ -26,7 +26,7 @@ public class InfectedZombie : Zombie
     {
         base.Awake();
         tb = TransformBehaviour.GetTransformBehaviour(gameObject);
-        animator = (Animator)this.GetComponentInChildren<Animator>();
+        animator = this.GetComponentInChildren<Animator>();
         if (animator == null)
         {
             Debug.LogError("Animator is Null");

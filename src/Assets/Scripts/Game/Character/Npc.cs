@@ -68,7 +68,7 @@ public class Npc : TransformBehaviour
             } 
 
         float speed = 3.0f; 
-        float distance = (float)Vector3.Distance(dest, gameObject.transform.position); 
+        float distance = Vector3.Distance(dest, gameObject.transform.position); 
         Vector3 dir = dest - gameObject.transform.position; 
         gameObject.transform.forward = dir.normalized; 
         float duration = speed * distance;
@@ -98,7 +98,7 @@ public class Npc : TransformBehaviour
             } 
 
         float speed = 3.0f;
-        float distance = (float)Vector2.Distance(coord, this.coord);
+        float distance = Vector2.Distance(coord, this.coord);
 
         Vector3 dir = objCoord.transform.position - transform.position;
         gameObject.transform.forward = dir.normalized;
