@@ -197,8 +197,7 @@ public class InfectedZombie : Zombie
             yield break;
         }
 
-        string wayName = zombieWaveData.ZombieWay;
-        MoveWay moveWay = MoveWay.Get(wayName);
+        MoveWay moveWay = MoveWay.Get(zombieWaveData.ZombieWay);
 
         if (moveWay == null)
         {
@@ -206,9 +205,7 @@ public class InfectedZombie : Zombie
             yield break;
         }
 
-        object obj = StartCoroutine(nameof(MoveWayCoroutine), moveWay);
-
-        yield return obj;
+        yield return StartCoroutine(nameof(MoveWayCoroutine), moveWay);
     }
 
     IEnumerator MoveWayCoroutine(object obj)
@@ -342,8 +339,7 @@ public class InfectedZombie : Zombie
         
                 break;
             case InfectedTruck.ETruckType.DumpTruck:
-                Vector3 effectPos = transform.position;
-                fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(effectPos);
+                fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(transform.position);
 
                 break;
             default:

@@ -54,9 +54,7 @@ public class ZombieWaveDataGenerator
 
     public static int GeneratorZombieHpFromWaveData(ZombieWaveData zombieWaveData)
     {
-        var totalHp = Mathf.FloorToInt(SceneSingleton<GameManager>.Instance.GetTotalTurns() * towerDamage *
-                                       zombieWaveData.Balance);
-
-        return totalHp;
+        return Mathf.FloorToInt(SceneSingleton<GameManager>.Instance.GetTotalTurns() * towerDamage *
+                                zombieWaveData.Balance);
     }
 }

@@ -783,9 +783,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 					continue;
 				}
 
-				WaitForSeconds delayWaiter = new WaitForSeconds(data.Delay);
-
-				yield return delayWaiter;
+				yield return new WaitForSeconds(data.Delay);
 
 				if (!SceneSingleton<ZombieManager>.Instance.CreateZombie(waveCount.ZombieIndex, zombieWaveData.RotationCount))
 				{
@@ -833,9 +831,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 					continue;
 				}
 
-				WaitForSeconds delayWaiter = new WaitForSeconds(data.Delay);
-
-				yield return delayWaiter;
+				yield return new WaitForSeconds(data.Delay);
 
 				if (!SceneSingleton<ZombieManager>.Instance.CreateTruck(waveCount.ZombieIndex, zombieWaveData.RotationCount))
 				{
@@ -883,9 +879,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 					continue;
 				}
 
-				WaitForSeconds delayWaiter = new WaitForSeconds(data.Delay);
-
-				yield return delayWaiter;
+				yield return new WaitForSeconds(data.Delay);
 
 				if (!SceneSingleton<ZombieManager>.Instance.CreateOuterZombie(waveCount.ZombieIndex, zombieWaveData.RotationCount))
 				{
@@ -986,8 +980,7 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 						continue;
 					}
 
-					WaitForSeconds delayWaiter = new WaitForSeconds(data.Delay);
-					yield return delayWaiter;
+					yield return new WaitForSeconds(data.Delay);
 				}
 			}
 		}

@@ -455,8 +455,7 @@ public class Zombie : TransformBehaviour
     protected virtual IEnumerator ZombieRoadMoveCoroutine()
     {
         float speed = zombieData.Speed;
-        float finalSpeed = UnityEngine.Random.Range(-0.15f, 0.15f);
-        speed += finalSpeed;
+        speed += UnityEngine.Random.Range(-0.15f, 0.15f);
         ZombieWaveData zombieWaveData = SceneSingleton<GameManager>.Instance.GetCurrentZombieWaveData();
         if (zombieWaveData == null){
             Debug.LogError("zombieWaveData == null");
