@@ -288,9 +288,9 @@ public class InfectedZombie : Zombie
 
     IEnumerator ThrowDamageToWall()
     {
-        int HP = Value;
-        int remainHP_base = (int)(HP * 0.3f);
-        int remainHP = HP - remainHP_base;
+        int throwDamage = Value;
+        int wallDamage = (int)(throwDamage * 0.3f);
+        int shakeDamage = throwDamage - wallDamage;
         Vector3 effectPos;
 
         effectPos = transform.position + Vector3.up;
@@ -305,7 +305,7 @@ public class InfectedZombie : Zombie
         };
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, hash);
 
-        SceneSingleton<GameManager>.Instance.UpdateWallHp(-remainHP_base);
+        SceneSingleton<GameManager>.Instance.UpdateWallHp(-wallDamage);
         SceneSingleton<CameraEffectController>.Instance.Shake(30f);
 
         yield return new WaitForSeconds(zombieData.LifeTime);
@@ -325,7 +325,7 @@ public class InfectedZombie : Zombie
         GameSceneSound.Instance.PlaySound(EGameSceneSound.TruckExplosion);
         GameObjectPool.Destroy(this.gameObject);
         this.gameObject.transform.localPosition = Vector3.zero;
-        SceneSingleton<GameManager>.Instance.UpdateWallHp(-remainHP);
+        SceneSingleton<GameManager>.Instance.UpdateWallHp(-shakeDamage);
 
         SceneSingleton<CameraEffectController>.Instance.Shake(70f);
     }
@@ -350,30 +350,30 @@ public class InfectedZombie : Zombie
     IEnumerator ExploderChargeStart()
     {
         float timeRatio = 0.6f;
-        float startTime = 0, currentTime = 0;
+        float elapsedTime = 0, duration = 0;
 
-        currentTime = this.zombieData.LifeTime * timeRatio;
+        duration = this.zombieData.LifeTime * timeRatio;
 
         var hash = new Dictionary<string, Zombie> {
             { "Zombie", GetComponent<Zombie>() }
         };
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, hash);
 
-        while (startTime < currentTime)
+        while (elapsedTime < duration)
         {
-            startTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
             yield return null;
         }
 
         Vector3 start = this.transform.localScale;
         Vector3 end = start * 2;
 
-        currentTime = this.zombieData.LifeTime - currentTime;
-        startTime = 0;
-        while (startTime < currentTime)
+        duration = this.zombieData.LifeTime - duration;
+        elapsedTime = 0;
+        while (elapsedTime < duration)
         {
-            startTime += Time.deltaTime;
-            this.transform.localScale = Vector3.Lerp(start, end, startTime / currentTime);
+            elapsedTime += Time.deltaTime;
+            this.transform.localScale = Vector3.Lerp(start, end, elapsedTime / duration);
             yield return null;
         }
 

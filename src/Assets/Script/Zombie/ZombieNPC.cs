@@ -77,7 +77,7 @@ public class ZombieNPC : Zombie
 				current.y = next.y = 0;
 				
 				var targetPosition = Vector3.zero;
-				var lIntersection = false;
+				var hasIntersection = false;
 				var minValue = 0f;
 				for (int i = 0; i < SceneSingleton<ZombieManager>.Instance.wallBoundaryList.Count - 1; i++)
 				{
@@ -86,11 +86,11 @@ public class ZombieNPC : Zombie
 					b.y = a.y = 0;
 					
 					var intersection = Vector3.zero;
-					lIntersection = Math3d.LineLineIntersection(out intersection,
+					hasIntersection = Math3d.LineLineIntersection(out intersection,
 						current, next - current,
 						b, a - b);
 
-					if (lIntersection && 
+					if (hasIntersection && 
 					                  intersection.x >= Mathf.Min(a.x, b.x) && intersection.x <= Mathf.Max(a.x, b.x) &&
 					                  intersection.z >= Mathf.Min(a.z, b.z) && intersection.z <= Mathf.Max(a.z, b.z))
 					{

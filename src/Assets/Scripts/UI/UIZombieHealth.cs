@@ -15,9 +15,9 @@ public class UIZombieHealth : MonoBehaviour
 	{
         if (SceneSingleton<NotificationCenter>.Instance != null)
 		{
-			NotificationCenter notification = SceneSingleton<NotificationCenter>.Instance;
-			notification.AddObserver(On_Zombie_ArrivedCage, Message.Zombie_ArrivedCage);
-			notification.AddObserver(On_Zombie_AttackTown, Message.Zombie_AttackTown);
+			NotificationCenter notiCenter = SceneSingleton<NotificationCenter>.Instance;
+			notiCenter.AddObserver(On_Zombie_ArrivedCage, Message.Zombie_ArrivedCage);
+			notiCenter.AddObserver(On_Zombie_AttackTown, Message.Zombie_AttackTown);
         }
     }
 	void OnEnable()

@@ -56,10 +56,10 @@ public class ExploderZombie : Zombie
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, value);
 
         float ageingDurationTime = 0;
-        float halfSize = zombieData.LifeTime * 0.6f;
-        float bigSize = zombieData.LifeTime - halfSize;
+        float chargeDelay = zombieData.LifeTime * 0.6f;
+        float chargeDuration = zombieData.LifeTime - chargeDelay;
 
-        while(ageingDurationTime < halfSize)
+        while(ageingDurationTime < chargeDelay)
         {
             yield return null;
 
@@ -74,12 +74,12 @@ public class ExploderZombie : Zombie
         GameSceneSound.Instance.PlaySound(EGameSceneSound.ExploderCharging, true);
         radiusEffect = SceneSingleton<EffectManager>.Instance.ExplosionRadiusEffect(this.gameObject, zombieData.Value);
 
-        while (ageingDurationTime < bigSize)
+        while (ageingDurationTime < chargeDuration)
         {
             yield return null;
 
             ageingDurationTime += Time.deltaTime;
-            transform.localScale = Vector3.Lerp(startScale, maxScale, ageingDurationTime / bigSize);
+            transform.localScale = Vector3.Lerp(startScale, maxScale, ageingDurationTime / chargeDuration);
         }
 
         GameSceneSound.Instance.StopSound(EGameSceneSound.ExploderCharging);
@@ -177,18 +177,18 @@ public class ExploderZombie : Zombie
         SceneSingleton<ZombieManager>.Instance.KillZombie(this);
 
         float duration = 0.7f;
-        float ratio = 0f;
+        float elapsedTime = 0f;
 
         Vector3 initialScale = transform.localScale;
         Vector3 finalScale = Vector3.one * 0.8f;
 
         var curve = TransformData.easeOutCurve;
 
-        while (ratio < duration)
+        while (elapsedTime < duration)
         {
-            ratio += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
 
-            transform.localScale = Vector3.Lerp(initialScale, finalScale, curve.Evaluate(ratio / duration));
+            transform.localScale = Vector3.Lerp(initialScale, finalScale, curve.Evaluate(elapsedTime / duration));
 
             yield return null;
         }

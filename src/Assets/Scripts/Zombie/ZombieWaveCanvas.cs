@@ -79,9 +79,9 @@ public class ZombieWaveCanvas : MonoBehaviour
             }
         }
     }
-    float GetGuageNormalized(int hp,int curHp)
+    float GetGuageNormalized(int total,int cur)
     {
-        return Convert.ToSingle(curHp) / Convert.ToSingle(hp);
+        return Convert.ToSingle(cur) / Convert.ToSingle(total);
     }
     public void UpdateRewardCondition(int curWaveIndex)
     {
@@ -123,11 +123,11 @@ public class ZombieWaveCanvas : MonoBehaviour
         if ( tb == null )
             tb = waveWaringSprite.gameObject.AddComponent<TransformBehaviour>();
 
-        float deg = 1f;
+        float duration = 1f;
         float targetAlpha = 1f;
         tb.PlayAnimation(tb.alphaFunc,
-                            new TransformData<float>(0f,targetAlpha,deg,TransformMethod.Bounce));
-        yield return new WaitForSeconds(deg);
+                            new TransformData<float>(0f,targetAlpha,duration,TransformMethod.Bounce));
+        yield return new WaitForSeconds(duration);
     }
     IEnumerator AlertCoroutine()
     {

@@ -511,26 +511,26 @@ public class Zombie : TransformBehaviour
 
     protected IEnumerator CheckTruckKillCoroutine()
     {
-        InfectedTruck it = this.GetComponent<InfectedTruck>();
+        InfectedTruck truck = this.GetComponent<InfectedTruck>();
         
-        float time = it.deadWaitSecond;
+        float time = truck.deadWaitSecond;
         
         yield return new WaitForSeconds(0.5f);
         SceneSingleton<ZombieManager>.Instance.KillZombie(this);
         
         float timer = 0;
-        float trimer = 0.7f;
-        float trt = 0;
-        float targetQua = 90;
+        float tiltDuration = 0.7f;
+        float tiltAngle = 0;
+        float targetAngle = 90;
         AnimationCurve updateCurve = TransformData.easeInCurve;
         
-        while(timer < trimer)
+        while(timer < tiltDuration)
         {
             timer += Time.deltaTime;
-            trt = Mathf.LerpUnclamped(0, targetQua, updateCurve.Evaluate(timer/trimer));
+            tiltAngle = Mathf.LerpUnclamped(0, targetAngle, updateCurve.Evaluate(timer/tiltDuration));
             
             Vector3 euler = transform.eulerAngles;
-            transform.rotation = Quaternion.Euler(euler.x, euler.y, trt);
+            transform.rotation = Quaternion.Euler(euler.x, euler.y, tiltAngle);
             yield return null;
         }
         
