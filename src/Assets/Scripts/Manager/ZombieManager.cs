@@ -773,9 +773,8 @@ public class ZombieManager : SceneSingleton<ZombieManager> {
 
 			for (int j = 0; j < waveCount.Count; ++j)
 			{
-				Func<object, IEnumerator> trailCoroutine = ZombieWaveTrailCoroutine;
-				StopCoroutine(trailCoroutine.Method.Name);
-				StartCoroutine(trailCoroutine.Method.Name, zombieWaveData);
+				StopCoroutine(nameof(ZombieWaveTrailCoroutine));
+				StartCoroutine(nameof(ZombieWaveTrailCoroutine), zombieWaveData);
 
 				ZombieData data = Singleton<GameDataManager>.Instance.GetZombieData(waveCount.ZombieIndex);
 				if (data == null)

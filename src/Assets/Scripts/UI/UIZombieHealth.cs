@@ -60,9 +60,8 @@ public class UIZombieHealth : MonoBehaviour
 			}
 		}
 
-        System.Func<IEnumerator> checkHealth = CheckHealthCoroutine;
-        StopCoroutine(checkHealth.Method.Name);
-        StartCoroutine(checkHealth.Method.Name);
+        StopCoroutine(nameof(CheckHealthCoroutine));
+        StartCoroutine(nameof(CheckHealthCoroutine));
         StartCoroutine(SelfDestroyCoroutine());
     }
 
@@ -102,7 +101,6 @@ public class UIZombieHealth : MonoBehaviour
     {
         var trasformBehaviour = TransformBehaviour.GetTransformBehaviour(gameObject);
         trasformBehaviour.PlayAnimation(trasformBehaviour.alphaFunc, new TransformData<float>(0, 1, 0.1f));
-        System.Func<IEnumerator> middleHealth = MiddleHealthCoroutine;
         frontProgress.value = 1;
         middleProgress.value = 1;
         frontProgress.foregroundWidget.color = fullColor;
@@ -113,8 +111,8 @@ public class UIZombieHealth : MonoBehaviour
             {
                 frontProgress.value = zombie.HPValue;
                 lastValue = zombie.HP;
-                StopCoroutine(middleHealth.Method.Name);
-                StartCoroutine(middleHealth.Method.Name);
+                StopCoroutine(nameof(MiddleHealthCoroutine));
+                StartCoroutine(nameof(MiddleHealthCoroutine));
                 if (frontProgress.value > 0.5f)
                 {
                     frontProgress.foregroundWidget.color = fullColor;
@@ -132,8 +130,8 @@ public class UIZombieHealth : MonoBehaviour
         }
         frontProgress.foregroundWidget.color = lowColor;
         frontProgress.value = 0;
-        StopCoroutine(middleHealth.Method.Name);
-        StartCoroutine(middleHealth.Method.Name);
+        StopCoroutine(nameof(MiddleHealthCoroutine));
+        StartCoroutine(nameof(MiddleHealthCoroutine));
         StartCoroutine(DestroyCoroutine());
     }
     IEnumerator MiddleHealthCoroutine()
