@@ -8,7 +8,7 @@ public class InfectedZombie : Zombie
 {
     public bool canRotate = true;
 
-    public InfectedTruck.eTruck2 truck;
+    public InfectedTruck.ETruckType truck;
     public List<ParticleSystem> particles;
     public List<TrailRenderer> trails;
     public GameObject fireEffect;
@@ -26,7 +26,7 @@ public class InfectedZombie : Zombie
     {
         base.Awake();
         tb = TransformBehaviour.GetTransformBehaviour(gameObject);
-        animator = (Animator)this.GetComponentInChildren<Animator>();
+        animator = this.GetComponentInChildren<Animator>();
         if (animator == null)
         {
             Debug.LogError("Animator is Null");
@@ -118,8 +118,7 @@ public class InfectedZombie : Zombie
             return;
         }
 
-        Func<IEnumerator> func = WaitNDestroyDumpSmokeCoroutine;
-        StartCoroutine(func.Method.Name);
+        StartCoroutine(nameof(WaitNDestroyDumpSmokeCoroutine));
     }
 
     IEnumerator WaitNDestroyDumpSmokeCoroutine()
@@ -135,8 +134,7 @@ public class InfectedZombie : Zombie
         var main = fireEffect.GetComponent<ParticleSystem>().main;
         main.loop = false;
 
-        Action act = DestroyDumpSmoke;
-        Invoke(act.Method.Name, delayTime + 2);
+        Invoke(nameof(DestroyDumpSmoke), delayTime + 2);
 
     }
 
@@ -175,8 +173,7 @@ public class InfectedZombie : Zombie
 
     public void MoveIn()
     {
-        Func<IEnumerator> func = MoveCoroutine;
-        StartCoroutine(func.Method.Name);
+        StartCoroutine(nameof(MoveCoroutine));
     }
 
     void SetParticleEmittion(bool enable)
@@ -200,8 +197,7 @@ public class InfectedZombie : Zombie
             yield break;
         }
 
-        string wayName = zombieWaveData.ZombieWay;
-        MoveWay moveWay = MoveWay.Get(wayName);
+        MoveWay moveWay = MoveWay.Get(zombieWaveData.ZombieWay);
 
         if (moveWay == null)
         {
@@ -209,10 +205,7 @@ public class InfectedZombie : Zombie
             yield break;
         }
 
-        Func<object, IEnumerator> moveWayFunc = MoveWayCoroutine;
-        object obj = StartCoroutine(moveWayFunc.Method.Name, moveWay);
-
-        yield return obj;
+        yield return StartCoroutine(nameof(MoveWayCoroutine), moveWay);
     }
 
     IEnumerator MoveWayCoroutine(object obj)
@@ -220,8 +213,7 @@ public class InfectedZombie : Zombie
         float speed = zombieData.Speed;
         if (!isTruck)
         {
-            Func<IEnumerator> chargeFunc = ExploderChargeStart;
-            StartCoroutine(chargeFunc.Method.Name);
+            StartCoroutine(nameof(ExploderChargeStart));
         }
 
         MoveWay truckWay = (MoveWay)obj;
@@ -286,8 +278,7 @@ public class InfectedZombie : Zombie
         if (isTruck)
         {
             SetParticleEmittion(false);
-            Func<IEnumerator> throwFunc = ThrowDamageToWall;
-            yield return StartCoroutine(throwFunc.Method.Name);
+            yield return StartCoroutine(nameof(ThrowDamageToWall));
         }
         else
         {
@@ -297,9 +288,9 @@ public class InfectedZombie : Zombie
 
     IEnumerator ThrowDamageToWall()
     {
-        int HP = Value;
-        int remainHP_base = (int)(HP * 0.3f);
-        int remainHP = HP - remainHP_base;
+        int throwDamage = Value;
+        int wallDamage = (int)(throwDamage * 0.3f);
+        int shakeDamage = throwDamage - wallDamage;
         Vector3 effectPos;
 
         effectPos = transform.position + Vector3.up;
@@ -314,18 +305,18 @@ public class InfectedZombie : Zombie
         };
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, hash);
 
-        SceneSingleton<GameManager>.Instance.UpdateWallHp(-remainHP_base);
+        SceneSingleton<GameManager>.Instance.UpdateWallHp(-wallDamage);
         SceneSingleton<CameraEffectController>.Instance.Shake(30f);
 
         yield return new WaitForSeconds(zombieData.LifeTime);
 
         SceneSingleton<EffectManager>.Instance.InfectedTruckExplosionLastEffect(effectPos);
 
-        if (truck == InfectedTruck.eTruck2.DumpTruck)
+        if (truck == InfectedTruck.ETruckType.DumpTruck)
         {
             WaitNDestroyDumpSmoke();
         }
-        else if (truck == InfectedTruck.eTruck2.iceCreamTruck)
+        else if (truck == InfectedTruck.ETruckType.iceCreamTruck)
         {
             if(fireEffect != null)
                 GameObjectPool.Destroy(fireEffect);
@@ -334,7 +325,7 @@ public class InfectedZombie : Zombie
         GameSceneSound.Instance.PlaySound(EGameSceneSound.TruckExplosion);
         GameObjectPool.Destroy(this.gameObject);
         this.gameObject.transform.localPosition = Vector3.zero;
-        SceneSingleton<GameManager>.Instance.UpdateWallHp(-remainHP);
+        SceneSingleton<GameManager>.Instance.UpdateWallHp(-shakeDamage);
 
         SceneSingleton<CameraEffectController>.Instance.Shake(70f);
     }
@@ -343,13 +334,12 @@ public class InfectedZombie : Zombie
     {
         switch (truck)
         {
-            case InfectedTruck.eTruck2.iceCreamTruck:
+            case InfectedTruck.ETruckType.iceCreamTruck:
                 fireEffect = SceneSingleton<EffectManager>.Instance.InfectedTruckSmokeEffect(transform);
         
                 break;
-            case InfectedTruck.eTruck2.DumpTruck:
-                Vector3 effectPos = transform.position;
-                fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(effectPos);
+            case InfectedTruck.ETruckType.DumpTruck:
+                fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(transform.position);
 
                 break;
             default:
@@ -360,30 +350,30 @@ public class InfectedZombie : Zombie
     IEnumerator ExploderChargeStart()
     {
         float timeRatio = 0.6f;
-        float startTime = 0, currentTime = 0;
+        float elapsedTime = 0, duration = 0;
 
-        currentTime = this.zombieData.LifeTime * timeRatio;
+        duration = this.zombieData.LifeTime * timeRatio;
 
         var hash = new Dictionary<string, Zombie> {
             { "Zombie", GetComponent<Zombie>() }
         };
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, hash);
 
-        while (startTime < currentTime)
+        while (elapsedTime < duration)
         {
-            startTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
             yield return null;
         }
 
         Vector3 start = this.transform.localScale;
         Vector3 end = start * 2;
 
-        currentTime = this.zombieData.LifeTime - currentTime;
-        startTime = 0;
-        while (startTime < currentTime)
+        duration = this.zombieData.LifeTime - duration;
+        elapsedTime = 0;
+        while (elapsedTime < duration)
         {
-            startTime += Time.deltaTime;
-            this.transform.localScale = Vector3.Lerp(start, end, startTime / currentTime);
+            elapsedTime += Time.deltaTime;
+            this.transform.localScale = Vector3.Lerp(start, end, elapsedTime / duration);
             yield return null;
         }
 
@@ -391,10 +381,8 @@ public class InfectedZombie : Zombie
         animator.Play("Death");
         status = Zombie.EZombieStatus.Killed;
 
-        Func<IEnumerator> moveFunc = MoveCoroutine;
-        Func<object, IEnumerator> moveWayFunc = MoveWayCoroutine;
-        StopCoroutine(moveFunc.Method.Name);
-        StopCoroutine(moveWayFunc.Method.Name);
+        StopCoroutine(nameof(MoveCoroutine));
+        StopCoroutine(nameof(MoveWayCoroutine));
     }
 
     public void CheckTowerInRadius()
@@ -447,13 +435,9 @@ public class InfectedZombie : Zombie
 
     public void Dead()
     {
-        Func<IEnumerator> moveFunc = MoveCoroutine;
-        Func<object, IEnumerator> moveWayFunc = MoveWayCoroutine;
-        Func<IEnumerator> throwFunc = ThrowDamageToWall;
-
-        StopCoroutine(moveFunc.Method.Name);
-        StopCoroutine(moveWayFunc.Method.Name);
-        StopCoroutine(throwFunc.Method.Name);
+        StopCoroutine(nameof(MoveCoroutine));
+        StopCoroutine(nameof(MoveWayCoroutine));
+        StopCoroutine(nameof(ThrowDamageToWall));
     }
 
 }

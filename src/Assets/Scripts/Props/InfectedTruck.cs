@@ -3,8 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 public class InfectedTruck : Zombie {
-	public enum eTruck2 { iceCreamTruck, DumpTruck }
-	public InfectedTruck.eTruck2 truck;
+	public enum ETruckType { iceCreamTruck, DumpTruck }
+	public InfectedTruck.ETruckType truck;
 	public bool canRotate = true;
 	public float tRotationScale = 0.1f;
 	public float deadWaitSecond = 4f;
@@ -40,13 +40,12 @@ public class InfectedTruck : Zombie {
 	protected override void OnDisable() {
 		base.OnDisable();
 		if(fireEffect != null) {
-			if(truck == eTruck2.DumpTruck) {
+			if(truck == ETruckType.DumpTruck) {
 				var mainModule = fireEffect.GetComponent<ParticleSystem>().main;
 				mainModule.loop = false;
-				Action destroyDumpSmoke = DestroyDumpSmoke;
-				Invoke(destroyDumpSmoke.Method.Name, 2f);
+				Invoke(nameof(DestroyDumpSmoke), 2f);
 			} else
-				if(truck == eTruck2.iceCreamTruck) {
+				if(truck == ETruckType.iceCreamTruck) {
 				GameObjectPool.Destroy(fireEffect);
 			}
 		}
@@ -108,8 +107,7 @@ public class InfectedTruck : Zombie {
 		var data = new System.Collections.Generic.Dictionary<string, Zombie>();
 		data.Add("Zombie", GetComponent<Zombie>());
 		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.InfectedTruck_Crush, data);
-		Func<IEnumerator> throwDamageToWall = ThrowDamageToWall;
-		yield return StartCoroutine(throwDamageToWall.Method.Name);
+		yield return StartCoroutine(nameof(ThrowDamageToWall));
 	}
 
 	protected override void OnMoveCoroutineFinish() {
@@ -136,10 +134,10 @@ public class InfectedTruck : Zombie {
 
 	private void ChoiceSmokeEffectNStart() {
 		switch(truck) {
-			case eTruck2.iceCreamTruck:
+			case ETruckType.iceCreamTruck:
 				fireEffect = SceneSingleton<EffectManager>.Instance.InfectedTruckSmokeEffect(transform);
 				break;
-			case eTruck2.DumpTruck:
+			case ETruckType.DumpTruck:
 				fireEffect = SceneSingleton<EffectManager>.Instance.InfectedDumpTruckSmokeEffect(transform.position);
 				break;
 		}
@@ -147,12 +145,9 @@ public class InfectedTruck : Zombie {
 
 	public override void OnKill() {
 		GameSceneSound.Instance.PlaySound(EGameSceneSound.ZombieDead);
-		Func<IEnumerator> throwDamageToWall = ThrowDamageToWall;
-		StopCoroutine(throwDamageToWall.Method.Name);
-		Func<IEnumerator> roadMove = ZombieRoadMoveCoroutine;
-		StopCoroutine(roadMove.Method.Name);
-		Func<IEnumerator> checkTruckKill = CheckTruckKillCoroutine;
-		StartCoroutine(checkTruckKill.Method.Name);
+		StopCoroutine(nameof(ThrowDamageToWall));
+		StopCoroutine(nameof(ZombieRoadMoveCoroutine));
+		StartCoroutine(nameof(CheckTruckKillCoroutine));
 	}
 
 	public void CheckTowerInRadius() {

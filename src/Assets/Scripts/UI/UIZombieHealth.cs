@@ -15,9 +15,9 @@ public class UIZombieHealth : MonoBehaviour
 	{
         if (SceneSingleton<NotificationCenter>.Instance != null)
 		{
-			NotificationCenter notification = SceneSingleton<NotificationCenter>.Instance;
-			notification.AddObserver(On_Zombie_ArrivedCage, Message.Zombie_ArrivedCage);
-			notification.AddObserver(On_Zombie_AttackTown, Message.Zombie_AttackTown);
+			NotificationCenter notiCenter = SceneSingleton<NotificationCenter>.Instance;
+			notiCenter.AddObserver(On_Zombie_ArrivedCage, Message.Zombie_ArrivedCage);
+			notiCenter.AddObserver(On_Zombie_AttackTown, Message.Zombie_AttackTown);
         }
     }
 	void OnEnable()
@@ -60,9 +60,8 @@ public class UIZombieHealth : MonoBehaviour
 			}
 		}
 
-        System.Func<IEnumerator> checkHealth = CheckHealthCoroutine;
-        StopCoroutine(checkHealth.Method.Name);
-        StartCoroutine(checkHealth.Method.Name);
+        StopCoroutine(nameof(CheckHealthCoroutine));
+        StartCoroutine(nameof(CheckHealthCoroutine));
         StartCoroutine(SelfDestroyCoroutine());
     }
 
@@ -102,7 +101,6 @@ public class UIZombieHealth : MonoBehaviour
     {
         var trasformBehaviour = TransformBehaviour.GetTransformBehaviour(gameObject);
         trasformBehaviour.PlayAnimation(trasformBehaviour.alphaFunc, new TransformData<float>(0, 1, 0.1f));
-        System.Func<IEnumerator> middleHealth = MiddleHealthCoroutine;
         frontProgress.value = 1;
         middleProgress.value = 1;
         frontProgress.foregroundWidget.color = fullColor;
@@ -113,8 +111,8 @@ public class UIZombieHealth : MonoBehaviour
             {
                 frontProgress.value = zombie.HPValue;
                 lastValue = zombie.HP;
-                StopCoroutine(middleHealth.Method.Name);
-                StartCoroutine(middleHealth.Method.Name);
+                StopCoroutine(nameof(MiddleHealthCoroutine));
+                StartCoroutine(nameof(MiddleHealthCoroutine));
                 if (frontProgress.value > 0.5f)
                 {
                     frontProgress.foregroundWidget.color = fullColor;
@@ -132,8 +130,8 @@ public class UIZombieHealth : MonoBehaviour
         }
         frontProgress.foregroundWidget.color = lowColor;
         frontProgress.value = 0;
-        StopCoroutine(middleHealth.Method.Name);
-        StartCoroutine(middleHealth.Method.Name);
+        StopCoroutine(nameof(MiddleHealthCoroutine));
+        StartCoroutine(nameof(MiddleHealthCoroutine));
         StartCoroutine(DestroyCoroutine());
     }
     IEnumerator MiddleHealthCoroutine()

@@ -79,9 +79,9 @@ public class ZombieWaveCanvas : MonoBehaviour
             }
         }
     }
-    float GetGuageNormalized(int hp,int curHp)
+    float GetGuageNormalized(int total,int cur)
     {
-        return Convert.ToSingle(curHp) / Convert.ToSingle(hp);
+        return Convert.ToSingle(cur) / Convert.ToSingle(total);
     }
     public void UpdateRewardCondition(int curWaveIndex)
     {
@@ -92,7 +92,7 @@ public class ZombieWaveCanvas : MonoBehaviour
         guageBarLabel.gameObject.SetActive(false);
         
         if(gameObject.activeSelf)
-            StartCoroutine(new Func<IEnumerator>(CreateWaveWarningCoroutine).Method.Name);
+            StartCoroutine(nameof(CreateWaveWarningCoroutine));
     }
     public void StopWaveWarningAnimation()
     {
@@ -106,7 +106,7 @@ public class ZombieWaveCanvas : MonoBehaviour
         doingWaveWarning = false;
         
         if(gameObject.activeSelf)
-            StopCoroutine(new Func<IEnumerator>(CreateWaveWarningCoroutine).Method.Name);
+            StopCoroutine(nameof(CreateWaveWarningCoroutine));
     }
     IEnumerator CreateWaveWarningCoroutine()
     {
@@ -123,11 +123,11 @@ public class ZombieWaveCanvas : MonoBehaviour
         if ( tb == null )
             tb = waveWaringSprite.gameObject.AddComponent<TransformBehaviour>();
 
-        float deg = 1f;
+        float duration = 1f;
         float targetAlpha = 1f;
         tb.PlayAnimation(tb.alphaFunc,
-                            new TransformData<float>(0f,targetAlpha,deg,TransformMethod.Bounce));
-        yield return new WaitForSeconds(deg);
+                            new TransformData<float>(0f,targetAlpha,duration,TransformMethod.Bounce));
+        yield return new WaitForSeconds(duration);
     }
     IEnumerator AlertCoroutine()
     {
