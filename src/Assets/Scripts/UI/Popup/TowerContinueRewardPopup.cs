@@ -114,46 +114,46 @@ public class TowerContinueRewardPopup : MonoBehaviour {
 
 		int	randomRate = Random.Range(0, totalRate);
 
-		int randomRewardValue = 0;
+		int randomRewardIndex = 0;
 
 		if(randomRate >= 0 && randomRate < rateList[0])
 		{
-			randomRewardValue = 0;
+			randomRewardIndex = 0;
 		}
 		else if(randomRate >= rateList[0] && randomRate < rateList[0] + rateList[1])
 		{
-			randomRewardValue = 1;
+			randomRewardIndex = 1;
 		}
 		else
 		{
-			randomRewardValue = 2;
+			randomRewardIndex = 2;
 		}
 
 
-		adRewardObjectList[randomRewardValue].gameObject.transform.localPosition = cardObjectList[selectCard].transform.localPosition;
+		adRewardObjectList[randomRewardIndex].gameObject.transform.localPosition = cardObjectList[selectCard].transform.localPosition;
 
-		List<GameObject> selectCardList = new List<GameObject>();
+		List<GameObject> otherCardList = new List<GameObject>();
 
 		for(int i = 0; i < cardObjectList.Count; ++i)
 		{
 			if(i != selectCard)
-				selectCardList.Add(cardObjectList[i]);
+				otherCardList.Add(cardObjectList[i]);
 		}
 
 		List<GameObject> rejectCardList = new List<GameObject>();
 
 		for(int i = 0; i < adRewardObjectList.Count; ++i)
 		{
-			if(i != randomRewardValue)
+			if(i != randomRewardIndex)
 				rejectCardList.Add(adRewardObjectList[i].gameObject);
 		}
 
 		for(int i = 0; i < rejectCardList.Count; ++i)
 		{
-			rejectCardList[i].gameObject.transform.localPosition = selectCardList[i].transform.localPosition;
+			rejectCardList[i].gameObject.transform.localPosition = otherCardList[i].transform.localPosition;
 		}
 
-		rewardTowerValue = adRewardObjectList[randomRewardValue].rewardTowerValue;
+		rewardTowerValue = adRewardObjectList[randomRewardIndex].rewardTowerValue;
 		
 		for(int i = 0; i < cardObjectList.Count; ++i)
 		{
@@ -166,7 +166,7 @@ public class TowerContinueRewardPopup : MonoBehaviour {
 			towerObject.gameObject.SetActive(true);
 		}
 
-		adRewardObjectList[randomRewardValue].SetSelect(true);
+		adRewardObjectList[randomRewardIndex].SetSelect(true);
 	}
 
 
