@@ -24,8 +24,8 @@ public class StageTargetUI : MonoBehaviour {
 
 	public void SetTargetData(StageData stageData) {
 
-		System.Func<IEnumerator, object> action1 = StageTargetUIAnimationCoroutine;
-		StopCoroutine(action1.Method.Name);
+		System.Func<object, IEnumerator> animationCoroutine = StageTargetUIAnimationCoroutine;
+		StopCoroutine(animationCoroutine.Method.Name);
 
 		bool	moveOut					= true;
 
@@ -40,7 +40,7 @@ public class StageTargetUI : MonoBehaviour {
 		targetLael.text					= desc;
 
 		moveOut							= false;
-		StartCoroutine (action1.Method.Name, moveOut);
+		StartCoroutine (animationCoroutine.Method.Name, moveOut);
 	}
 
 	public void OnClickCloseButton() {

@@ -27,11 +27,11 @@ public class StageUnlockUI : MonoBehaviour {
 		StageData stageData				= Singleton<GameDataManager>.Instance.GetStageData ((int)gameMode);
 		labelModeTitle.text				= Localization.Get (stageData.Title);
 
-		System.Func<IEnumerator, object> action1 = UIAnimationCoroutine;
-		StopCoroutine(action1.Method.Name);
+		System.Func<object, IEnumerator> animationCoroutine = UIAnimationCoroutine;
+		StopCoroutine(animationCoroutine.Method.Name);
 		widget.alpha = 0f;
 		bool fadedOut = true;
-		StartCoroutine (action1.Method.Name, fadedOut);
+		StartCoroutine (animationCoroutine.Method.Name, fadedOut);
 	}
 
 	public IEnumerator UIAnimationCoroutine (object obj) {
