@@ -52,10 +52,10 @@ public class MissionRewardUI : MonoBehaviour {
 			this.passiveData = passiveData;
 
 			string titleKey = string.Empty;
-			string descriptionKey = string.Empty;
+			string description = string.Empty;
 			string iconName = string.Empty;
 
-			descriptionKey = Localization.Get(mission.RewardDescription);
+			description = Localization.Get(mission.RewardDescription);
 			iconName = mission.SpriteName;
 
 			float lastValue = 0;
@@ -68,7 +68,7 @@ public class MissionRewardUI : MonoBehaviour {
 
 			beforeSprite.spriteName = iconName;
 			afterSprite.spriteName = iconName;
-			descriptionLabel.text = descriptionKey;
+			descriptionLabel.text = description;
 
 			beforeLockSprite.alpha = 0.0f;
 			afterUnlockSprite.alpha = 0.0f;
