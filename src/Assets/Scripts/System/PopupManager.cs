@@ -393,7 +393,7 @@ public class PopupManager : SceneSingleton<PopupManager>
 			AdRewardPopup adRewardPopup = adRewardPopupInst.GetComponent<AdRewardPopup>();
 			if (adRewardPopup != null)
 			{
-				adRewardPopup.SetadRewardData(itemType, amount);
+				adRewardPopup.SetAdRewardData(itemType, amount);
 			}
 		}
 		

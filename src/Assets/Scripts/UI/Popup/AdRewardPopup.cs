@@ -30,7 +30,7 @@ public class AdRewardPopup : MonoBehaviour
         DestroyObject(gameObject);
     }
 
-    public void SetadRewardData(EItemType itemType, int itemValue)
+    public void SetAdRewardData(EItemType itemType, int itemValue)
     {
         this.itemType = itemType;
         this.itemValue = itemValue;
