@@ -13,7 +13,7 @@ public class DeviceNameUI : MonoBehaviour {
 			label.text = string.Format("SystemInfo [ deviceModel : {0}, deviceName : {1}, deiveType: {2} ]", SystemInfo.deviceModel, SystemInfo.deviceName, SystemInfo.deviceType);
 	}
 
-	IEnumerable Coroutine ()
+	IEnumerable DestroyCoroutine ()
 	{
 		yield return new WaitForSecondsRealtime(3.0f);
 		Destroy(this.gameObject);
