@@ -35,11 +35,8 @@ public class TotalMissionProgressObject : MonoBehaviour {
 			return;
 		}
 
-		float val = (float)completeList.Count / (float)chapterList.Count;
-		string pnt = string.Format("{0}/{1}", completeList.Count, (float)chapterList.Count);
-
-		progressBar.value = val;
-		progressLabel.text = pnt;
+		progressBar.value = (float)completeList.Count / (float)chapterList.Count;
+		progressLabel.text = string.Format("{0}/{1}", completeList.Count, chapterList.Count);
 	}
 
 	void On_MissionManager_Clear_Mission(Notification notification) {
