@@ -36,8 +36,7 @@ public class OptionPopup : MonoBehaviour {
 		bool isBgmOn = OptionManager.Instance.BGM;
 		bool isSfxOn = OptionManager.Instance.SFX;
 
-		string strBgmIconSprite = isBgmOn ? "2048_ui_bt_02" : "2048_ui_bt_03";
-		bgmIconSprite.spriteName = strBgmIconSprite;
+		bgmIconSprite.spriteName = isBgmOn ? "2048_ui_bt_02" : "2048_ui_bt_03";
 		if(isBgmOn) {
 			bgmLabel.text = Localization.Get("on");
 			bgmLabel.color = colorOnLabel;
@@ -47,8 +46,7 @@ public class OptionPopup : MonoBehaviour {
 			bgmLabel.color = colorOffLabel;
 		}
 
-		string strSfxIconSprite = isSfxOn ? "2048_ui_bt_02" : "2048_ui_bt_03";
-		sfxIconSprite.spriteName = strSfxIconSprite;
+		sfxIconSprite.spriteName = isSfxOn ? "2048_ui_bt_02" : "2048_ui_bt_03";
 		if(isSfxOn) {
 			sfxLabel.text = Localization.Get("on");
 			sfxLabel.color = colorOnLabel;

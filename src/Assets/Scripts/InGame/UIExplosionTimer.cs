@@ -86,8 +86,7 @@ public class UIExplosionTimer : MonoBehaviour
 		while (zombie != null && zombie.HP > 0)
 		{
 			leftTime -= Time.deltaTime;
-			float fillAmount = leftTime/maxTime;
-			frontSprite.fillAmount = fillAmount;
+			frontSprite.fillAmount = leftTime/maxTime;
 			yield return null;
 		}
 		System.Func<IEnumerator> func = DestroyCoroutine;

@@ -28,8 +28,7 @@ public class UITargetFolloer : MonoBehaviour {
 
     public static Vector3 GetUICameraPosition(Camera camera, GameObject go)
     {
-        Vector3 pos = camera.WorldToViewportPoint(go.transform.position);
-        Vector3 ui_pos = pos;
+        Vector3 ui_pos = camera.WorldToViewportPoint(go.transform.position);
         ui_pos.x = ui_pos.x * width;
         ui_pos.y = ui_pos.y * height;
         ui_pos.x = ui_pos.x - width / 2;

@@ -205,8 +205,7 @@ public class GameOverPopup : MonoBehaviour
 		
 		yield return new WaitForEndOfFrame();
 	
-		string fileName = SceneSingleton<NativeShareManager>.Instance.MakeScreenshot();
-		lastScreenShotFileName = fileName;
+		lastScreenShotFileName = SceneSingleton<NativeShareManager>.Instance.MakeScreenshot();
 		
 		TransformBehaviour alphaTB = TransformBehaviour.GetTransformBehaviour(whiteSprite.gameObject);
 

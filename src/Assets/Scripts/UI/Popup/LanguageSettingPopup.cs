@@ -13,8 +13,7 @@ public class LanguageSettingPopup : MonoBehaviour
 	
 	void Awake()
 	{
-		string[] list = Localization.knownLanguages;
-		foreach(var key in list)
+		foreach(var key in Localization.knownLanguages)
 		{
 			LanguageSettingObject o = GameObjectPool.Instantiate<LanguageSettingObject>(languageSettingObjectPrefab.gameObject);
 			o.Set(key, this);
