@@ -181,27 +181,27 @@ public class WallHpUI : MonoBehaviour
 		float elapsedTime = 0.0f;
 		float alertTime = 0.5f;
 		bool forward = true;
-		float alertR = 0.0f;
+		float alertG = 0.0f;
 		float alertB = 0.0f;
 		Color alertColor;
 		while (true)
 		{
 			elapsedTime += Time.deltaTime;
 
-			alertR = 0.0f;
+			alertG = 0.0f;
 			alertB = 0.0f;
 			
 			if (forward == true)
 			{
-				alertR = Mathf.Lerp(wallHalfColor.g, wallLowColor.g, (elapsedTime / alertTime));
+				alertG = Mathf.Lerp(wallHalfColor.g, wallLowColor.g, (elapsedTime / alertTime));
 				alertB = Mathf.Lerp(wallHalfColor.b, wallLowColor.b, (elapsedTime / alertTime));
 			}
 			else
 			{
-				alertR = Mathf.Lerp(wallLowColor.g, wallHalfColor.g, (elapsedTime / alertTime));
+				alertG = Mathf.Lerp(wallLowColor.g, wallHalfColor.g, (elapsedTime / alertTime));
 				alertB = Mathf.Lerp(wallLowColor.b, wallHalfColor.b, (elapsedTime / alertTime));
 			}
-			alertColor = new Color(wallFullColor.r, alertR, alertB);
+			alertColor = new Color(wallFullColor.r, alertG, alertB);
 			wallMeshRenderer.material.color = alertColor;
             
 			if (elapsedTime > alertTime)
