@@ -1,8 +1,7 @@
 // 게임 중 안내 팝업(TutorialUI) 종류
 public enum ETutoralType
 {
-	Playgame,
-	GamePlay = Playgame,
+	GamePlay,
 	ItemConstructor,
 	ItemHammer,
 	SkillDamageUpgrade,

@@ -66,7 +66,7 @@ public class TutorialUI : MonoBehaviour
 		this.narratorSprite.transform.localPosition = new Vector3(-339f, -82f, 0f);
 		this.narratorSprite.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -25f));
 		this.narratorSprite.width = (this.narratorSprite.height = 500);
-		if (tutorialType == ETutoralType.Playgame)
+		if (tutorialType == ETutoralType.GamePlay)
 		{
 			this.itemIconSprite.spriteName = "2048_icon_exclam";
 			this.itemDescLabel.text = Localization.Get("playgame_desc", true);
