@@ -87,10 +87,10 @@ public class MapSceneTutorialManager : SceneSingleton<MapSceneTutorialManager> {
     GameObject uiObject = null;
     
     if (tutorialData.Type == TutorialType.Type_Dialogue) {
-      var tutorialDataList = GetProcessingTutorialDataList();
-      foreach (var tutorialData1 in tutorialDataList) {
-        if (tutorialData1.Type == TutorialType.Type_Dialogue) {
-          GameObject go = processingTutorialDataDict[tutorialData1];
+      var processingDataList = GetProcessingTutorialDataList();
+      foreach (var processingData in processingDataList) {
+        if (processingData.Type == TutorialType.Type_Dialogue) {
+          GameObject go = processingTutorialDataDict[processingData];
           if (go != null) {
             TutorialDialogUI dialogUi = go.GetComponent<TutorialDialogUI>();
             if (dialogUi != null) {
@@ -107,10 +107,10 @@ public class MapSceneTutorialManager : SceneSingleton<MapSceneTutorialManager> {
     else if (tutorialData.Type == TutorialType.Type_TutorialEnd) {
     }
     else if (tutorialData.Type == TutorialType.Type_QuestionDialogue) {
-      var tutorialDataList = GetProcessingTutorialDataList();
-      foreach (var tutorialData1 in tutorialDataList) {
-        if (tutorialData1.Type == TutorialType.Type_Dialogue) {
-          GameObject go = processingTutorialDataDict[tutorialData1];
+      var processingDataList = GetProcessingTutorialDataList();
+      foreach (var processingData in processingDataList) {
+        if (processingData.Type == TutorialType.Type_Dialogue) {
+          GameObject go = processingTutorialDataDict[processingData];
           if (go != null) {
             TutorialDialogUI dialogUi = go.GetComponent<TutorialDialogUI>();
             if (dialogUi != null) {
@@ -210,9 +210,9 @@ public class MapSceneTutorialManager : SceneSingleton<MapSceneTutorialManager> {
 
     GameObject go = processingTutorialDataDict[tutorialData];
     if (tutorialData.Type == TutorialType.Type_GuideButton) {
-      TutorialButtonGuideUI tgui = go.GetComponent<TutorialButtonGuideUI>();
-      if (tgui != null) {
-        tgui.ShowAlertAnimation();
+      TutorialButtonGuideUI buttonGuideUi = go.GetComponent<TutorialButtonGuideUI>();
+      if (buttonGuideUi != null) {
+        buttonGuideUi.ShowAlertAnimation();
       }
     }
   }
@@ -270,9 +270,9 @@ public class MapSceneTutorialManager : SceneSingleton<MapSceneTutorialManager> {
       int nextIndex = tutorialData.OnFinishedNextIndex;
 
       if (tutorialData.Type == TutorialType.Type_GuideButton) {
-        TutorialButtonGuideUI tgui = uiObject.GetComponent<TutorialButtonGuideUI>();
-        if (tgui != null) {
-          tgui.CompleteTutorial();
+        TutorialButtonGuideUI buttonGuideUi = uiObject.GetComponent<TutorialButtonGuideUI>();
+        if (buttonGuideUi != null) {
+          buttonGuideUi.CompleteTutorial();
         }
         SceneSingleton<MapSceneManager>.Instance.ActiveScrollView(true);
       }

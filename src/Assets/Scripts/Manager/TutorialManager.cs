@@ -212,7 +212,7 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 		else if (tutorialData.Type == TutorialType.Type_Swife)
 		{
 			SceneSingleton<UIDamageEffectPanel>.Instance.ShowBlockValue(false);
-			uiObj = MakeSwiftGuide(tutorialData);
+			uiObj = MakeSwifeGuide(tutorialData);
 		}
 		else if (tutorialData.Type == TutorialType.Type_ZombieWave)
 		{
@@ -296,7 +296,7 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.TutorialManager_Tutorial_Finished, userInfo, 1.0f);
 	}
 
-	private GameObject MakeSwiftGuide(TutorialData tutorialData)
+	private GameObject MakeSwifeGuide(TutorialData tutorialData)
 	{
 		string actionData = tutorialData.ActionData;
 		TutorialSwifeGuideUI uiObj = GameObjectPool.Instantiate<TutorialSwifeGuideUI>(tutorialSwifeGuideUiSample);

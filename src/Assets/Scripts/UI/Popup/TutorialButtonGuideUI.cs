@@ -53,18 +53,18 @@ public class TutorialButtonGuideUI : MonoBehaviour {
 			return;
 		}
 
-		System.Func<IEnumerator> action1 = NotifyAnimationCoroutine;
-		StopCoroutine(action1.Method.Name);
-		StartCoroutine (action1.Method.Name);
+		System.Func<IEnumerator> coroutine = NotifyAnimationCoroutine;
+		StopCoroutine(coroutine.Method.Name);
+		StartCoroutine (coroutine.Method.Name);
 	}
 
 	public void ShowAlertAnimation() {
 		if (!gameObject.activeSelf) {
 			return;
 		}
-		System.Func<IEnumerator> action1 = AlertAnimationCoroutine;
-		StopCoroutine(action1.Method.Name);
-		StartCoroutine (action1.Method.Name);
+		System.Func<IEnumerator> coroutine = AlertAnimationCoroutine;
+		StopCoroutine(coroutine.Method.Name);
+		StartCoroutine (coroutine.Method.Name);
 	}
 
 	public void CompleteTutorial() {

@@ -62,7 +62,7 @@ public class TutorialUI : MonoBehaviour
 	{
 		this.StopCoroutine("TutorialUIAnimationCoroutine");
 		this.widget.alpha = 0f;
-		bool flag = true;
+		bool fadeOut = true;
 		this.narratorSprite.transform.localPosition = new Vector3(-339f, -82f, 0f);
 		this.narratorSprite.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -25f));
 		this.narratorSprite.width = (this.narratorSprite.height = 500);
@@ -81,7 +81,7 @@ public class TutorialUI : MonoBehaviour
 			this.itemDescLabel.color = Color.white;
 			this.narratorSprite.spriteName = "G_H3";
 			this.itemIconBgSprite.gameObject.SetActive(true);
-			flag = false;
+			fadeOut = false;
 		}
 		else if (tutorialType == ETutoralType.ItemHammer)
 		{
@@ -90,7 +90,7 @@ public class TutorialUI : MonoBehaviour
 			this.itemDescLabel.color = Color.white;
 			this.narratorSprite.spriteName = "G_H3";
 			this.itemIconBgSprite.gameObject.SetActive(true);
-			flag = false;
+			fadeOut = false;
 		}
 		else if (tutorialType == ETutoralType.SkillDamageUpgrade)
 		{
@@ -186,7 +186,7 @@ public class TutorialUI : MonoBehaviour
 		int iconHeight = this.itemIconSprite.height * 70 / this.itemIconSprite.width;
 		this.itemIconSprite.width = 70;
 		this.itemIconSprite.height = iconHeight;
-		this.StartCoroutine("TutorialUIAnimationCoroutine", flag);
+		this.StartCoroutine("TutorialUIAnimationCoroutine", fadeOut);
 	}
 
 	public IEnumerator TutorialUIAnimationCoroutine(object obj)
