@@ -85,8 +85,6 @@ public class CinemaActor : MonoBehaviour {
 
     IEnumerator CinemaCoroutine()
     {
-        var aniController = giantZombie.GetComponent<ZombieAnimationController>();
-        var tb = TransformBehaviour.GetTransformBehaviour(giantZombie.gameObject);
         yield return StartCoroutine(DestroyBuildingCoroutine());
     }
 }

@@ -159,7 +159,6 @@ public class EndingCinema : MonoBehaviour {
 
 				SceneSingleton<ZombieManager>.Instance.ForceEndWave();
 
-				ZombieData zombieData = new ZombieData();
 				Zombie inZombie = SceneSingleton<ZombieManager>.Instance.CreateEndingCinameZombie();
 				inZombie.transform.position = this.createPoint.transform.position;
 				cageZombieList.Add(inZombie);

@@ -231,7 +231,6 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         cameraMoveAni.ignoreTimeScale = true;
 
         Vector3 targetPosition = Vector3.zero;
-        int lastCount = 0;
 
         while (true)
         {
@@ -260,8 +259,6 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
                     cameraMoveAni.StopCoroutine(cameraMoveAni.moveLocalFunc.Method.Name);
                     cameraMoveAni.PlayAnimation(cameraMoveAni.moveLocalFunc, new TransformData<Vector3>(cameraMoveAni.transform.localPosition, Vector3.zero, 0.5f));
                 }
-
-                lastCount = cameraFollowTargetList.Count;
             }
             else 
             {

@@ -28,7 +28,6 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
     void Awake()
     {
         float width = scrollviewPanel.width;
-        float height = scrollviewPanel.height;
         float realHeight = width * Screen.height / Screen.width;
         scrollviewPanel.SetScreenRect(0, 0, (int)width, (int)realHeight);
         scrollView = scrollviewPanel.GetComponent<UIScrollView>();

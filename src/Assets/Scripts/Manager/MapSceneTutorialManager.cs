@@ -20,7 +20,6 @@ public class MapSceneTutorialManager : SceneSingleton<MapSceneTutorialManager> {
   Dictionary<TutorialData, GameObject> processingTutorialDataDict = new Dictionary<TutorialData, GameObject>();
 
   public void Awake() {
-    var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
     tutorialFileName = "tutorial.map.file.name";
     if (Utility.isValueStored(tutorialFileName) == false) {
       tutorialMode = true;
@@ -173,8 +172,6 @@ public class MapSceneTutorialManager : SceneSingleton<MapSceneTutorialManager> {
   }
 
   GameObject MakeButtonGuide(TutorialData tutorialData) {
-    string s = tutorialData.ActionData;
-
     TutorialButtonGuideUI obj = GameObjectPool.Instantiate<TutorialButtonGuideUI>(tutorialButtonGuideUiSample);
     obj.transform.parent = uiParent.transform;
     obj.transform.localScale = Vector3.one;

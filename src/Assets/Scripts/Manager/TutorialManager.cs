@@ -298,7 +298,6 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 
 	private GameObject MakeSwifeGuide(TutorialData tutorialData)
 	{
-		string actionData = tutorialData.ActionData;
 		TutorialSwifeGuideUI uiObj = GameObjectPool.Instantiate<TutorialSwifeGuideUI>(tutorialSwifeGuideUiSample);
 		uiObj.transform.parent = uiParent.transform;
 		uiObj.transform.localScale = Vector3.one;
@@ -334,7 +333,6 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 	{
 		SceneSingleton<UIControlManager>.Instance.ShowSkillUI();
 
-		string actionData = tutorialData.ActionData;
 		TutorialSkillGuideUI uiObj = GameObjectPool.Instantiate<TutorialSkillGuideUI>(tutorialSkillGuideUiSample);
 		uiObj.transform.parent = uiParent.transform;
 		uiObj.transform.localScale = Vector3.one;

@@ -243,7 +243,6 @@ public class MapModeButton : MonoBehaviour
 		{			
 			if (maxTowerScore > 0)
 			{
-				string blockName = string.Format("Block_{0}", maxTowerScore);
 				GameObject blockObject = Block.BlockPrefabDict[maxTowerScore];
 				
 				Block maxBlock = GameObjectPool.Instantiate<Block>(blockObject);

@@ -305,7 +305,6 @@ public class TransformBehaviour : MonoBehaviour
             target = tData.target;
         }
         float t2 = 0;
-        float oldValue = Vector3.Angle(axis, target.transform.position);
         while (t2 < t1)
         {
             t2 += DeltaTime;
