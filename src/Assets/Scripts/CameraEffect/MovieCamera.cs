@@ -75,6 +75,6 @@ public class MovieCamera : MonoBehaviour
             Camera.main.orthographicSize -= (Time.deltaTime * 1f);
         }
 
-        transform.localPosition += (Vector3)pos;
+        transform.localPosition += pos;
     }
 }

@@ -236,7 +236,7 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
 
     public void MakeNewTowerEffect(MapModeButton mapModeButton)
     {
-        GameObject newTowerEffect = (GameObject)GameObjectPool.Instantiate(newTowerEffectPrefab.gameObject);
+        GameObject newTowerEffect = GameObjectPool.Instantiate(newTowerEffectPrefab.gameObject);
         newTowerEffect.transform.parent = mapModeButton.maxTowerPlate.transform;
         newTowerEffect.transform.localPosition = Vector3.zero;
         newTowerEffect.SetActive(true);
@@ -294,7 +294,7 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
 
     IEnumerator CreateRandomCloudCoroutine()
     {
-        GameObject cloudGameObject = (GameObject)GameObjectPool.Instantiate(cloudPrefabSample);
+        GameObject cloudGameObject = GameObjectPool.Instantiate(cloudPrefabSample);
         if (cloudGameObject != null)
         {
             cloudGameObject.transform.parent = scrollviewPanel.transform;

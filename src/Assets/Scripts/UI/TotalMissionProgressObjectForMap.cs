@@ -40,7 +40,7 @@ public class TotalMissionProgressObjectForMap : MonoBehaviour {
 
         {
             float val = (float)complete_counter / (float)chapterList.Count;
-            string pnt = string.Format("{0}/{1}", complete_counter, (float)chapterList.Count);
+            string pnt = string.Format("{0}/{1}", complete_counter, chapterList.Count);
 
             progressBar.value = val;
             progressLabel.text = pnt;
