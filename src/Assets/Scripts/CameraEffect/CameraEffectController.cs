@@ -281,13 +281,13 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         float prevSize = camera.orthographicSize;
         float newSize = orghographicTargetSize;
 
-        float tempTime = 0f;
-        float tempSpeed = zoomInTime;
+        float elapsed = 0f;
+        float duration = zoomInTime;
 
-        while (tempTime < tempSpeed)
+        while (elapsed < duration)
         {
-            tempTime += Time.deltaTime * cameraMoveAni.TimeScale;
-            camera.orthographicSize = Mathf.LerpUnclamped(prevSize, newSize, tempTime / tempSpeed);
+            elapsed += Time.deltaTime * cameraMoveAni.TimeScale;
+            camera.orthographicSize = Mathf.LerpUnclamped(prevSize, newSize, elapsed / duration);
 
             yield return null;
         }
@@ -414,11 +414,11 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
 
         while (distance > 0f)
         {
-            Vector3 min = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0);
-            min.Normalize();
-            min *= distance;
+            Vector3 offset = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0);
+            offset.Normalize();
+            offset *= distance;
 
-            cameraMoveAni.PlayAnimation(cameraMoveAni.moveLocalFunc, new TransformData<Vector3> (Vector3.zero, min, 0.1f, TransformMethod.Bounce));
+            cameraMoveAni.PlayAnimation(cameraMoveAni.moveLocalFunc, new TransformData<Vector3> (Vector3.zero, offset, 0.1f, TransformMethod.Bounce));
             distance -= 10f;
 
             yield return new WaitForSeconds(0.1f);

@@ -27,7 +27,7 @@ public class ScreenShotCameraController : MonoBehaviour
 
     Vector3 slideVelocity;
 
-    float fraction;
+    float friction;
 
     public float orthoZoomSpeed = 0.03f;
 
@@ -46,7 +46,7 @@ public class ScreenShotCameraController : MonoBehaviour
 
     void Start()
     {
-        fraction = 300f;
+        friction = 300f;
         slideVelocity = Vector3.zero;
 
         mainCamera = Camera.main;
@@ -73,10 +73,10 @@ public class ScreenShotCameraController : MonoBehaviour
                 Vector2 touchZeroPrevPos = touchZero.position - touchZero.deltaPosition;
                 Vector2 touchOnePrevPos = touchOne.position - touchOne.deltaPosition;
 
-                float presentMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
+                float prevMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
                 float currentMagnitude = (touchZero.position - touchOne.position).magnitude;
 
-                float diffMagnitude = presentMagnitude - currentMagnitude;
+                float diffMagnitude = prevMagnitude - currentMagnitude;
 
                 mainCamera.orthographicSize += diffMagnitude * orthoZoomSpeed;
                 mainCamera.orthographicSize = Mathf.Max(mainCamera.orthographicSize, 1.0f);
@@ -242,8 +242,8 @@ public class ScreenShotCameraController : MonoBehaviour
     void OnRelease()
     {  
         Vector3 increaseVector = new Vector3(slideVelocity.x * Time.unscaledDeltaTime, slideVelocity.y * Time.unscaledDeltaTime, 0) * -1f * mainCamera.orthographicSize;
-        slideVelocity.x -= fraction * Time.unscaledDeltaTime * (prevDirection.x);
-        slideVelocity.y -= fraction * Time.unscaledDeltaTime * (prevDirection.y);
+        slideVelocity.x -= friction * Time.unscaledDeltaTime * (prevDirection.x);
+        slideVelocity.y -= friction * Time.unscaledDeltaTime * (prevDirection.y);
         
         if ((prevDirection.x != 0f && slideVelocity.x * prevDirection.x < 1f) || (prevDirection.y != 0f && slideVelocity.y * prevDirection.y < 1f))
         {
@@ -299,8 +299,8 @@ public class ScreenShotCameraController : MonoBehaviour
         float slideX = draggedTime != 0f ? velocityX / draggedTime : 0f;
         float slideY = draggedTime != 0f ? velocityY / draggedTime : 0f;
 
-        float roleX = slideX - fraction * Time.unscaledDeltaTime * prevDirection.x;
-        float roleY = slideY - fraction * Time.unscaledDeltaTime * prevDirection.y;
+        float roleX = slideX - friction * Time.unscaledDeltaTime * prevDirection.x;
+        float roleY = slideY - friction * Time.unscaledDeltaTime * prevDirection.y;
         
         slideVelocity.x = roleX;
         slideVelocity.y = roleY;

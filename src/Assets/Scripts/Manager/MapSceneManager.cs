@@ -93,10 +93,10 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
     {
         if (scrollView.gameObject.activeSelf)
         {
-            float initTime = 1f;
+            float duration = 1f;
             float time = 0f;
 
-            while (initTime >= time)
+            while (duration >= time)
             {
                 scrollView.RestrictWithinBounds(true);
                 time += Time.deltaTime;
@@ -354,20 +354,20 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
         float scrollPos = scrollviewPanel.clipOffset.y;
 
         float moveValue = endPos - scrollPos;
-        float time = 0.2f;
-        float initTime = 0f;
+        float duration = 0.2f;
+        float elapsed = 0f;
         float scrollMoveRelative = 0f;
         float deltaOffset = 0f;
-        while (initTime < time)
+        while (elapsed < duration)
         {
             float currentMovePos = Mathf.Lerp(0, moveValue,
-                TransformData.easeOutCurve.Evaluate(initTime / time));
+                TransformData.easeOutCurve.Evaluate(elapsed / duration));
 
             deltaOffset = currentMovePos - scrollMoveRelative;
 
             scrollView.MoveRelative(new Vector3(0, deltaOffset * -1, 0));
 
-            initTime += Time.deltaTime;
+            elapsed += Time.deltaTime;
             scrollMoveRelative += deltaOffset;
             yield return null;
         }

@@ -230,8 +230,8 @@ public class TransformBehaviour : MonoBehaviour
         Vector3 dir = tData.targetValue - tData.startValue;
         float distance = Vector3.Distance(tData.targetValue, tData.startValue); ;
         float transDistance = 0;
-        float oldDistance = 0;
-        oldDistance = tData.time;
+        float duration = 0;
+        duration = tData.time;
 
         GameObject target = gameObject;
         if (tData.target != null)
@@ -243,7 +243,7 @@ public class TransformBehaviour : MonoBehaviour
         while (true)
         {
             dir = (tData.targetValue - target.transform.position).normalized * distance;
-            tmpVector = dir * DeltaTime / oldDistance;
+            tmpVector = dir * DeltaTime / duration;
 
             transDistance += tmpVector.magnitude;
 
