@@ -24,11 +24,11 @@ public class ExplosionRadiusEffect : MonoBehaviour
         StopCoroutine("ScaleRoutine");
         }
 
-    public void SetData(float radius, GameObject _go)
+    public void SetData(float radius, GameObject target)
         {
         goalScale = Vector3.one * radius;
         transform.localScale = Vector3.one;
-        targetObject = _go;
+        targetObject = target;
         }
 
     IEnumerator SpinRoutine()

@@ -407,10 +407,10 @@ public class EffectManager : SceneSingleton<EffectManager>
     // 슬로우 걸린 좀비 트레일
     public void ZombieSlowEffect(Zombie zombie)
     {
-        StartCoroutine("ZombieShowEffectCoroutine", zombie);
+        StartCoroutine("ZombieSlowEffectCoroutine", zombie);
     }
 
-    IEnumerator ZombieShowEffectCoroutine(object obj)
+    IEnumerator ZombieSlowEffectCoroutine(object obj)
     {
         Zombie zombie = obj as Zombie;
         if (zombie == null)
@@ -563,9 +563,9 @@ public class EffectManager : SceneSingleton<EffectManager>
     /// <summary>
     /// 감염 차량 연기 
     /// </summary>
-    /// <param name="_trans"></param>
+    /// <param name="parent"></param>
     /// <returns></returns>
-    public GameObject InfectedTruckSmokeEffect(Transform _trans)
+    public GameObject InfectedTruckSmokeEffect(Transform parent)
     {
         if (infectedTruckSmokeEffectPrefab == null)
         {
@@ -574,9 +574,9 @@ public class EffectManager : SceneSingleton<EffectManager>
 
         GameObject effectObject = GameObjectPool.Instantiate(infectedTruckSmokeEffectPrefab);
 
-        effectObject.transform.parent = _trans;
+        effectObject.transform.parent = parent;
         effectObject.transform.localScale = Vector3.one; 
-        effectObject.transform.position = _trans.position; 
+        effectObject.transform.position = parent.position; 
         effectObject.transform.rotation = Quaternion.identity;
         effectObject.transform.localPosition = new Vector3(0.0f, 0.0f, 0.5f);
         effectObject.transform.Rotate(new Vector3(-90.0f, 0.0f, 0.0f));
@@ -668,9 +668,9 @@ public class EffectManager : SceneSingleton<EffectManager>
     /// <summary>
     /// 폭발 범위 이펙트
     /// </summary>
-    /// <param name="_go"></param>
+    /// <param name="target"></param>
     /// <param name="radius"></param>
-    public GameObject ExplosionRadiusEffect(GameObject _go , float radius) {
+    public GameObject ExplosionRadiusEffect(GameObject target , float radius) {
 
         if ( explosionRadiusEffectPrefab == null ) {
             return null;
@@ -681,7 +681,7 @@ public class EffectManager : SceneSingleton<EffectManager>
 
 
         ExplosionRadiusEffect fx = effectObject.GetComponent<ExplosionRadiusEffect>();
-        fx.SetData(radius ,_go);
+        fx.SetData(radius ,target);
 
         // z-fighting때문에, 살짝 위로 올린다.
         effectObject.transform.position += Vector3.up * 0.031f;

@@ -346,13 +346,13 @@ public class UIDamageEffectPanel : SceneSingleton<UIDamageEffectPanel>
 		if (!string.IsNullOrEmpty(zombie.ZombieData.Option) && zombie.ZombieData.Option.Contains("ui_timer"))
 		{
 			// Instantiate Explosion Timer UI
-			UIExplosionTimer uiMoveCount = GameObjectPool.Instantiate<UIExplosionTimer>(uiExplosionTimerPrefab.gameObject);
-			uiMoveCount.SetZombie(zombie);
-			uiMoveCount.uiDamageEffectPanel = this;
-			uiMoveCount.transform.parent = transform;
-			uiMoveCount.transform.localScale = Vector3.one;
-			uiMoveCount.transform.localRotation = Quaternion.identity;
-			uiMoveCount.transform.localPosition = new Vector3(-10000, -10000, -10000f);
+			UIExplosionTimer uiExplosionTimer = GameObjectPool.Instantiate<UIExplosionTimer>(uiExplosionTimerPrefab.gameObject);
+			uiExplosionTimer.SetZombie(zombie);
+			uiExplosionTimer.uiDamageEffectPanel = this;
+			uiExplosionTimer.transform.parent = transform;
+			uiExplosionTimer.transform.localScale = Vector3.one;
+			uiExplosionTimer.transform.localRotation = Quaternion.identity;
+			uiExplosionTimer.transform.localPosition = new Vector3(-10000, -10000, -10000f);
 		}
 		
 		if (!string.IsNullOrEmpty(zombie.ZombieData.Item))
