@@ -121,7 +121,7 @@ public class IntroStoryProduction : MonoBehaviour
                 continue;
             }
 
-            float mbdan = UnityEngine.Random.Range (2f, 4f);
+            float spawnDelay = UnityEngine.Random.Range (2f, 4f);
             int objectRand = UnityEngine.Random.Range (0, 3);
             GameObject target = null;
             if (objectRand == 0)
@@ -169,7 +169,7 @@ public class IntroStoryProduction : MonoBehaviour
 
             RandomPosNRotate (target);
 
-            yield return new WaitForSeconds (mbdan);
+            yield return new WaitForSeconds (spawnDelay);
         }
     }
 }

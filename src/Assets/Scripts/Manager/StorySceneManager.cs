@@ -36,8 +36,8 @@ public class StorySceneManager : SceneSingleton<StorySceneManager>
 	private void StartLabel()
 	{
 		this.textLabel.gameObject.SetActive(true);
-		TypewriterEffect component = this.textLabel.GetComponent<TypewriterEffect>();
-		component.onFinished.Add(new EventDelegate(delegate
+		TypewriterEffect typewriter = this.textLabel.GetComponent<TypewriterEffect>();
+		typewriter.onFinished.Add(new EventDelegate(delegate
 		{
 			base.Invoke(new Action(this.OnContinue).Method.Name, 1f);
 		}));
@@ -45,8 +45,8 @@ public class StorySceneManager : SceneSingleton<StorySceneManager>
 
 	public void PlayKeyboardSound()
 	{
-		int num = UnityEngine.Random.Range(0, 4);
-		this.audioSource.PlayOneShot(this.audioclip[num]);
+		int index = UnityEngine.Random.Range(0, 4);
+		this.audioSource.PlayOneShot(this.audioclip[index]);
 	}
 
 	private void OnContinue()
