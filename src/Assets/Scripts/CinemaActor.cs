@@ -25,8 +25,7 @@ public class CinemaActor : MonoBehaviour {
     float GetTime (Vector3 startPos, Vector3 targetPos, float moveSpeed)
     {
         float distance = Vector3.Distance(targetPos, startPos);
-        float time = distance / moveSpeed;
-        return time;
+        return distance / moveSpeed;
     }
 
     /// <summary>

@@ -39,11 +39,8 @@ public class TotalMissionProgressObjectForMap : MonoBehaviour {
         }
 
         {
-            float val = (float)complete_counter / (float)chapterList.Count;
-            string pnt = string.Format("{0}/{1}", complete_counter, chapterList.Count);
-
-            progressBar.value = val;
-            progressLabel.text = pnt;
+            progressBar.value = (float)complete_counter / (float)chapterList.Count;
+            progressLabel.text = string.Format("{0}/{1}", complete_counter, chapterList.Count);
         }
 	}
 }

@@ -203,8 +203,7 @@ public class TutorialUI : MonoBehaviour
 		float time = 0f;
 		while (time <= 0.5f)
 		{
-			float alpha = Mathf.Lerp(1f, 0f, time / 0.5f);
-			this.widget.alpha = alpha;
+			this.widget.alpha = Mathf.Lerp(1f, 0f, time / 0.5f);
 			time += Time.deltaTime;
 			yield return null;
 		}
