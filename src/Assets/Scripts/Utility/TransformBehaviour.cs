@@ -430,19 +430,19 @@ public class TransformBehaviour : MonoBehaviour
             target = tData.target;
         }
 
-        UIWidget rt = target.GetComponent<UIWidget>();
+        UIWidget widget = target.GetComponent<UIWidget>();
 
-        if (rt != null)
+        if (widget != null)
         {
-            rt.alpha = tData.startValue;
+            widget.alpha = tData.startValue;
             float t1 = 0;
             while (t1 < tData.time)
             {
                 t1 += DeltaTime;
-                rt.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
+                widget.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
                 yield return null;
             }
-            rt.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(tData.time));
+            widget.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(tData.time));
         }
     }
 
