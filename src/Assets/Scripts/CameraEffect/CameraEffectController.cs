@@ -407,8 +407,8 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
     /// <returns></returns>
     IEnumerator ShakeCoroutine(object obj)
     {
-        TransformBehaviour cameraMoveAni = TransformBehaviour.GetTransformBehaviour(gameObject);
-        cameraMoveAni.ignoreTimeScale = true;
+        TransformBehaviour shakeAni = TransformBehaviour.GetTransformBehaviour(gameObject);
+        shakeAni.ignoreTimeScale = true;
 
         float distance = (float)obj;
 
@@ -418,7 +418,7 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
             offset.Normalize();
             offset *= distance;
 
-            cameraMoveAni.PlayAnimation(cameraMoveAni.moveLocalFunc, new TransformData<Vector3> (Vector3.zero, offset, 0.1f, TransformMethod.Bounce));
+            shakeAni.PlayAnimation(shakeAni.moveLocalFunc, new TransformData<Vector3> (Vector3.zero, offset, 0.1f, TransformMethod.Bounce));
             distance -= 10f;
 
             yield return new WaitForSeconds(0.1f);
