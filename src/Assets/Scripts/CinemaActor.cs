@@ -25,8 +25,7 @@ public class CinemaActor : MonoBehaviour {
     float GetTime (Vector3 startPos, Vector3 targetPos, float moveSpeed)
     {
         float distance = Vector3.Distance(targetPos, startPos);
-        float time = distance / moveSpeed;
-        return time;
+        return distance / moveSpeed;
     }
 
     /// <summary>
@@ -85,8 +84,6 @@ public class CinemaActor : MonoBehaviour {
 
     IEnumerator CinemaCoroutine()
     {
-        var aniController = giantZombie.GetComponent<ZombieAnimationController>();
-        var tb = TransformBehaviour.GetTransformBehaviour(giantZombie.gameObject);
         yield return StartCoroutine(DestroyBuildingCoroutine());
     }
 }

@@ -231,7 +231,6 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         cameraMoveAni.ignoreTimeScale = true;
 
         Vector3 targetPosition = Vector3.zero;
-        int lastCount = 0;
 
         while (true)
         {
@@ -260,8 +259,6 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
                     cameraMoveAni.StopCoroutine(cameraMoveAni.moveLocalFunc.Method.Name);
                     cameraMoveAni.PlayAnimation(cameraMoveAni.moveLocalFunc, new TransformData<Vector3>(cameraMoveAni.transform.localPosition, Vector3.zero, 0.5f));
                 }
-
-                lastCount = cameraFollowTargetList.Count;
             }
             else 
             {
@@ -284,13 +281,13 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         float prevSize = camera.orthographicSize;
         float newSize = orghographicTargetSize;
 
-        float tempTime = 0f;
-        float tempSpeed = zoomInTime;
+        float elapsed = 0f;
+        float duration = zoomInTime;
 
-        while (tempTime < tempSpeed)
+        while (elapsed < duration)
         {
-            tempTime += Time.deltaTime * cameraMoveAni.TimeScale;
-            camera.orthographicSize = Mathf.LerpUnclamped(prevSize, newSize, tempTime / tempSpeed);
+            elapsed += Time.deltaTime * cameraMoveAni.TimeScale;
+            camera.orthographicSize = Mathf.LerpUnclamped(prevSize, newSize, elapsed / duration);
 
             yield return null;
         }
@@ -410,18 +407,18 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
     /// <returns></returns>
     IEnumerator ShakeCoroutine(object obj)
     {
-        TransformBehaviour cameraMoveAni = TransformBehaviour.GetTransformBehaviour(gameObject);
-        cameraMoveAni.ignoreTimeScale = true;
+        TransformBehaviour shakeAni = TransformBehaviour.GetTransformBehaviour(gameObject);
+        shakeAni.ignoreTimeScale = true;
 
         float distance = (float)obj;
 
         while (distance > 0f)
         {
-            Vector3 min = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0);
-            min.Normalize();
-            min *= distance;
+            Vector3 offset = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0);
+            offset.Normalize();
+            offset *= distance;
 
-            cameraMoveAni.PlayAnimation(cameraMoveAni.moveLocalFunc, new TransformData<Vector3> (Vector3.zero, min, 0.1f, TransformMethod.Bounce));
+            shakeAni.PlayAnimation(shakeAni.moveLocalFunc, new TransformData<Vector3> (Vector3.zero, offset, 0.1f, TransformMethod.Bounce));
             distance -= 10f;
 
             yield return new WaitForSeconds(0.1f);

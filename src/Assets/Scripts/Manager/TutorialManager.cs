@@ -212,7 +212,7 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 		else if (tutorialData.Type == TutorialType.Type_Swife)
 		{
 			SceneSingleton<UIDamageEffectPanel>.Instance.ShowBlockValue(false);
-			uiObj = MakeSwiftGuide(tutorialData);
+			uiObj = MakeSwifeGuide(tutorialData);
 		}
 		else if (tutorialData.Type == TutorialType.Type_ZombieWave)
 		{
@@ -296,9 +296,8 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 		SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.TutorialManager_Tutorial_Finished, userInfo, 1.0f);
 	}
 
-	private GameObject MakeSwiftGuide(TutorialData tutorialData)
+	private GameObject MakeSwifeGuide(TutorialData tutorialData)
 	{
-		string actionData = tutorialData.ActionData;
 		TutorialSwifeGuideUI uiObj = GameObjectPool.Instantiate<TutorialSwifeGuideUI>(tutorialSwifeGuideUiSample);
 		uiObj.transform.parent = uiParent.transform;
 		uiObj.transform.localScale = Vector3.one;
@@ -334,7 +333,6 @@ public class TutorialManager : SceneSingleton<TutorialManager>
 	{
 		SceneSingleton<UIControlManager>.Instance.ShowSkillUI();
 
-		string actionData = tutorialData.ActionData;
 		TutorialSkillGuideUI uiObj = GameObjectPool.Instantiate<TutorialSkillGuideUI>(tutorialSkillGuideUiSample);
 		uiObj.transform.parent = uiParent.transform;
 		uiObj.transform.localScale = Vector3.one;

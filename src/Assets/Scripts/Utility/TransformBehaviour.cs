@@ -230,8 +230,8 @@ public class TransformBehaviour : MonoBehaviour
         Vector3 dir = tData.targetValue - tData.startValue;
         float distance = Vector3.Distance(tData.targetValue, tData.startValue); ;
         float transDistance = 0;
-        float oldDistance = 0;
-        oldDistance = tData.time;
+        float duration = 0;
+        duration = tData.time;
 
         GameObject target = gameObject;
         if (tData.target != null)
@@ -243,7 +243,7 @@ public class TransformBehaviour : MonoBehaviour
         while (true)
         {
             dir = (tData.targetValue - target.transform.position).normalized * distance;
-            tmpVector = dir * DeltaTime / oldDistance;
+            tmpVector = dir * DeltaTime / duration;
 
             transDistance += tmpVector.magnitude;
 
@@ -305,7 +305,6 @@ public class TransformBehaviour : MonoBehaviour
             target = tData.target;
         }
         float t2 = 0;
-        float oldValue = Vector3.Angle(axis, target.transform.position);
         while (t2 < t1)
         {
             t2 += DeltaTime;
@@ -431,19 +430,19 @@ public class TransformBehaviour : MonoBehaviour
             target = tData.target;
         }
 
-        UIWidget rt = target.GetComponent<UIWidget>();
+        UIWidget widget = target.GetComponent<UIWidget>();
 
-        if (rt != null)
+        if (widget != null)
         {
-            rt.alpha = tData.startValue;
+            widget.alpha = tData.startValue;
             float t1 = 0;
             while (t1 < tData.time)
             {
                 t1 += DeltaTime;
-                rt.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
+                widget.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(t1));
                 yield return null;
             }
-            rt.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(tData.time));
+            widget.alpha = Mathf.LerpUnclamped(tData.startValue, tData.targetValue, tData.Evaludate(tData.time));
         }
     }
 
