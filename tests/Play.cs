@@ -79,7 +79,7 @@ namespace Tests
             }
             archive.blockArchiveData = blocks.ToList();
             if (more != null) more(archive);
-            Utility.saveValue("game.archive.stage" + stage + ".data", RenlavioJSON.Json.Serialize(archive));
+            Utility.saveValue("game.archive.stage" + stage + ".data", Newtonsoft.Json.JsonConvert.SerializeObject(archive));
         }
 
         // ---------- what `show` printed ----------

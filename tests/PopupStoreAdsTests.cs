@@ -149,7 +149,7 @@ namespace Tests
             Assert.Equal(2, Cells(restarted).Count(c => c != "."));
             string map = next.Do("wait 3", "click GameManager.OnOptionButtonClicked", "click OptionPopup.OnGoMainButtonClicked", "wait 3", "show");
             Assert.Contains("== scene Map ==", map);
-            GameArchiveData saved = RenlavioJSON.Json.Deserialize<GameArchiveData>(Utility.loadValue<string>("game.archive.stage02.data"));
+            GameArchiveData saved = Newtonsoft.Json.JsonConvert.DeserializeObject<GameArchiveData>(Utility.loadValue<string>("game.archive.stage02.data"));
             Assert.Equal(Cells(restarted).Select(c => c == "." ? 0 : int.Parse(c)).OrderBy(v => v), saved.blockArchiveData.OrderBy(v => v));
         }
 

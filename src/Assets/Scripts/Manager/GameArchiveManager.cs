@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RenlavioJSON;
+using Newtonsoft.Json;
 using System;
 
 [Serializable]
@@ -37,6 +37,7 @@ public class GameArchiveData
 public class GameArchiveManager : SceneSingleton<GameArchiveManager>
 {
     private string gameArchiveFilePath = "game.archive.stage00.data";
+    private static readonly JsonSerializerSettings archiveJsonSettings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
     // Use this for initialization
     void Start()
@@ -72,7 +73,15 @@ public class GameArchiveManager : SceneSingleton<GameArchiveManager>
         if (Utility.isValueStored(gameArchiveFilePath))
         {
             string str = Utility.loadValue<string>(gameArchiveFilePath);
-            GameArchiveData archiveData = Json.Deserialize<GameArchiveData>(str);
+            GameArchiveData archiveData = null;
+            try
+            {
+                archiveData = JsonConvert.DeserializeObject<GameArchiveData>(str, archiveJsonSettings);
+            }
+            catch (JsonException e)
+            {
+                Debug.LogWarning("GameArchiveManager :: invalid archive : " + e.Message);
+            }
 
             if (!CheckArchiveValidation(archiveData))
             {
@@ -147,7 +156,7 @@ public class GameArchiveManager : SceneSingleton<GameArchiveManager>
         dic.Add("hammer", hammer);
         dic.Add("wallHp", wallHp);
 
-        string str = Json.Serialize(dic);
+        string str = JsonConvert.SerializeObject(dic, archiveJsonSettings);
         Utility.saveValue<string>(gameArchiveFilePath, str);
 
         Debug.Log("MakeArchiveData:=>:" + str);
