@@ -1,10 +1,5 @@
-// Stand-in for plug-ins the game names only in a `using` (BezierSolution, Cylebex.UI, ArabicSupport): each namespace exists, empty.
+// Stand-in for plug-ins the game names only in a `using` (BezierSolution, ArabicSupport): each namespace exists, empty.
 namespace BezierSolution
-{
-    internal static class NamedOnly { }
-}
-
-namespace Cylebex.UI
 {
     internal static class NamedOnly { }
 }

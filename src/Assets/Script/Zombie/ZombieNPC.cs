@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Cylebex.UI;
 using UnityEngine;
 using UnityEngine.Playables;
 using Object = UnityEngine.Object;
