@@ -29,7 +29,7 @@ namespace Tests
             Dictionary<string, UserMissionData> done = new Dictionary<string, UserMissionData>();
             for (int i = 0; i < 3; i++)
                 done[stage + "-" + i] = new UserMissionData { key = stage + "-" + i, stageIndex = stage, missionIndex = i, value = 5 };
-            Utility.SaveDataToJSON("user_mission_data_log_v_1.1.0", done);
+            Utility.saveValue("user_mission_data_log_v_1.1.0", done);
         }
 
         private const string Undo = "click Undo/ItemButton.OnItemUseButtonClicked";

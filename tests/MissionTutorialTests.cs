@@ -24,7 +24,7 @@ namespace Tests
                 string[] kv = m.Split('='), si = kv[0].Split('-');
                 saved[kv[0]] = new UserMissionData { key = kv[0], stageIndex = int.Parse(si[0]), missionIndex = int.Parse(si[1]), value = int.Parse(kv[1]) };
             }
-            Utility.SaveDataToJSON("user_mission_data_log_v_1.1.0", saved);
+            Utility.saveValue("user_mission_data_log_v_1.1.0", saved);
         }
 
         /// <summary>The mission list's rows as it shows them: "number title · reward · progress".</summary>
@@ -286,7 +286,7 @@ namespace Tests
             string[] rows = ListRows(list);
             Assert.Contains("1 Kill 5 zombies · Slow time +0.1s · 2/5", rows);
             Assert.Contains("4 Deal 10 damage or more 3 times in one game · Cleaner x2 · 0/3", rows);
-            Assert.Equal(0, Utility.LoadDataFromJSON<Dictionary<string, UserMissionData>>("user_mission_data_log_v_1.1.0")["3-3"].value);
+            Assert.Equal(0, Utility.loadValue<Dictionary<string, UserMissionData>>("user_mission_data_log_v_1.1.0")["3-3"].value);
         }
 
         [Fact]

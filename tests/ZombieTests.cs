@@ -364,7 +364,7 @@ namespace Tests
         public void AGoldZombiePaysItsDefaultCoinInAGameOnASaveWithoutTheGoldPassive()
         {
             // A game on another save whose Harbor mission raised the gold zombie's pay to 2; then a fresh save's Market, fourth wave.
-            Stage("Game_Stage04", () => Utility.SaveDataToJSON("user_mission_data_log_v_1.1.0",
+            Stage("Game_Stage04", () => Utility.saveValue("user_mission_data_log_v_1.1.0",
                 new Dictionary<string, UserMissionData> { ["4-3"] = new UserMissionData { key = "4-3", stageIndex = 4, missionIndex = 3, value = 3 } }));
             Play play = Stage("Game_Stage02", () => Archive("02", "2 . . . / . . . . / . . . 8 / . . . .", a => a.waveIndex = 3));
             play.Do("click GameManager.OnZombieWaveButtonClicked");

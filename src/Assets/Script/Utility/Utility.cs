@@ -67,14 +67,4 @@ public static class Utility
     {
         File.Delete(FilePath(key));
     }
-
-    public static T LoadDataFromJSON<T>(string file)
-    {
-        return loadValue<T>(file);
-    }
-
-    public static void SaveDataToJSON<T>(string file, T data)
-    {
-        saveValue(file, data);
-    }
 }

@@ -104,7 +104,7 @@ public class MissionManager : Singleton<MissionManager>
     void LoadUserMissionData()
     {
         // 저장된 유저 미션 데이터 불러오기
-        userMissionDataDict = Utility.LoadDataFromJSON<Dictionary<string, UserMissionData>>(USER_MISSION_DATA_FILE);
+        userMissionDataDict = Utility.loadValue<Dictionary<string, UserMissionData>>(USER_MISSION_DATA_FILE);
         if (userMissionDataDict == null)
         {
             userMissionDataDict = new Dictionary<string, UserMissionData>();
@@ -830,13 +830,13 @@ public class MissionManager : Singleton<MissionManager>
 
     public void SaveUserDataImmediate()
     {
-        Utility.SaveDataToJSON(USER_MISSION_DATA_FILE, userMissionDataDict);
+        Utility.saveValue(USER_MISSION_DATA_FILE, userMissionDataDict);
     }
 
     IEnumerator SaveUserDataCoroutine()
     {
         yield return null;
-        Utility.SaveDataToJSON(USER_MISSION_DATA_FILE, userMissionDataDict);
+        Utility.saveValue(USER_MISSION_DATA_FILE, userMissionDataDict);
     }
     #endregion
 
