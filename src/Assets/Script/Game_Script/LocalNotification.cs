@@ -25,7 +25,7 @@ public class LocalNotification
             temp[message] = id;
             Utility.saveDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME, temp);
             message = Localization.Get(message, true);
-            AndroidLocalNotification.SendNotificaiton(id, fireDate, title, message, Color.clear);
+            AndroidLocalNotification.SendNotification(id, fireDate, title, message, Color.clear);
         }
     }
 

@@ -10,7 +10,7 @@ internal class AndroidLocalNotification
 		ExactAndAllowWhileIdle
 	}
 
-    public static void SendNotificaiton(int id, DateTime fireDate, string title, string message, Color color)
+    public static void SendNotification(int id, DateTime fireDate, string title, string message, Color color)
 	{
 		var delay = fireDate - System.DateTime.Now;
 		SendNotification(id, (long)delay.TotalSeconds, title, message, color, true, true, true, string.Empty, NotificationExecuteMode.Inexact);

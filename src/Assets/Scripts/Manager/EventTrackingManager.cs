@@ -325,7 +325,7 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
             );
     }
 
-    public void EventReveiew(string action)
+    public void EventReview(string action)
     {
         string eventName = EVENT_REVIEW;
         float valueToSum = 1.0f;

@@ -1793,7 +1793,7 @@ public class GameManager : SceneSingleton<GameManager>
 			{
 				if (action.Equals("OK"))
 				{
-					SceneSingleton<EventTrackingManager>.Instance.EventReveiew("ok");
+					SceneSingleton<EventTrackingManager>.Instance.EventReview("ok");
 					// 리뷰작성으로 이동
 					PlayerPrefs.SetInt("already_write_review", 1);
 					PlayerPrefs.Save();
@@ -1809,7 +1809,7 @@ public class GameManager : SceneSingleton<GameManager>
 				}
 				else if (action.Equals("CANCEL"))
 				{
-					SceneSingleton<EventTrackingManager>.Instance.EventReveiew("no");
+					SceneSingleton<EventTrackingManager>.Instance.EventReview("no");
 					// 아무 처리 없음
 				}
 			}

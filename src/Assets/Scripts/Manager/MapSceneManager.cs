@@ -146,7 +146,7 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
 
     private EGameMode CheckUnlockWatingMode()
     {
-        List<string> unlockWatingModeList = SceneSingleton<UserDataTrackingManager>.Instance.GetUnlocWaitingkModeList();
+        List<string> unlockWatingModeList = SceneSingleton<UserDataTrackingManager>.Instance.GetUnlockWaitingModeList();
         if (unlockWatingModeList != null && unlockWatingModeList.Count > 0)
         {
             string unlockWatingMode = unlockWatingModeList[0];

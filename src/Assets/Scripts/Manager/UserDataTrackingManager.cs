@@ -45,7 +45,7 @@ public class UserDataTrackingManager : SceneSingleton<UserDataTrackingManager>
 			Utility.saveList(UNLOCK_MODE_FILE, unlockModeList);
 		}
 
-		List<string> waitingModeList = GetUnlocWaitingkModeList();
+		List<string> waitingModeList = GetUnlockWaitingModeList();
 		if (waitingModeList.Remove(mode.ToString()))
 		{
 			Utility.saveList(UNLOCK_WAITING_MODE_FILE, waitingModeList);
@@ -55,7 +55,7 @@ public class UserDataTrackingManager : SceneSingleton<UserDataTrackingManager>
 	// 미션 보상으로 열릴 스테이지. 맵에서 연출 후 UnlockMode로 연다.
 	public void AddUnlockWaitingMode(EGameMode mode)
 	{
-		List<string> waitingModeList = GetUnlocWaitingkModeList();
+		List<string> waitingModeList = GetUnlockWaitingModeList();
 		if (!waitingModeList.Contains(mode.ToString()))
 		{
 			waitingModeList.Add(mode.ToString());
@@ -63,7 +63,7 @@ public class UserDataTrackingManager : SceneSingleton<UserDataTrackingManager>
 		}
 	}
 
-	public List<string> GetUnlocWaitingkModeList()
+	public List<string> GetUnlockWaitingModeList()
 	{
 		return Utility.loadList<string>(UNLOCK_WAITING_MODE_FILE);
 	}
