@@ -108,7 +108,7 @@ public class SocialPlatformManager : Singleton<SocialPlatformManager>
 	{
 		if (!string.IsNullOrEmpty(id))
 		{
-			UnityEngine.Social.ReportProgress(id, (double)value, null);
+			UnityEngine.Social.ReportProgress(id, value, null);
 		}
 	}
 
@@ -120,7 +120,7 @@ public class SocialPlatformManager : Singleton<SocialPlatformManager>
 		}
 		if (!string.IsNullOrEmpty(id))
 		{
-			UnityEngine.Social.ReportScore((long)value, id, delegate(bool success)
+			UnityEngine.Social.ReportScore(value, id, delegate(bool success)
 			{
 				if (success)
 				{

@@ -64,7 +64,7 @@ public class GameObjectPool
         }
         else
         {
-            obj = (GameObject)GameObject.Instantiate(prefab);
+            obj = GameObject.Instantiate(prefab);
             obj.name = prefab.name;
         }
 
