@@ -338,8 +338,7 @@ public class GameDataManager : Singleton<GameDataManager>
 
             if (data.Generator)
             {
-                ZombieWaveData once = ZombieWaveDataGenerator.GeneratorZombieWaveData(data);
-                return once;
+                return ZombieWaveDataGenerator.GeneratorZombieWaveData(data);
             }
 
             return data;
@@ -354,8 +353,7 @@ public class GameDataManager : Singleton<GameDataManager>
 
         if (target.Generator)
         {
-            ZombieWaveData once = ZombieWaveDataGenerator.GeneratorZombieWaveData(target);
-            return once;
+            return ZombieWaveDataGenerator.GeneratorZombieWaveData(target);
         }
 
         return target;

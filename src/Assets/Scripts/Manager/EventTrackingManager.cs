@@ -476,16 +476,12 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
         if (move < 10000)
         {
             int moveNum = move / 100;
-            string str = string.Format("{0}~{1}", moveNum * 100, (moveNum + 1) * 100 - 1);
-
-            return str;
+            return string.Format("{0}~{1}", moveNum * 100, (moveNum + 1) * 100 - 1);
         }
         else if (move < 500000)
         {
             int moveNum = move / 1000;
-            string str = string.Format("{0}~{1}", moveNum * 1000, (moveNum + 1) * 1000 - 1);
-
-            return str;
+            return string.Format("{0}~{1}", moveNum * 1000, (moveNum + 1) * 1000 - 1);
         }
         else
         {
@@ -503,9 +499,7 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
         else
         {
             int waveIndex = wave / 5;
-            string str = string.Format("{0}~{1}", waveIndex * 5, (waveIndex + 1) * 5 - 1);
-
-            return str;
+            return string.Format("{0}~{1}", waveIndex * 5, (waveIndex + 1) * 5 - 1);
         }
     }
 
@@ -517,10 +511,8 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
         }
         else
         {
-            int moveIndex = coin / 100;
-            string str = string.Format("{0}~{1}", moveIndex * 100, (moveIndex + 1) * 100 - 1);
-
-            return str;
+            int coinNum = coin / 100;
+            return string.Format("{0}~{1}", coinNum * 100, (coinNum + 1) * 100 - 1);
         }
     }
 
@@ -573,7 +565,6 @@ public class EventTrackingManager : SceneSingleton<EventTrackingManager>
         if (mode == EGameMode.Invaild)
             return "worldmap";
 
-        string str = string.Format("stage_{0}", ((int)mode));
-        return str;
+        return string.Format("stage_{0}", ((int)mode));
     }
 }
