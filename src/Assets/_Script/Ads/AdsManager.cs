@@ -131,9 +131,8 @@ public class AdsManager : MonoBehaviour {
                 if (zoneId != null && zoneIdDictByAdsPlatform.ContainsKey(platformName) &&
                     zoneIdDictByAdsPlatform[platformName].ContainsKey(zoneId)) {
                     currentZoneId = zoneId;
-                    AdZoneIdType adType = zoneIdDictByAdsPlatform[platformName][zoneId];
-                    string zid = adType.zoneId;
-                    if (platform.IsReady(zid, adType.adType)) {
+                    AdZoneIdType zoneIdType = zoneIdDictByAdsPlatform[platformName][zoneId];
+                    if (platform.IsReady(zoneIdType.zoneId, zoneIdType.adType)) {
                         readyAdsPlatform = platform;
                         Debug.Log(string.Format("ready platform {0}", platform.Name));
                         return true;
@@ -166,9 +165,8 @@ public class AdsManager : MonoBehaviour {
                 var platform = (adsPlatformDict[platformName]);
                 currentZoneId = zoneId;
                 if (zoneIdDictByAdsPlatform.ContainsKey(platformName) && zoneIdDictByAdsPlatform[platformName].ContainsKey(zoneId)) {
-                    AdZoneIdType adType = zoneIdDictByAdsPlatform[platformName][zoneId];
-                    string zid = adType.zoneId;
-                    platform.Load(zid);
+                    AdZoneIdType zoneIdType = zoneIdDictByAdsPlatform[platformName][zoneId];
+                    platform.Load(zoneIdType.zoneId);
                 }
             } else {
                 Debug.LogWarning("not exist platform name : " + platformName);
@@ -208,8 +206,7 @@ public class AdsManager : MonoBehaviour {
                 if (placements.ContainsKey(zoneId)) {
                     Debug.Log("AdsManager :: ShowAds : 3 " + zoneId);
                     currentZoneId = zoneId;
-                    var zid = placements[zoneId].zoneId;
-                    readyAdsPlatform.Show(zid);
+                    readyAdsPlatform.Show(placements[zoneId].zoneId);
                 } else {
                     Debug.Log("AdsManager :: ShowAds : 4 " + zoneId);
                     currentZoneId = zoneId;
