@@ -17,13 +17,13 @@ public class LocalNotification
     {
         int id = (int)DateTime.Now.Ticks;
         {
-            Dictionary<string, int> temp = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME);
-            if (temp.ContainsKey(message))
+            Dictionary<string, int> notificationIdDict = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME);
+            if (notificationIdDict.ContainsKey(message))
             {
-                AndroidLocalNotification.CancelNotification(temp[message]);
+                AndroidLocalNotification.CancelNotification(notificationIdDict[message]);
             }
-            temp[message] = id;
-            Utility.saveDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME, temp);
+            notificationIdDict[message] = id;
+            Utility.saveDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME, notificationIdDict);
             message = Localization.Get(message, true);
             AndroidLocalNotification.SendNotification(id, fireDate, title, message, Color.clear);
         }
@@ -34,9 +34,9 @@ public class LocalNotification
 	/// </summary>
     public static void RemoveAllPushNotification()
     {
-        var temp = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME).Values;
+        var notificationIds = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME).Values;
 
-        foreach (var item in temp)
+        foreach (var item in notificationIds)
         {
             AndroidLocalNotification.CancelNotification(item);
         }
@@ -49,13 +49,13 @@ public class LocalNotification
 	/// <param name="message">취소할 Notification의 message</param>
 	public static void RemovePushNotification(string message)
     {
-        Dictionary<string, int> temp = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME);
-        if (temp.ContainsKey(message))
+        Dictionary<string, int> notificationIdDict = Utility.loadDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME);
+        if (notificationIdDict.ContainsKey(message))
         {
-            int id = temp[message];
+            int id = notificationIdDict[message];
             AndroidLocalNotification.CancelNotification(id);
-            temp.Remove(message);
+            notificationIdDict.Remove(message);
         }
-        Utility.saveDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME, temp);
+        Utility.saveDictionary<string, int>(LocalNotification.LOCAL_NOTIFICATION_FILE_NAME, notificationIdDict);
     }
 }
