@@ -125,26 +125,26 @@ public class SoundManager : MonoBehaviour
 		{
 			return true;
 		}
-		SFXClip sFXClip = SFXClip.Init(_clip, _volume, _loop);
+		SFXClip sfxClip = SFXClip.Init(_clip, _volume, _loop);
 		this.playingClipHashSet.Add(_clip);
-		AudioSource audioSource = NGUITools.PlaySound(sFXClip.clip, sFXClip.volume, 1f, false);
+		AudioSource audioSource = NGUITools.PlaySound(sfxClip.clip, sfxClip.volume, 1f, false);
 		if (_loop)
 		{
-			if ((audioSource != null && audioSource == BgmSoundManager.Instance.currentBGMAudioSource) || (audioSource != null && sFXClip.loop && !this.currentLoopSFXDict.ContainsKey(sFXClip.clip)))
+			if ((audioSource != null && audioSource == BgmSoundManager.Instance.currentBGMAudioSource) || (audioSource != null && sfxClip.loop && !this.currentLoopSFXDict.ContainsKey(sfxClip.clip)))
 			{
-				if (audioSource.clip != sFXClip.clip)
+				if (audioSource.clip != sfxClip.clip)
 				{
 					audioSource = audioSource.gameObject.AddComponent<AudioSource>();
 				}
-				audioSource.clip = sFXClip.clip;
-				audioSource.loop = sFXClip.loop;
-				audioSource.volume = sFXClip.volume;
+				audioSource.clip = sfxClip.clip;
+				audioSource.loop = sfxClip.loop;
+				audioSource.volume = sfxClip.volume;
 				audioSource.Stop();
 				audioSource.Play();
-				this.currentLoopSFXDict.Add(sFXClip.clip, audioSource);
+				this.currentLoopSFXDict.Add(sfxClip.clip, audioSource);
 			}
 		}
-		base.StartCoroutine(this.SFXEndCoroutine(sFXClip));
+		base.StartCoroutine(this.SFXEndCoroutine(sfxClip));
 		return true;
 	}
 	
