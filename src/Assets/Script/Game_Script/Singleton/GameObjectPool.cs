@@ -89,21 +89,21 @@ public class GameObjectPool
             _componentDict.Add(go, compDict);
         }
 
-        Dictionary<Type, Component> _extractComponent = _componentDict[go];
+        Dictionary<Type, Component> componentsByType = _componentDict[go];
 
-        if (_extractComponent.ContainsKey(typeof(T)) == false)
+        if (componentsByType.ContainsKey(typeof(T)) == false)
         {
-            _extractComponent.Add(typeof(T), go.GetComponent<T>());
+            componentsByType.Add(typeof(T), go.GetComponent<T>());
         }
 
-        T _go = _extractComponent[typeof(T)] as T;
-        if (_go == null)
+        T component = componentsByType[typeof(T)] as T;
+        if (component == null)
         {
             Debug.LogError("is not contain Componet : " + typeof(T));
             return null;
         }
 
-        return _go;
+        return component;
     }
 
     /// <summary>
