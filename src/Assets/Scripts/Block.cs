@@ -183,8 +183,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
         AttackSpeedUpEffect(false);
         DestoryTowerSleepEffect();
 
-        System.Func<object, IEnumerator> mergeEffectFunc = ZombieMergeEffectCoroutine;
-        StopCoroutine(mergeEffectFunc.Method.Name);
+        StopCoroutine(nameof(ZombieMergeEffectCoroutine));
         StopAllCoroutines();
         coord = defaultCoord;
     }
@@ -231,9 +230,8 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
     // 블록 좀 비 머지 이펙트 생성
     public void CreateZombieMergeEffect(int towerValue) 
     {
-        System.Func<object, IEnumerator> mergeEffectFunc = ZombieMergeEffectCoroutine;
-        StopCoroutine(mergeEffectFunc.Method.Name);
-        StartCoroutine(mergeEffectFunc.Method.Name, towerValue);
+        StopCoroutine(nameof(ZombieMergeEffectCoroutine));
+        StartCoroutine(nameof(ZombieMergeEffectCoroutine), towerValue);
     }
     public void SetTowerSelectUI(bool enable) 
     {
@@ -311,8 +309,7 @@ public class Block : TransformBehaviour, ITowerAnimationEvent
 		{
 			StopCoroutine(watchModeFunc.Method.Name);
             StopCoroutine( this.lookForwardFunc.Method.Name );
-			System.Func<object, IEnumerator> moveAttackerFunc = MoveAttackerCoroutine;
-			StartCoroutine(moveAttackerFunc.Method.Name, movePos);
+			StartCoroutine(nameof(MoveAttackerCoroutine), movePos);
             StartCoroutine( this.watchModeFunc.Method.Name );
 		}
 	}

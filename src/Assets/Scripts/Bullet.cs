@@ -43,8 +43,7 @@ public class Bullet : TransformBehaviour
         {
         }
 
-		System.Func<IEnumerator> shotFunc = ShotBulletCoroutine;
-		StartCoroutine(shotFunc.Method.Name);
+		StartCoroutine(nameof(ShotBulletCoroutine));
 	}
 	
 	public void DestoryBullet()

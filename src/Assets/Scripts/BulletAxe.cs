@@ -87,8 +87,7 @@ public class BulletAxe : Bullet
 
 		SceneSingleton<EffectManager>.Instance.BulletDamageEffect(transform.position);
 
-		System.Func<object, IEnumerator> trailFunc = TrailCoroutine;
-        StartCoroutine(trailFunc.Method.Name, trail.transform.position);
+        StartCoroutine(nameof(TrailCoroutine), trail.transform.position);
 		// trail의 생명주기는 배.. 여기서 연출 끝나자마자 데미지 적용
 		// trail이 생성되고 재생이 끝난 후 바로 꺼지는 현상..
         MakeDamage();
