@@ -40,8 +40,7 @@ public class UIExplosionTimer : MonoBehaviour
     	public void SetZombie(Zombie _zombie)
 	{
 		zombie = _zombie;
-		System.Func<IEnumerator> selfDestroy = SelfDestroyCoroutine;
-		StartCoroutine(selfDestroy.Method.Name);
+		StartCoroutine(nameof(SelfDestroyCoroutine));
 		Init();
 	}
 	
@@ -56,12 +55,10 @@ public class UIExplosionTimer : MonoBehaviour
 	{
 		if (zombie == null)
 			return;
-		System.Func<IEnumerator> checkExplosionTime = CheckExplosionTime;
-		StopCoroutine(checkExplosionTime.Method.Name);
-		StartCoroutine(checkExplosionTime.Method.Name);
-		System.Func<IEnumerator> setValueLabel = SetValueLabel;
-		StopCoroutine(setValueLabel.Method.Name);
-		StartCoroutine(setValueLabel.Method.Name);
+		StopCoroutine(nameof(CheckExplosionTime));
+		StartCoroutine(nameof(CheckExplosionTime));
+		StopCoroutine(nameof(SetValueLabel));
+		StartCoroutine(nameof(SetValueLabel));
 	}
 	IEnumerator SelfDestroyCoroutine()
 	{
@@ -89,8 +86,7 @@ public class UIExplosionTimer : MonoBehaviour
 			frontSprite.fillAmount = leftTime/maxTime;
 			yield return null;
 		}
-		System.Func<IEnumerator> func = DestroyCoroutine;
-		StartCoroutine(func.Method.Name);
+		StartCoroutine(nameof(DestroyCoroutine));
 	}
 	IEnumerator SetValueLabel()
 	{

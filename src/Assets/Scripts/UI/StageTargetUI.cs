@@ -24,8 +24,7 @@ public class StageTargetUI : MonoBehaviour {
 
 	public void SetTargetData(StageData stageData) {
 
-		System.Func<object, IEnumerator> animationCoroutine = StageTargetUIAnimationCoroutine;
-		StopCoroutine(animationCoroutine.Method.Name);
+		StopCoroutine(nameof(StageTargetUIAnimationCoroutine));
 
 		bool	moveOut					= true;
 
@@ -40,7 +39,7 @@ public class StageTargetUI : MonoBehaviour {
 		targetLael.text					= desc;
 
 		moveOut							= false;
-		StartCoroutine (animationCoroutine.Method.Name, moveOut);
+		StartCoroutine (nameof(StageTargetUIAnimationCoroutine), moveOut);
 	}
 
 	public void OnClickCloseButton() {

@@ -27,11 +27,10 @@ public class StageUnlockUI : MonoBehaviour {
 		StageData stageData				= Singleton<GameDataManager>.Instance.GetStageData ((int)gameMode);
 		labelModeTitle.text				= Localization.Get (stageData.Title);
 
-		System.Func<object, IEnumerator> animationCoroutine = UIAnimationCoroutine;
-		StopCoroutine(animationCoroutine.Method.Name);
+		StopCoroutine(nameof(UIAnimationCoroutine));
 		widget.alpha = 0f;
 		bool fadedOut = true;
-		StartCoroutine (animationCoroutine.Method.Name, fadedOut);
+		StartCoroutine (nameof(UIAnimationCoroutine), fadedOut);
 	}
 
 	public IEnumerator UIAnimationCoroutine (object obj) {

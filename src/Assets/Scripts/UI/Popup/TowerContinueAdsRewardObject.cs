@@ -43,19 +43,17 @@ public class TowerContinueAdsRewardObject : MonoBehaviour {
 
 	public void SetSelect(bool selected)
 	{
-		System.Func<IEnumerator> func = SelectAnimationCoroutine;
-
 		if (selected)
 		{
 			selectSprite.alpha = 1f;
 
-			StopCoroutine(func.Method.Name);
-			StartCoroutine(func.Method.Name);
+			StopCoroutine(nameof(SelectAnimationCoroutine));
+			StartCoroutine(nameof(SelectAnimationCoroutine));
 		}
 		else
 		{
 			selectSprite.alpha = 0f;
-			StopCoroutine(func.Method.Name);
+			StopCoroutine(nameof(SelectAnimationCoroutine));
 		}
 	}
 
