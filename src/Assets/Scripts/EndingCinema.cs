@@ -232,8 +232,7 @@ public class EndingCinema : MonoBehaviour {
 
 			yield return new WaitForSeconds(1);
 
-			System.Func<IEnumerator> func = SkipCoroutine; 
-			this.StopCoroutine(func.Method.Name);
+			this.StopCoroutine(nameof(SkipCoroutine));
 			//runtime
 			Time.timeScale = 1;
 			this.uiPanel.alpha = 1.0f;

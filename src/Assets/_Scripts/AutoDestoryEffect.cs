@@ -8,9 +8,8 @@ public class AutoDestoryEffect : MonoBehaviour {
 
 	// Use this for initialization
 	void OnEnable () {
-        Func<IEnumerator> func = CheckAutoDestory;
-        StopCoroutine(func.Method.Name);
-        StartCoroutine(func.Method.Name);
+        StopCoroutine(nameof(CheckAutoDestory));
+        StartCoroutine(nameof(CheckAutoDestory));
     }
 
     IEnumerator CheckAutoDestory()

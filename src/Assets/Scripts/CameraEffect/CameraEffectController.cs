@@ -100,17 +100,15 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
         cameraFollowTargetList.Clear();
         screenShotMode = false;
 
-        System.Func<IEnumerator> findMaxCameraScale = FindMaxCameraScale;
-        StopCoroutine(findMaxCameraScale.Method.Name);
-        StartCoroutine(findMaxCameraScale.Method.Name);
+        StopCoroutine(nameof(FindMaxCameraScale));
+        StartCoroutine(nameof(FindMaxCameraScale));
         StartCoroutine(FollowTargetCoroutine());
     }
 
     public void Shake(float distance)
     {
-        System.Func<object, IEnumerator> shakeCoroutine = ShakeCoroutine;
-        StopCoroutine(shakeCoroutine.Method.Name);
-        StartCoroutine(shakeCoroutine.Method.Name, distance);
+        StopCoroutine(nameof(ShakeCoroutine));
+        StartCoroutine(nameof(ShakeCoroutine), distance);
     }
 
     /// <summary>
@@ -143,9 +141,8 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
     {
         orghographicTargetSize = minOrthographicSize;
 
-        System.Func<IEnumerator> cameraZoomInCoroutine = CameraZoomInCoroutine;
-        StopCoroutine(cameraZoomInCoroutine.Method.Name);
-        StartCoroutine(cameraZoomInCoroutine.Method.Name);
+        StopCoroutine(nameof(CameraZoomInCoroutine));
+        StartCoroutine(nameof(CameraZoomInCoroutine));
     }
 
     /// <summary>
@@ -155,9 +152,8 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
     {
         orghographicTargetSize = maxOrthographicSize;
 
-        System.Func<IEnumerator> cameraZoomInCoroutine = CameraZoomInCoroutine;
-        StopCoroutine(cameraZoomInCoroutine.Method.Name);
-        StartCoroutine(cameraZoomInCoroutine.Method.Name);
+        StopCoroutine(nameof(CameraZoomInCoroutine));
+        StartCoroutine(nameof(CameraZoomInCoroutine));
     }
 
     /// <summary>
@@ -168,9 +164,8 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
     {
         cameraFollowTargetList.Add(target);
 
-        System.Func<IEnumerator> zoomInCoroutine = ZoomInCoroutine;
-        StopCoroutine(zoomInCoroutine.Method.Name);
-        StartCoroutine(zoomInCoroutine.Method.Name);
+        StopCoroutine(nameof(ZoomInCoroutine));
+        StartCoroutine(nameof(ZoomInCoroutine));
     }
 
     /// <summary>
@@ -181,9 +176,8 @@ public class CameraEffectController : SceneSingleton<CameraEffectController>
     {
         cameraFollowTargetList.Add(target);
 
-        System.Func<IEnumerator> zoomInAndStopCoroutine = ZoomInAndStopCoroutine;
-        StopCoroutine(zoomInAndStopCoroutine.Method.Name);
-        StartCoroutine(zoomInAndStopCoroutine.Method.Name);
+        StopCoroutine(nameof(ZoomInAndStopCoroutine));
+        StartCoroutine(nameof(ZoomInAndStopCoroutine));
     }
 
     /// <summary>

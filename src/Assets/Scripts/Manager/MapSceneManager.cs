@@ -47,7 +47,7 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
 
         Singleton<GameModeManager>.Instance.CurrentGameMode = EGameMode.Invaild;
 
-        StopCoroutine(new System.Func<IEnumerator>(StartCloudCoroutine).Method.Name);
+        StopCoroutine(nameof(StartCloudCoroutine));
 
         if (SceneSingleton<MapSceneTutorialManager>.Instance.tutorialMode == true)
         {
@@ -330,7 +330,7 @@ public class MapSceneManager : SceneSingleton<MapSceneManager>
 
     public void OnDragStarted() 
     {
-        StopCoroutine(new System.Func<object, IEnumerator>(ScrollTargetOffsetCoroutine).Method.Name);
+        StopCoroutine(nameof(ScrollTargetOffsetCoroutine));
     }
 
     // If you manipulate the momentum of the drag view, for instance, forcibly resetting it to 0 at this point, it will smooth to a dead stop, forcibly cease any motion whatsoever. If you don't touch it, it will just lazily peter away. If you manipulate the momentum of the scroll view here, there are a few variables that need to be considered. First, there's the amount that the snap has to move, if any, and then there's the severity of the initial momentum of the scroll view. Obviously, if your scroll view has been thrown to the bottom instantly, you have to apply a greater initial velocity to make it snap back down to where it needs to be than if it just barely slid there. You can't calculate the acceleration curve of the drag view directly because the momentum is calculated by the scroll view every frame. You just have to snapshot the transform position in the OnStoppedMoving delegate and then apply your movement over some arbitrary period of time.

@@ -28,7 +28,7 @@ public class StorySceneManager : SceneSingleton<StorySceneManager>
 
 	private void Start()
 	{
-		base.Invoke(new Action(this.StartLabel).Method.Name, 1.2f);
+		base.Invoke(nameof(StartLabel), 1.2f);
 		this.textLabel.gameObject.SetActive(false);
 		this.continueLabel.gameObject.SetActive(false);
 	}
@@ -39,7 +39,7 @@ public class StorySceneManager : SceneSingleton<StorySceneManager>
 		TypewriterEffect typewriter = this.textLabel.GetComponent<TypewriterEffect>();
 		typewriter.onFinished.Add(new EventDelegate(delegate
 		{
-			base.Invoke(new Action(this.OnContinue).Method.Name, 1f);
+			base.Invoke(nameof(OnContinue), 1f);
 		}));
 	}
 
@@ -66,7 +66,7 @@ public class StorySceneManager : SceneSingleton<StorySceneManager>
 			return;
 		}
 		this.isTouched = true;
-		base.StartCoroutine(new Func<IEnumerator>(this.SceneOutNLoadScene).Method.Name);
+		base.StartCoroutine(nameof(SceneOutNLoadScene));
 	}
 
 	private void Update()

@@ -53,18 +53,16 @@ public class TutorialButtonGuideUI : MonoBehaviour {
 			return;
 		}
 
-		System.Func<IEnumerator> coroutine = NotifyAnimationCoroutine;
-		StopCoroutine(coroutine.Method.Name);
-		StartCoroutine (coroutine.Method.Name);
+		StopCoroutine(nameof(NotifyAnimationCoroutine));
+		StartCoroutine (nameof(NotifyAnimationCoroutine));
 	}
 
 	public void ShowAlertAnimation() {
 		if (!gameObject.activeSelf) {
 			return;
 		}
-		System.Func<IEnumerator> coroutine = AlertAnimationCoroutine;
-		StopCoroutine(coroutine.Method.Name);
-		StartCoroutine (coroutine.Method.Name);
+		StopCoroutine(nameof(AlertAnimationCoroutine));
+		StartCoroutine (nameof(AlertAnimationCoroutine));
 	}
 
 	public void CompleteTutorial() {
