@@ -37,7 +37,6 @@ public class GameArchiveData
 public class GameArchiveManager : SceneSingleton<GameArchiveManager>
 {
     private string gameArchiveFilePath = "game.archive.stage00.data";
-    private static readonly JsonSerializerSettings archiveJsonSettings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
     // Use this for initialization
     void Start()
@@ -76,7 +75,7 @@ public class GameArchiveManager : SceneSingleton<GameArchiveManager>
             GameArchiveData archiveData = null;
             try
             {
-                archiveData = JsonConvert.DeserializeObject<GameArchiveData>(str, archiveJsonSettings);
+                archiveData = JsonConvert.DeserializeObject<GameArchiveData>(str);
             }
             catch (JsonException e)
             {
@@ -156,7 +155,7 @@ public class GameArchiveManager : SceneSingleton<GameArchiveManager>
         dic.Add("hammer", hammer);
         dic.Add("wallHp", wallHp);
 
-        string str = JsonConvert.SerializeObject(dic, archiveJsonSettings);
+        string str = JsonConvert.SerializeObject(dic);
         Utility.saveValue<string>(gameArchiveFilePath, str);
 
         Debug.Log("MakeArchiveData:=>:" + str);
